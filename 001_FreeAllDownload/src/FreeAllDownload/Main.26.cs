@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Diagnostics;
+using System.Windows.Forms;
+using System.ComponentModel;
+using System.IO;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Net;
+using System.Threading;
+using System.Drawing;
+
+using AlnoZa.AppFx;
+using AlnoZa.AppFxApi;
+using AlnoZa.AppFxApi.Defs;
+using AlnoZa.Controls;
+using AlnoZa.Resources;
+using AlnoZa.Presets;
+using AlnoZa.Utils;
+using AlnoZa.VideoUtils;
+using AlnoZa.YouTubeResources;
+using AlnoZa.RockIdHelper;
+using AlnoZa.YouTubeResources.Model;
+using AlnoZa.YouTubeResources.Utils;
+using System.Linq;
+
+using AppConst = StringResources2.StringTable;
+using SN = AlnoZa.AppFxApi.Resources.RockIdIds;
+using AlnoZa.YouTubeResources.Screenforlicense;
+
+namespace FreeAllDownload
+{
+	public partial class Main: BrareniaMain
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void CheckForUpdates(object state)
+		{
+			if (Log != null)
+			{
+				Log.Debug(AppConst.n9OjsNWTba(18012));
+			}
+			bool silent = (bool)state;
+
+			string updateInfo = FetchUpdateDirectory();
+			if (string.IsNullOrEmpty(updateInfo))
+			{
+				return;
+			}
+
+			string versionInfo = null;
+			int separatorIndex = updateInfo.IndexOf('#');
+			if (separatorIndex != -1)
+			{
+				versionInfo = updateInfo.Substring(0, separatorIndex);
+				string storedMarker = null;
+				try
+				{
+					storedMarker = Regedit.ReadString(false, AppConst.n9OjsNWTba(18048), AppConst.n9OjsNWTba(18110), null);
+				}
+				catch { }
+				string marker = updateInfo.Substring(separatorIndex + 1);
+				if (marker != storedMarker)
+				{
+					lock (syncLock)
+					{
+						Regedit.WriteValue(false, AppConst.n9OjsNWTba(18128), AppConst.n9OjsNWTba(18190), marker);
+						BeginInvoke(new MethodInvoker(() => { OW2PFoEwif.Set(); }));
+					}
+				}
+			}
+
+			separatorIndex = versionInfo.IndexOf(AppConst.n9OjsNWTba(18208));
+			string appVersionText = null;
+			string updaterVersionText = null;
+			if (separatorIndex != -1)
+			{
+				appVersionText = versionInfo.Substring(0, separatorIndex);
+			}
+			if (separatorIndex < versionInfo.Length)
+			{
+				updaterVersionText = versionInfo.Substring(separatorIndex + 1);
+			}
+
+			string installedVersionText = Regedit.ReadString(true, Programs.BRARENIA_REG_ROOT, Programs.RVN.Version.ToString(), "");
+			Version currentVersion = ParseVersion(installedVersionText);
+			if (currentVersion == null)
+			{
+				return;
+			}
+			Version availableVersion = ParseVersion(appVersionText);
+			if (availableVersion == null)
+			{
+				return;
+			}
+			bool appUpdateAvailable = currentVersion.CompareTo(availableVersion) < 0;
+			if (Log != null)
+			{
+				Log.Debug(AppConst.n9OjsNWTba(18214) + installedVersionText);
+				Log.Debug(AppConst.n9OjsNWTba(18256) + appVersionText);
+			}
+
+			string sharedDir = Regedit.ReadString(true, Programs.BRARENIA_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
+			string updaterPath = sharedDir + AppConst.n9OjsNWTba(18286);
+			string installedUpdaterVersionText = null;
+			try
+			{
+				FileVersionInfo updaterFileInfo = FileVersionInfo.GetVersionInfo(updaterPath);
+				installedUpdaterVersionText = updaterFileInfo.FileVersion;
+			}
+			catch (Exception ex)
+			{
+				Log.Error(AppConst.n9OjsNWTba(18316) + ex.ToString());
+			}
+			currentVersion = ParseVersion(installedUpdaterVersionText);
+			if (currentVersion == null)
+			{
+				return;
+			}
+			availableVersion = ParseVersion(updaterVersionText);
+			if (availableVersion == null)
+			{
+				return;
+			}
+			bool updaterUpdateAvailable = currentVersion.CompareTo(availableVersion) < 0;
+			if (Log != null)
+			{
+				Log.Debug(AppConst.n9OjsNWTba(18386) + installedUpdaterVersionText);
+				Log.Debug(AppConst.n9OjsNWTba(18434) + updaterVersionText);
+			}
+
+			if (appUpdateAvailable)
+			{
+				BeginInvoke(new MethodInvoker(OpenWebsiteLink));
+			}
+			OW2PFoEwif.Set();
+
+			if (string.IsNullOrEmpty(updaterVersionText))
+			{
+				return;
+			}
+			if (!updaterUpdateAvailable)
+			{
+				return;
+			}
+
+			string downloadedUpdaterPath = Path.Combine(FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData), updateFileName);
+			try
+			{
+				using (WebClient client = new WebClient())
+				{
+					WebProxy proxy = GetWebProxy();
+					if (proxy != null)
+					{
+						client.Proxy = proxy;
+					}
+					client.DownloadFile(BrareniaUrls.UpdateDirectoryUrl + AppConst.n9OjsNWTba(18466), downloadedUpdaterPath);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.Error(AppConst.n9OjsNWTba(18488) + ex.ToString());
+				return;
+			}
+
+			int retCode = TryCopyFile(downloadedUpdaterPath, updaterPath, true);
+			if (retCode == 0)
+			{
+				return;
+			}
+			BeginInvoke(new MethodInvoker(() =>
+			{
+				DialogLauncher.ShowRockIdDialog(this, SN.uVHkGA5BDX(0), SN.uVHkGA5BDX(1), MessageBoxButtons.YesNo, Icon);
+			}));
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void SelectPreset(int index)
+		{
+			Preset preset =
+			  mEXPA8geFO.Presets[index];
+
+			if (appExtender is DummyExtender)
+			{
+				presetComboBox.SelectedIndex = presetComboBox.Items.Count > index + 1 ? index + 1 : 0;
+				return;
+			}
+
+			int categoryIndex = mEXPA8geFO.Categories.IndexOf(preset.Category);
+			if (categoryIndex >= 0)
+			{
+				GetProvider().set(PN.LastCategoryIndex.ToString(), categoryIndex);
+			}
+
+			int presetIndex = GetPresetsInCategory(categoryIndex).IndexOf(preset);
+			if (presetIndex >= 0)
+			{
+				GetProvider().set(PN.LastPresetIndex.ToString(), presetIndex);
+			}
+
+			appExtender.DoAction(ACT.OnPresetChanged, this, mEXPA8geFO, null, null);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private IList<Preset> GetPresetsInCategory(int categoryIndex)
+		{
+			if (Log.IsTraceEnabled)
+			{
+				Log.Trace(AppConst.n9OjsNWTba(18552));
+			}
+
+			IList<Preset> presets = new List<Preset>();
+			string category = mEXPA8geFO.Categories[categoryIndex];
+
+			foreach (Preset preset in mEXPA8geFO.Presets)
+				if (preset.Category == category)
+					presets.Add(preset);
+
+			return presets;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void ApplyStartupOptions()
+		{
+			Thread adsThread;
+			bool askToPastePlaylist;
+
+			actionButton2.Enabled = false;
+			actionButton.Enabled = false;
+			SysUtils.DisableClickSounds();
+			UpdateProxySettings();
+
+			adsThread = new Thread(new ThreadStart(AlnoZa.Utils.AdsHelper.getAdsParams));
+			adsThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
+			adsThread.Start();
+
+			VkegNBo5qRdDJreJyld(downloadQueue);
+			if (!xNSsNXFPSXHibgPwJd(S6Wl70or9Seqj5iseQ0(downloadQueue)))
+			{
+				downloadQueue.PopularItems = LoadDummyIds();
+			}
+			FillPopularMenu(downloadQueue.PopularItems);
+			downloadView.Refresh();
+
+			if (CommandLineHelper.ReadCmdArgs())
+			{
+				if (CommandLineHelper.PresetDIndex > 0 && CommandLineHelper.PresetDIndex <= presetCollection.Presets.Count)
+				{
+					GetProvider().set(PN.DesiredVideoQuality.ToString(), CommandLineHelper.PresetDIndex - 1);
+				}
+				else if (!GetProvider().containsKey(PN.DesiredVideoQuality.ToString()))
+				{
+					GetProvider().set(PN.DesiredVideoQuality.ToString(), presetCollection.DefaultPreset);
+				}
+
+				if (CommandLineHelper.PresetCIndex > 0 && CommandLineHelper.PresetCIndex <= mEXPA8geFO.Presets.Count)
+				{
+					SelectPreset(CommandLineHelper.PresetCIndex - 1);
+				}
+				else if (CommandLineHelper.PresetCIndex == 0 && appExtender is DummyExtender)
+				{
+					presetComboBox.SelectedIndex = 0;
+				}
+
+				if (!string.IsNullOrEmpty(CommandLineHelper.OutputDir))
+				{
+					GetProvider().set(PN.OutputFolder.ToString(), CommandLineHelper.OutputDir);
+					Log.Debug(AppConst.n9OjsNWTba(18604) + CommandLineHelper.OutputDir);
+				}
+			}
+
+			askToPastePlaylist = GetProvider().getBool(PreferenceKeys.AskToPastePlaylist.ToString());
+			GetProvider().set(PreferenceKeys.AskToPastePlaylist.ToString(), false);
+			if (!string.IsNullOrEmpty(CommandLineHelper.Urls))
+			{
+				RayXjvKhiL(CommandLineHelper.Urls, true, false, true, false, false);
+			}
+			if (!string.IsNullOrEmpty(CommandLineHelper.UrlsFilePath))
+			{
+				NavigateTo(CommandLineHelper.UrlsFilePath, true, false);
+			}
+			GetProvider().set(PreferenceKeys.AskToPastePlaylist.ToString(), askToPastePlaylist);
+
+			if (GetProvider().getBool(PreferenceKeys.SaveHistory.ToString()))
+			{
+				RefreshView(string.IsNullOrEmpty(CommandLineHelper.Urls) && string.IsNullOrEmpty(CommandLineHelper.UrlsFilePath));
+			}
+			actionButton2.Enabled = true;
+			actionButton2.Focus();
+			Mxcy8LXQw();
+			yntqydMRu();
+
+			if (GetProvider().getBool(PN.AutoPasteUrl.ToString()) && Clipboard.ContainsText())
+			{
+				RayXjvKhiL(Clipboard.GetText(), true, false, true, false, false);
+			}
+
+			if (GetProvider().getBool(PreferenceKeys.NotifyAboutRunningAvg.ToString()) && Functions.checkForAVG())
+			{
+				ShowAvgNotification();
+				if (GetProvider().getBool(PreferenceKeys.LimitDownloadTo3threads.ToString()))
+				{
+					GetProvider().set(PreferenceKeys.NumberOfConnections.ToString(), NR_OF_CONNECTIONS_IF_AVG_RUNNING);
+				}
+			}
+		}
+	}
+}
