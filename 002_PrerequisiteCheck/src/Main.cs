@@ -31,6 +31,14 @@ namespace PrerequisiteCheck
 		private int fDefaultUpdateTimerInSeconds;
 		#endregion
 
+		public Main()
+		{
+			InitializeComponent();
+			lnkCodecPack32.Links[0].LinkData = ATI_UPDATEDDRIVERSLINK_STRING;
+			lnkCodecPack64.Links[0].LinkData = FREECODECPACKLINK_STRING;
+			lnkInfo.Links[0].LinkData = FREECODECPACKLINK_STRING;
+		}
+
 		#region Form Events
 
 		private void timerStartup_Tick(object sender, EventArgs e)
