@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AlnoZa.Presets;
+using DVDVideoSoft.Presets;
 using App.Presets;
 
 namespace FreeAllDownload
 {
-    public partial class Main : AlnoZa.AppFx.BrareniaMain
+    public partial class Main : DVDVideoSoft.AppFx.DvsMain
     {
         // Splits the text into trimmed non-empty parts
         private bool TrySplitList(string _text, out IList<string> _parts)
@@ -40,8 +40,8 @@ namespace FreeAllDownload
         private void OnDetectCompleted(ulong _id, ulong _requestId, object _obj)
         {
             VideoDownloadHelper.OnDetectCompletedEventHandler dlg = null;
-            AlnoZa.Utils.DliItem ItemToDetect;
-            AlnoZa.Utils.DliItem ChildItemToDetect;
+            DVDVideoSoft.Utils.DliItem ItemToDetect;
+            DVDVideoSoft.Utils.DliItem ChildItemToDetect;
 
             // Detection events may arrive on a worker thread. Invoke blocks that thread until the
             // handler has run on the UI thread, then this call returns.
@@ -52,7 +52,7 @@ namespace FreeAllDownload
                 return;
             }
 
-            AlnoZa.Utils.DliItem ItemInfo = (AlnoZa.Utils.DliItem)_obj;
+            DVDVideoSoft.Utils.DliItem ItemInfo = (DVDVideoSoft.Utils.DliItem)_obj;
 
             // An event for an item or child that is no longer in the list is dropped.
             if (!FindItemAndSubItem(_id, _requestId, out ItemToDetect, out ChildItemToDetect))
@@ -63,7 +63,7 @@ namespace FreeAllDownload
 
             WriteExtraDebugLogDBG(StringResources2.StringTable.n9OjsNWTba(10754), ItemToDetect);
 
-            AlnoZa.Utils.DliItemInfo info = (ItemToDetect.UserData as AlnoZa.Utils.DliItemInfo);
+            DVDVideoSoft.Utils.DliItemInfo info = (ItemToDetect.UserData as DVDVideoSoft.Utils.DliItemInfo);
 
             // A playlist item gets one event per child. Only the child takes the detected fields;
             // the parent keeps its own and only has its totals refreshed.
@@ -82,7 +82,7 @@ namespace FreeAllDownload
 
                 ChildItemToDetect.Title = ItemInfo.Title;
                 ChildItemToDetect.User = ItemInfo.User;
-                ChildItemToDetect.State = AlnoZa.Utils.DliItem.ItemState.Ready;
+                ChildItemToDetect.State = DVDVideoSoft.Utils.DliItem.ItemState.Ready;
 
                 // Children use the playlist's default format, while single items use the desired
                 // video quality preference.
@@ -117,15 +117,15 @@ namespace FreeAllDownload
 
                 info.InfoDetectedSuccessfully = true;
 
-                DownloadHelpers.SelectStreamForItem(presetCollection.Presets, GetProvider().getInt(AlnoZa.AppFxApi.Defs.PN.DesiredVideoQuality.ToString()), ItemToDetect, GetProvider().getBool(Main.PreferenceKeys.PreferMP4.ToString()));
+                DownloadHelpers.SelectStreamForItem(presetCollection.Presets, GetProvider().getInt(DVDVideoSoft.AppFxApi.Defs.PN.DesiredVideoQuality.ToString()), ItemToDetect, GetProvider().getBool(Main.PreferenceKeys.PreferMP4.ToString()));
 
                 // The stream list comes from the detected info's own DliItemInfo, sorted so list
                 // order follows streamDefComparer.
-                info.StreamDefs = (ItemInfo.UserData as AlnoZa.Utils.DliItemInfo).StreamDefs;
+                info.StreamDefs = (ItemInfo.UserData as DVDVideoSoft.Utils.DliItemInfo).StreamDefs;
                 info.StreamDefs.Sort(streamDefComparer);
-                info.OutputFolder = GetProvider().getString(AlnoZa.AppFxApi.Defs.PN.OutputFolder.ToString());
+                info.OutputFolder = GetProvider().getString(DVDVideoSoft.AppFxApi.Defs.PN.OutputFolder.ToString());
 
-                ItemToDetect.State = AlnoZa.Utils.DliItem.ItemState.Ready;
+                ItemToDetect.State = DVDVideoSoft.Utils.DliItem.ItemState.Ready;
 
                 hd6E3NgMX();
                 yntqydMRu();
@@ -155,7 +155,7 @@ namespace FreeAllDownload
                 {
                     try
                     {
-                        RemoveItems(new List<AlnoZa.Utils.DliItem>() { ItemToDetect });
+                        RemoveItems(new List<DVDVideoSoft.Utils.DliItem>() { ItemToDetect });
                         // The log's success flag is true only when the removal did not throw.
                         WriteTestLog(ItemToDetect, result, true);
                     }
@@ -183,8 +183,8 @@ namespace FreeAllDownload
             }
 
             // A DummyExtender gets no size updates.
-            if ((this.appExtender is AlnoZa.AppFxApi.DummyExtender) == false)
-                this.appExtender.DoAction(AlnoZa.AppFxApi.Defs.ACT.UpdateSize, this, EstimateOutputSize(), null, null);
+            if ((this.appExtender is DVDVideoSoft.AppFxApi.DummyExtender) == false)
+                this.appExtender.DoAction(DVDVideoSoft.AppFxApi.Defs.ACT.UpdateSize, this, EstimateOutputSize(), null, null);
         }
 
         private void OnDownloadProgress(ulong _id, ulong _requestId, object _obj)
@@ -192,8 +192,8 @@ namespace FreeAllDownload
             VideoDownloadHelper.OnProgressEventHandler hndl = null;
             double l_dProgress;
             double l_dSpeed;
-            AlnoZa.Utils.DliItem ItemInfo;
-            AlnoZa.Utils.DliItem ChildItemInfo;
+            DVDVideoSoft.Utils.DliItem ItemInfo;
+            DVDVideoSoft.Utils.DliItem ChildItemInfo;
 
             if (InvokeRequired)
             {
@@ -228,14 +228,14 @@ namespace FreeAllDownload
             if (ItemInfo.IsMultiItem && ChildItemInfo != null)
             {
                 // A paused child keeps its state and progress until it resumes.
-                if (ChildItemInfo.State != AlnoZa.Utils.DliItem.ItemState.Paused)
+                if (ChildItemInfo.State != DVDVideoSoft.Utils.DliItem.ItemState.Paused)
                 {
-                    ChildItemInfo.State = AlnoZa.Utils.DliItem.ItemState.Downloading;
+                    ChildItemInfo.State = DVDVideoSoft.Utils.DliItem.ItemState.Downloading;
                     ChildItemInfo.Progress = (float)l_dProgress;
 
                     // A zero speed keeps the last known speed instead of showing zero.
                     if (l_dSpeed > 0.0)
-                        (ChildItemInfo.UserData as AlnoZa.Utils.DliItemInfo).DownloadSpeed = l_dSpeed;
+                        (ChildItemInfo.UserData as DVDVideoSoft.Utils.DliItemInfo).DownloadSpeed = l_dSpeed;
 
                     // The parent row shows conversion progress across the playlist rather than the
                     // child's download percentage.
@@ -243,16 +243,16 @@ namespace FreeAllDownload
 
                     ItemInfo.Progress = ConversionProgress;
                     ItemInfo.Status = String.Format(StringResources2.StringTable.n9OjsNWTba(10790), ConversionProgress);
-                    ItemInfo.State = AlnoZa.Utils.DliItem.ItemState.Processing;
+                    ItemInfo.State = DVDVideoSoft.Utils.DliItem.ItemState.Processing;
                 }
             }
-            else if (!ItemInfo.IsMultiItem && ItemInfo.State != AlnoZa.Utils.DliItem.ItemState.Paused)
+            else if (!ItemInfo.IsMultiItem && ItemInfo.State != DVDVideoSoft.Utils.DliItem.ItemState.Paused)
             {
-                ItemInfo.State = AlnoZa.Utils.DliItem.ItemState.Downloading;
+                ItemInfo.State = DVDVideoSoft.Utils.DliItem.ItemState.Downloading;
                 ItemInfo.Progress = (float)l_dProgress;
 
                 if (l_dSpeed > 0.0)
-                    (ItemInfo.UserData as AlnoZa.Utils.DliItemInfo).DownloadSpeed = l_dSpeed;
+                    (ItemInfo.UserData as DVDVideoSoft.Utils.DliItemInfo).DownloadSpeed = l_dSpeed;
             }
 
             // This always runs after any update that got past the early returns.
@@ -262,8 +262,8 @@ namespace FreeAllDownload
         void OnCalcDownloadSpeed(ulong _id, ulong _requestId, double _dValue)
         {
             VideoDownloadHelper.OnCalcDownloadSpeedEventHandler hndl = null;
-            AlnoZa.Utils.DliItem ItemInfo;
-            AlnoZa.Utils.DliItem ChildItemInfo;
+            DVDVideoSoft.Utils.DliItem ItemInfo;
+            DVDVideoSoft.Utils.DliItem ChildItemInfo;
 
             if (InvokeRequired)
             {
@@ -275,19 +275,19 @@ namespace FreeAllDownload
             if (!FindItemAndSubItem(_id, _requestId, out ItemInfo, out ChildItemInfo))
                 return;
 
-            AlnoZa.Utils.DliItemInfo ItemInfoUserData, ChildItemInfoUserData;
+            DVDVideoSoft.Utils.DliItemInfo ItemInfoUserData, ChildItemInfoUserData;
 
             // For a playlist only the child's speed is stored, and the parent is left unchanged.
             if (ItemInfo.IsMultiItem && ChildItemInfo != null)
             {
-                ChildItemInfoUserData = ChildItemInfo.UserData as AlnoZa.Utils.DliItemInfo;
+                ChildItemInfoUserData = ChildItemInfo.UserData as DVDVideoSoft.Utils.DliItemInfo;
                 ChildItemInfoUserData.DownloadSpeed = _dValue;
                 return;
             }
 
             if (!ItemInfo.IsMultiItem)
             {
-                ItemInfoUserData = ItemInfo.UserData as AlnoZa.Utils.DliItemInfo;
+                ItemInfoUserData = ItemInfo.UserData as DVDVideoSoft.Utils.DliItemInfo;
                 ItemInfoUserData.DownloadSpeed = _dValue;
             }
         }
@@ -295,7 +295,7 @@ namespace FreeAllDownload
         private void OnPlaylistCompleted(ulong _id)
         {
             VideoDownloadHelper.OnPlaylistCompletedEventHandler hndl = null;
-            AlnoZa.Utils.DliItem Item;
+            DVDVideoSoft.Utils.DliItem Item;
 
             if (InvokeRequired)
             {
@@ -310,7 +310,7 @@ namespace FreeAllDownload
             if (!Item.IsMultiItem)
                 return;
 
-            AlnoZa.Utils.DliItemInfo info = (Item.UserData as AlnoZa.Utils.DliItemInfo);
+            DVDVideoSoft.Utils.DliItemInfo info = (Item.UserData as DVDVideoSoft.Utils.DliItemInfo);
             // Completing the playlist fixes its total duration and marks it ready, even if not
             // every child raised a detection event.
             Item.Duration = (int)info.SelectedVideosDuration;

@@ -7,19 +7,19 @@ using System.Net.NetworkInformation;
 using System.Net.Security;
 using System.IO;
 
-using AlnoZa;
-using AlnoZa.AppFx;
-using AlnoZa.Controls;
-using AlnoZa.DialogForms;
-using AlnoZa.Resources;
-using AlnoZa.Utils;
-using AlnoZa.SlibPinv;
-using AlnoZa.VideoUtils;
-using AlnoZa.SubscriptionMgr2;
-using AlnoZa.Presets;
-using AlnoZa.TroubleShooter;
+using DVDVideoSoft;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.DialogForms;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.SlibPinv;
+using DVDVideoSoft.VideoUtils;
+using DVDVideoSoft.SubscriptionMgr2;
+using DVDVideoSoft.Presets;
+using DVDVideoSoft.Troubleshooter;
 
-using AlnoZa.AppFxApi;
+using DVDVideoSoft.AppFxApi;
 
 using App.Presets;
 

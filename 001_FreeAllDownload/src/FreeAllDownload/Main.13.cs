@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using App.Presets;
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.Utils;
-using AlnoZa.AppFxApi.Defs;
-using AlnoZa.YouTubeResources;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.AppFxApi.Defs;
+using DVDVideoSoft.YouTubeResources;
 
 namespace FreeAllDownload
 {

@@ -6,17 +6,17 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.Controls;
-using AlnoZa.Resources;
-using AlnoZa.Utils;
-using AlnoZa.YouTubeResources;
-using Resources = AlnoZa.YouTubeResources.Resources;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.YouTubeResources;
+using Resources = DVDVideoSoft.YouTubeResources.Resources;
 
 namespace FreeAllDownload
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
 		#region Events
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -136,13 +136,13 @@ namespace FreeAllDownload
 
 			startupTimer.Start();
 
-			BrowserHelper.SetLogger(BrareniaMain.Log);
+			BrowserHelper.SetLogger(DvsMain.Log);
 
 			var cbxMsgRes = GetProvider().getBool(PreferenceKeys.DontShow3rdPartyWarning.ToString());
 
             // The warning only appears for this program ID. It is skipped once the user has ticked
             // "don't show", and only appears while the conflicting tool is running.
-            if (legacyBrareniaProgId == Programs.ID.FreeYTVDownloader && !cbxMsgRes && ProcUtils.Is3rdPartyRunning())
+            if (legacyDvsProgId == Programs.ID.FreeYTVDownloader && !cbxMsgRes && ProcUtils.Is3rdPartyRunning())
 			{
 				// The splash is closed and the window brought forward first, so the modal box is
 				// not hidden behind them.
@@ -200,9 +200,9 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnFormShown2(object sender, EventArgs e)
 		{
-			if (BrareniaMain.Log.IsTraceEnabled)
+			if (DvsMain.Log.IsTraceEnabled)
 			{
-				BrareniaMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(13716));
+				DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(13716));
 			}
 
 			downloadView.NotifyParentEvent(Dl2View.ParentEvent.Activated);
@@ -306,7 +306,7 @@ namespace FreeAllDownload
 			{
 				// A disabled cookie setting only writes a log warning. An unrecognised browser
 				// type never counts as disabled.
-				BrareniaMain.Log.Warning(string.Format(message, browserType));
+				DvsMain.Log.Warning(string.Format(message, browserType));
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]

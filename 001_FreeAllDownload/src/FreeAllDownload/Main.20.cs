@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using AlnoZa.Utils;
-using AlnoZa.AppFx;
-using AlnoZa.VideoUtils;
-using AlnoZa.AppFxApi;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.VideoUtils;
+using DVDVideoSoft.AppFxApi;
 
 namespace FreeAllDownload
 {
-  public partial class Main : BrareniaMain
+  public partial class Main : DvsMain
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UpdateItemStreamInfo(DliItemInfo anItem, ulong aSelectedId)
@@ -100,7 +100,7 @@ namespace FreeAllDownload
 
       // The cookie option is read from the shared registry key with a default of 1, so a missing
       // value means cookies are on; it is copied into the provider so the dialog shows it.
-      bool useCookies = Regedit.ReadInt(false, Programs.BRARENIA_REG_ROOT + Programs.ID.FreeStudio.ToString(), Defs.CommonPN.UseCookies.ToString(), 1) > 0;
+      bool useCookies = Regedit.ReadInt(false, Programs.DVS_REG_ROOT + Programs.ID.FreeStudio.ToString(), Defs.CommonPN.UseCookies.ToString(), 1) > 0;
       GetProvider().@set(Defs.CommonPN.UseCookies.ToString(), useCookies);
 
       new PropsBuffer(GetProvider());
@@ -120,7 +120,7 @@ namespace FreeAllDownload
       GetProvider().@set(PreferenceKeys.NumberOfConnections.ToString(), Math.Min(slots, MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION));
 
       GetProvider().@set(Defs.PN.CheckUpdateResult.ToString(), updateChecker.Result);
-      GetProvider().@set(Defs.PN.LogLevel.ToString(), Regedit.ReadInt(false, Programs.BRARENIA_REG_ROOT + Defs.PN.Logger.ToString(), Defs.PN.LogLevel.ToString(), 5));
+      GetProvider().@set(Defs.PN.LogLevel.ToString(), Regedit.ReadInt(false, Programs.DVS_REG_ROOT + Defs.PN.Logger.ToString(), Defs.PN.LogLevel.ToString(), 5));
       GetProvider().@set(Defs.PN.AppTitleWithVersion.ToString(), getAppTitleWithVersion());
 
       // Everything below runs only on OK; Cancel leaves the downloader, menus and tray as they
@@ -228,7 +228,7 @@ namespace FreeAllDownload
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnTwitterClicked(object sender, EventArgs e)
     {
-      string twitterUrl = LocaleUtils.FormatBrareniaStringWithCultureName(BrareniaUrls.TwitterRedirectUrlTemplate, true, 0);
+      string twitterUrl = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.TwitterRedirectUrlTemplate, true, 0);
       // A nonzero return means the browser could not be opened; the URL is logged and the user
       // gets no message.
       if (NetUtils.OpenUrlInBrowser(twitterUrl) != 0)
@@ -240,7 +240,7 @@ namespace FreeAllDownload
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnFacebookClicked(object sender, EventArgs e)
     {
-      string facebookUrl = LocaleUtils.FormatBrareniaStringWithCultureName(BrareniaUrls.FacebookRedirectUrlTemplate, true, 0);
+      string facebookUrl = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.FacebookRedirectUrlTemplate, true, 0);
       if (NetUtils.OpenUrlInBrowser(facebookUrl) != 0)
       {
         Log.Error(StringResources2.StringTable.GetString(14534) + facebookUrl + StringResources2.StringTable.GetString(14576));
@@ -250,7 +250,7 @@ namespace FreeAllDownload
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnGooglePlusClicked(object sender, EventArgs e)
     {
-      string googlePlusUrl = LocaleUtils.FormatBrareniaStringWithCultureName(BrareniaUrls.GooglePlusRedirectUrlTemplate, true, 0);
+      string googlePlusUrl = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.GooglePlusRedirectUrlTemplate, true, 0);
       if (NetUtils.OpenUrlInBrowser(googlePlusUrl) != 0)
       {
         Log.Error(StringResources2.StringTable.GetString(14604) + googlePlusUrl + StringResources2.StringTable.GetString(14646));
@@ -260,7 +260,7 @@ namespace FreeAllDownload
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnDonateClicked(object sender, EventArgs e)
     {
-      string donateUrl = BrareniaUrls.DonateUrl;
+      string donateUrl = DvsUrls.DonateUrl;
       if (NetUtils.OpenUrlInBrowser(donateUrl) != 0)
       {
         Log.Error(StringResources2.StringTable.GetString(14674) + donateUrl + StringResources2.StringTable.GetString(14716));

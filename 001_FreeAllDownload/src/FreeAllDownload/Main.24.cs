@@ -3,15 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using App.Presets;
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.Utils;
-using AlnoZa.Presets;
-using AlnoZa.AdsHelper;
-using AlnoZa.Controls;
-using AlnoZa.VideoUtils;
-using AlnoZa.Resources;
-using AlnoZa.SubscriptionMgr2;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.Presets;
+using static DVDVideoSoft.Utils.AdsHelper;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.VideoUtils;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.SubscriptionMgr2;
 
 namespace FreeAllDownload
 {

@@ -11,27 +11,27 @@ using System.Net;
 using System.Threading;
 using System.Drawing;
 
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Defs;
-using AlnoZa.Controls;
-using AlnoZa.Resources;
-using AlnoZa.Presets;
-using AlnoZa.Utils;
-using AlnoZa.VideoUtils;
-using AlnoZa.YouTubeResources;
-using AlnoZa.RockIdHelper;
-using AlnoZa.YouTubeResources.Model;
-using AlnoZa.YouTubeResources.Utils;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.AppFxApi.Defs;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.Presets;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.VideoUtils;
+using DVDVideoSoft.YouTubeResources;
+using DVDVideoSoft.RockIdHelper;
+using DVDVideoSoft.YouTubeResources.Model;
+using DVDVideoSoft.YouTubeResources.Utils;
 using System.Linq;
 
 using AppConst = StringResources2.StringTable;
-using SN = AlnoZa.AppFxApi.Resources.RockIdIds;
-using AlnoZa.YouTubeResources.Screenforlicense;
+using SN = DVDVideoSoft.AppFxApi.Resources.RockIdIds;
+using DVDVideoSoft.YouTubeResources.Screenforlicense;
 
 namespace FreeAllDownload
 {
-	public partial class Main: BrareniaMain
+	public partial class Main: DvsMain
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CheckForUpdates(object state)
@@ -82,7 +82,7 @@ namespace FreeAllDownload
 				updaterVersionText = versionInfo.Substring(separatorIndex + 1);
 			}
 
-			string installedVersionText = Regedit.ReadString(true, Programs.BRARENIA_REG_ROOT, Programs.RVN.Version.ToString(), "");
+			string installedVersionText = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.Version.ToString(), "");
 			Version currentVersion = ParseVersion(installedVersionText);
 			if (currentVersion == null)
 			{
@@ -100,7 +100,7 @@ namespace FreeAllDownload
 				Log.Debug(AppConst.n9OjsNWTba(18256) + appVersionText);
 			}
 
-			string sharedDir = Regedit.ReadString(true, Programs.BRARENIA_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
+			string sharedDir = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
 			string updaterPath = sharedDir + AppConst.n9OjsNWTba(18286);
 			string installedUpdaterVersionText = null;
 			try
@@ -144,7 +144,7 @@ namespace FreeAllDownload
 				return;
 			}
 
-			string downloadedUpdaterPath = Path.Combine(FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData), updateFileName);
+			string downloadedUpdaterPath = Path.Combine(FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData), updateFileName);
 			try
 			{
 				using (WebClient client = new WebClient())
@@ -154,7 +154,7 @@ namespace FreeAllDownload
 					{
 						client.Proxy = proxy;
 					}
-					client.DownloadFile(BrareniaUrls.UpdateDirectoryUrl + AppConst.n9OjsNWTba(18466), downloadedUpdaterPath);
+					client.DownloadFile(DvsUrls.UpdateDirectoryUrl + AppConst.n9OjsNWTba(18466), downloadedUpdaterPath);
 				}
 			}
 			catch (Exception ex)
@@ -230,7 +230,7 @@ namespace FreeAllDownload
 			SysUtils.DisableClickSounds();
 			UpdateProxySettings();
 
-			adsThread = new Thread(new ThreadStart(AlnoZa.Utils.AdsHelper.getAdsParams));
+			adsThread = new Thread(new ThreadStart(DVDVideoSoft.Utils.AdsHelper.getAdsParams));
 			adsThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
 			adsThread.Start();
 

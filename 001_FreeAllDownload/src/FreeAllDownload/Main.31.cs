@@ -7,21 +7,21 @@ using System.Text;
 using System.Threading;
 using System.Diagnostics;
 
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.Controls;
-using AlnoZa.DialogForms;
-using AlnoZa.Presets;
-using AlnoZa.Resources;
-using AlnoZa.RockIdHelper;
-using AlnoZa.SubscriptionMgr2;
-using AlnoZa.TroubleShooter;
-using AlnoZa.Utils;
-using AlnoZa.VideoUtils;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.DialogForms;
+using DVDVideoSoft.Presets;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.RockIdHelper;
+using DVDVideoSoft.SubscriptionMgr2;
+using DVDVideoSoft.Troubleshooter;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.VideoUtils;
 
 namespace FreeAllDownload
 {
-	public partial class Main : BrareniaMain
+	public partial class Main : DvsMain
 	{
 		#region Export Data
 
@@ -173,7 +173,7 @@ namespace FreeAllDownload
 
 			ResourceManager presetNames = new ResourceManager (
 				"IDS_PRESETS",
-				typeof (AlnoZa.Resources.CommonData).Assembly);
+				typeof (DVDVideoSoft.Resources.CommonData).Assembly);
 
 			foreach (Preset p in presetCollection.Presets)
 			{
@@ -211,7 +211,7 @@ namespace FreeAllDownload
 
 			// The preference stores the clicked item's position in the drop-down, not the preset
 			// itself, so the menu order must match presetCollection.Presets.
-			GetProvider().@set (AlnoZa.AppFxApi.Defs.PN.DesiredVideoQuality.ToString(), convertMenuItem.DropDownItems.IndexOf (e.ClickedItem));
+			GetProvider().@set (DVDVideoSoft.AppFxApi.Defs.PN.DesiredVideoQuality.ToString(), convertMenuItem.DropDownItems.IndexOf (e.ClickedItem));
 
 			ApplyDesiredQuality ();
 
@@ -231,7 +231,7 @@ namespace FreeAllDownload
 					presetComboBox.SelectedIndex <= 0;
 			}
 
-			int n = GetProvider().getInt(AlnoZa.AppFxApi.Defs.PN.DesiredVideoQuality.ToString());
+			int n = GetProvider().getInt(DVDVideoSoft.AppFxApi.Defs.PN.DesiredVideoQuality.ToString());
 
 			// The stored quality is a menu position, so it is checked only when that index exists
 			// in the current list.
@@ -263,7 +263,7 @@ namespace FreeAllDownload
 		{
 			Refresh();
 			Application.DoEvents();
-			Functions.LaunchTool(Programs.ToolID.BRARENIASysReport, GetLS ("IDS_DVSSYSREPORT_DESCRIPTION"), false);
+			Functions.LaunchTool(Programs.ToolID.DVSSysReport, GetLS ("IDS_DVSSYSREPORT_DESCRIPTION"), false);
 		}
 
 		private void OnConfigurePopularList (object sender, EventArgs e)

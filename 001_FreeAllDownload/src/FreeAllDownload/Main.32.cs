@@ -7,9 +7,9 @@ using System.Collections.Generic;
 
 using DVDVideoSoft;
 using DVDVideoSoft.Utils;
-using DVDVideoSoft.Utils.AdsHelper;
+using static DVDVideoSoft.Utils.AdsHelper;
 using DVDVideoSoft.Controls;
-using DVDVideoSoft.AdsHelper;
+using static DVDVideoSoft.Utils.AdsHelper;
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.RockIdHelper;
 using DVDVideoSoft.VideoUtils;

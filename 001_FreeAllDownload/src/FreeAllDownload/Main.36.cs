@@ -12,11 +12,11 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using AlnoZa;
-using AlnoZa.AppFx;
-using AlnoZa.Utils;
-using AlnoZa.DialogForms;
-using AlnoZa.VideoUtils;
+using DVDVideoSoft;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.DialogForms;
+using DVDVideoSoft.VideoUtils;
 using System.Collections;
 
 
@@ -226,7 +226,7 @@ namespace FreeAllDownload
 
         internal static object GetBuyJustForTemplate()
         {
-            return AlnoZa.Resources.CommonData.BuyJustFor_template;
+            return DVDVideoSoft.Resources.CommonData.BuyJustFor_template;
         }
 
         internal static object FormatString(object format, object arg)
@@ -250,7 +250,7 @@ namespace FreeAllDownload
 
         internal static object GetBestQualityText()
         {
-            return AlnoZa.Resources.CommonData.BestQuality;
+            return DVDVideoSoft.Resources.CommonData.BestQuality;
         }
 
         internal static object ConcatStrings(object first, object second, object third)
@@ -378,17 +378,17 @@ namespace FreeAllDownload
 
         internal static object GetInformationText()
         {
-            return AlnoZa.Resources.CommonData.Information;
+            return DVDVideoSoft.Resources.CommonData.Information;
         }
 
         internal static object GetUnsupportedItunesMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.UnsupportedFilesByiTunesExist;
+            return DVDVideoSoft.YouTubeResources.Strings.UnsupportedFilesByiTunesExist;
         }
 
         internal static object GetDontAskAgainText2()
         {
-            return AlnoZa.Resources.CommonData.DontAskAgain;
+            return DVDVideoSoft.Resources.CommonData.DontAskAgain;
         }
 
         internal static void ExitApplication()
@@ -400,7 +400,7 @@ namespace FreeAllDownload
 
         internal static object GetAgeVerificationMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.ThisVideoRequiresAgeVerificationDoItNow;
+            return DVDVideoSoft.YouTubeResources.Strings.ThisVideoRequiresAgeVerificationDoItNow;
         }
 
         internal static DialogResult ShowMessageBoxOwned(object owner, object text, object caption, MessageBoxButtons buttons, MessageBoxIcon icon)
@@ -427,7 +427,7 @@ namespace FreeAllDownload
 
         internal static object GetNoVideoToDownloadMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.NoVideoToDownload;
+            return DVDVideoSoft.YouTubeResources.Strings.NoVideoToDownload;
         }
 
         internal static bool StringContains(object text, object value)
@@ -525,12 +525,12 @@ namespace FreeAllDownload
 
         internal static object GetNoVideoSelectedMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.NoVideoSelected;
+            return DVDVideoSoft.YouTubeResources.Strings.NoVideoSelected;
         }
 
         internal static object GetSelectVideosMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.SelectVideosToDownload;
+            return DVDVideoSoft.YouTubeResources.Strings.SelectVideosToDownload;
         }
 
         internal static object FormatThreeArgs(object format, object arg0, object arg1)
@@ -573,12 +573,12 @@ namespace FreeAllDownload
 
         internal static object GetNoValidUrlsMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.NoValidUrlsInClipboard;
+            return DVDVideoSoft.YouTubeResources.Strings.NoValidUrlsInClipboard;
         }
 
         internal static object GetConfirmText()
         {
-            return AlnoZa.Resources.CommonData.Confirm;
+            return DVDVideoSoft.Resources.CommonData.Confirm;
         }
 
         internal static bool CheckStateFlag(object value)
@@ -600,12 +600,12 @@ namespace FreeAllDownload
 
         internal static object GetTooManyVideosMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.TooManyVideos;
+            return DVDVideoSoft.YouTubeResources.Strings.TooManyVideos;
         }
 
         internal static object GetChooseSpecificVideosMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.ChooseSpecificVideosPlaylistsToDownload;
+            return DVDVideoSoft.YouTubeResources.Strings.ChooseSpecificVideosPlaylistsToDownload;
         }
 
         internal static DialogResult ShowMessageBox(object text, object caption, MessageBoxButtons buttons, MessageBoxIcon icon)
@@ -620,12 +620,12 @@ namespace FreeAllDownload
 
         internal static object GetDownloadingErrorMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.DownloadingError;
+            return DVDVideoSoft.YouTubeResources.Strings.DownloadingError;
         }
 
         internal static object GetUseCookiesMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.UseCookiesWillBeEnabled;
+            return DVDVideoSoft.YouTubeResources.Strings.UseCookiesWillBeEnabled;
         }
 
         internal static bool StringNotEquals(object first, object second)
@@ -635,10 +635,10 @@ namespace FreeAllDownload
 
         internal static object GetUrlNotSupportedMessage()
         {
-            return AlnoZa.YouTubeResources.Strings.URLNotSupported;
+            return DVDVideoSoft.YouTubeResources.Strings.URLNotSupported;
         }
 
-        internal static bool ResolveUrlType(AlnoZa.dlhpr_extern.UrlType urlType)
+        internal static bool ResolveUrlType(DVDVideoSoft.dlhpr_extern.UrlType urlType)
         {
             return App.Presets.DownloadHelpers.RequiresSpecialHandling(urlType);
         }

@@ -10,10 +10,10 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Layout;
 using App.Presets;
-using AlnoZa.AppFx;
-using AlnoZa.Resources;
-using AlnoZa.Utils;
-using AlnoZa.YouTubeResources;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.YouTubeResources;
 using DownloadListPersistence;
 
 namespace FreeAllDownload
@@ -779,7 +779,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetConnectionErrorText()
 		{
-			return AlnoZa.Resources.CommonData.ConnectionError;
+			return DVDVideoSoft.Resources.CommonData.ConnectionError;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

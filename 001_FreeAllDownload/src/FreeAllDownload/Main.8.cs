@@ -10,7 +10,7 @@ using App.Presets;
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Utils;
-using DVDVideoSoft.Utils.AdsHelper;
+using static DVDVideoSoft.Utils.AdsHelper;
 
 namespace FreeAllDownload
 {

@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using AlnoZa.AppFx;
-using AlnoZa.AppFxApi;
-using AlnoZa.Utils;
-using AlnoZa.VideoUtils;
+using DVDVideoSoft.AppFx;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Utils;
+using DVDVideoSoft.VideoUtils;
 
 namespace FreeAllDownload {
-  public partial class Main : BrareniaMain {
+  public partial class Main : DvsMain {
 
     #region Presets
 
     private void ApplyMediaPresets() {
-      if (BrareniaMain.Log.IsTraceEnabled) {
-        BrareniaMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(9680));
+      if (DvsMain.Log.IsTraceEnabled) {
+        DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(9680));
       }
       // With no preset selected, the converter settings are left unchanged.
       if (SelectedPreset() == null) {
@@ -26,14 +26,14 @@ namespace FreeAllDownload {
       MediaConverter.setVideoPreset(SelectedPreset().VideoCodec, SelectedPreset().Container,
         SelectedPreset().VideoFrameRate, SelectedPreset().VideoBitrate,
         SelectedPreset().VideoWidth, SelectedPreset().VideoHeight, true);
-      BrareniaMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9728),
+      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9728),
         SelectedPreset().AudioFormat, SelectedPreset().AudioBitrate,
         SelectedPreset().AudioSampleRate, SelectedPreset().AudioChannels));
-      BrareniaMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9926),
+      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9926),
         SelectedPreset().VideoCodec, SelectedPreset().Container,
         SelectedPreset().VideoFrameRate, SelectedPreset().VideoBitrate));
-      if (BrareniaMain.Log.IsTraceEnabled) {
-        BrareniaMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(10112));
+      if (DvsMain.Log.IsTraceEnabled) {
+        DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(10112));
       }
     }
 
@@ -68,8 +68,8 @@ namespace FreeAllDownload {
     /// Fast add jobs. Must be called in callers thread
     /// </summary>
     private void AddUrls(string text, bool silent, bool asVideo = false, bool checkDuplicates = true, bool addToFinished = false, bool append = false) {
-      if (BrareniaMain.Log.IsDebugEnabled) {
-        BrareniaMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10160));
+      if (DvsMain.Log.IsDebugEnabled) {
+        DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10160));
       }
       if (string.IsNullOrEmpty(text)) {
         return;
@@ -144,7 +144,7 @@ namespace FreeAllDownload {
             uint id = 0;
             int result = dlhpr.addJob_raw(item.Url, candidate, bufSize, ref urlType, ref urlSubtype, ref id);
             if (result != 0) {
-              BrareniaMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10242) + urlType +
+              DvsMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10242) + urlType +
                 StringResources2.StringTable.n9OjsNWTba(10316) + urlSubtype);
               // Only this one result code gets a single retry with the same arguments. Any other
               // nonzero result goes straight to the failure path below.
@@ -152,13 +152,13 @@ namespace FreeAllDownload {
               if (result == retryCode) {
                 result = dlhpr.addJob_raw(item.Url, candidate, bufSize, ref urlType, ref urlSubtype, ref id);
                 if (result != 0) {
-                  BrareniaMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10342) + result);
+                  DvsMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10342) + result);
                 }
               }
               // A job that still fails is marked Failed, and the whole method returns, so no later
               // URL in this batch is processed.
-              if (BrareniaMain.Log != null && result != 0) {
-                BrareniaMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10400) + result);
+              if (DvsMain.Log != null && result != 0) {
+                DvsMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10400) + result);
                 itemInfo.LastError = (uint)result;
                 itemInfo.DownloadSpeed = 0d;
                 InvokeWithPayload(item, itemInfo.LastError, GetDownloadingErrorMessage());
@@ -224,7 +224,7 @@ namespace FreeAllDownload {
             itemInfo.Id = id;
             if (!string.IsNullOrEmpty(resolvedUrl) && resolvedUrl != item.Url) {
               item.Url = resolvedUrl;
-              BrareniaMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10470) + item.Url);
+              DvsMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10470) + item.Url);
             }
 
             // These three types fail with LastError 1000. A message already set on the item is
@@ -243,13 +243,13 @@ namespace FreeAllDownload {
             } else {
               bool addAsVideo = asVideo;
               if (!addAsVideo) {
-                bool isPlaylist = ResolveUrlType((AlnoZa.dlhpr_extern.UrlType)itemInfo.UrlType);
+                bool isPlaylist = ResolveUrlType((DVDVideoSoft.dlhpr_extern.UrlType)itemInfo.UrlType);
                 // For playlists with subtype 1, the user may first be asked, then
                 // PasteVideoAsPlaylist decides. When that preference is false, the link is added
                 // as a single video.
                 if (isPlaylist && urlSubtype == 1u) {
                   bool askToPaste = GetProvider().getBool(PreferenceKeys.AskToPastePlaylist.ToString());
-                  BrareniaMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10520) + askToPaste);
+                  DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10520) + askToPaste);
                   if (GetProvider().getBool(PreferenceKeys.AskToPastePlaylist.ToString())) {
                     ConfirmPasteAsPlaylist(item.Url);
                   }
@@ -290,7 +290,7 @@ namespace FreeAllDownload {
             candidate.Length = 0;
             candidate.Capacity = 0;
             candidate = null;
-            if (BrareniaMain.Log != null) {
+            if (DvsMain.Log != null) {
               UpdateEmptyState();
               StartDownloadWorker();
             } else {
@@ -317,8 +317,8 @@ namespace FreeAllDownload {
           downloadView.SelectItem(lastItem);
           downloadView.Refresh(true);
         }
-        if (BrareniaMain.Log != null) {
-          BrareniaMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10566));
+        if (DvsMain.Log != null) {
+          DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10566));
         }
       }
     }
@@ -344,8 +344,8 @@ namespace FreeAllDownload {
     }
 
     private bool CheckDuplicateItems(string url) {
-      if (BrareniaMain.Log.IsDebugEnabled) {
-        BrareniaMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10650));
+      if (DvsMain.Log.IsDebugEnabled) {
+        DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10650));
       }
       // Entries held in downloadQueue.Playlists are skipped. Only the first other match is
       // reported, and the PasteAddedUrls preference decides whether it is added again.

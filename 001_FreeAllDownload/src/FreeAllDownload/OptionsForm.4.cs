@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace FreeAllDownload
 {
-    public partial class OptionsForm : AlnoZa.DialogForms.OptionsFormBase
+    public partial class OptionsForm : DVDVideoSoft.DialogForms.OptionsFormBase
     {
         /// <summary>
         /// Layout stays suspended until every control is configured, then resumes once.
@@ -21,7 +21,7 @@ namespace FreeAllDownload
             this.cancelButton = new System.Windows.Forms.Button();
             this.formLinkLabel = new System.Windows.Forms.LinkLabel();
             this.formLabel = new System.Windows.Forms.Label();
-            this.formIconButton = new AlnoZa.Controls.IconButton();
+            this.formIconButton = new DVDVideoSoft.Controls.IconButton();
             this.connectionPage = new System.Windows.Forms.TabPage();
             this.connectionButton = new System.Windows.Forms.Button();
             this.accelerationThreadsNumeric = new System.Windows.Forms.NumericUpDown();
@@ -72,8 +72,8 @@ namespace FreeAllDownload
             this.listPage = new System.Windows.Forms.TabPage();
             this.listCombo1 = new System.Windows.Forms.ComboBox();
             this.listLabel1 = new System.Windows.Forms.Label();
-            this.moveButton = new AlnoZa.Controls.IconButton();
-            this.reorderButton = new AlnoZa.Controls.IconButton();
+            this.moveButton = new DVDVideoSoft.Controls.IconButton();
+            this.reorderButton = new DVDVideoSoft.Controls.IconButton();
             this.listLabel2 = new System.Windows.Forms.Label();
             this.listLabel3 = new System.Windows.Forms.Label();
             this.listLabel4 = new System.Windows.Forms.Label();
@@ -111,7 +111,7 @@ namespace FreeAllDownload
             this.outputCheckBox9 = new System.Windows.Forms.CheckBox();
             this.outputLabel2 = new System.Windows.Forms.Label();
             this.outputLabel3 = new System.Windows.Forms.Label();
-            this.browseButton = new AlnoZa.Controls.SplitButton();
+            this.browseButton = new DVDVideoSoft.Controls.SplitButton();
             this.advancedPage = new System.Windows.Forms.TabPage();
             this.advancedCheckBox1 = new System.Windows.Forms.CheckBox();
             this.advancedCheckBox2 = new System.Windows.Forms.CheckBox();

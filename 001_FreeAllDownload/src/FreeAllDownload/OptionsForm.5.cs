@@ -7,9 +7,9 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using App.Presets;
-using AlnoZa.Resources;
-using AlnoZa.DialogForms;
-using YouTubeStrings = AlnoZa.YouTubeResources.Strings;
+using DVDVideoSoft.Resources;
+using DVDVideoSoft.DialogForms;
+using YouTubeStrings = DVDVideoSoft.YouTubeResources.Strings;
 
 namespace FreeAllDownload
 {

@@ -13,7 +13,7 @@ using System.Windows.Forms;
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.Presets;
 using DVDVideoSoft.Utils;
-using DVDVideoSoft.Utils.VssHelpers;
+using static DVDVideoSoft.Utils.VssHelpers;
 using App.Presets;
 
 namespace FreeAllDownload

@@ -11,12 +11,12 @@ using System.Runtime.CompilerServices;
 using System.IO;
 using PairList = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>;
 using Path = System.IO.Path;
-using Resources = AlnoZa.Resources.Resources;
-using AlnoZa.VideoUtils;
-using YouTubeResources = AlnoZa.YouTubeResources.Resources;
+using Resources = DVDVideoSoft.Resources.Resources;
+using DVDVideoSoft.VideoUtils;
+using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
 
     public partial class PlaylistForm :
-        AlnoZa.AppFx.LocalizableForm, IPlaylist
+        DVDVideoSoft.AppFx.LocalizableForm, IPlaylist
 
     {
         [MethodImpl(MethodImplOptions.NoInlining)]private void InitializeComponent()
@@ -64,9 +64,9 @@ using YouTubeResources = AlnoZa.YouTubeResources.Resources;
             this.InfoLabel = new System.Windows.Forms.Label();
             this.SeparatorLabel = new System.Windows.Forms.Label();
             this.OkButton = new System.Windows.Forms.Button();
-            this.PlaylistView = new AlnoZa.Controls.Dl2View();
-            this.SearchBox = new AlnoZa.Controls.SearchTextBox();
-            this.ItemListView = new AlnoZa.Controls.SkinListView();
+            this.PlaylistView = new DVDVideoSoft.Controls.Dl2View();
+            this.SearchBox = new DVDVideoSoft.Controls.SearchTextBox();
+            this.ItemListView = new DVDVideoSoft.Controls.SkinListView();
             this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
             this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
             this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
@@ -359,7 +359,7 @@ using YouTubeResources = AlnoZa.YouTubeResources.Resources;
             this.PlaylistView.Position = 0F;
             this.PlaylistView.RefreshUpdateOnItemCountChanged = true;
             this.PlaylistView.TabStop = false;
-            this.PlaylistView.RowAction += new System.EventHandler<AlnoZa.Controls.Dl2View.RowActionEventArgs>(this.OnRowAction);
+            this.PlaylistView.RowAction += new System.EventHandler<DVDVideoSoft.Controls.Dl2View.RowActionEventArgs>(this.OnRowAction);
             // 
             // SearchBox
             // 

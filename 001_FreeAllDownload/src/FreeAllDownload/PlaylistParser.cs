@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using AlnoZa.Utils;
+using DVDVideoSoft.Utils;
 
 namespace FreeAllDownload
 {

@@ -1,5 +1,5 @@
 using Mddfoj0yDglmph91s3;
-using DVDVideoSoft.Utils.YoutubeRelatedTypes;
+using static DVDVideoSoft.Utils.YoutubeRelatedTypes;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

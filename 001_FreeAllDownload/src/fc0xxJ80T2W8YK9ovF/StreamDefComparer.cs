@@ -1,6 +1,6 @@
 using DVDVideoSoft.dlhpr_extern;
 using DVDVideoSoft.Presets;
-using DVDVideoSoft.Utils.VssHelpers;
+using static DVDVideoSoft.Utils.VssHelpers;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
