@@ -13,9 +13,22 @@ namespace DVDVideoSoft.Utils
         public LocalizationManager(Form owner)
         {
             forms.Add(owner);
+            Instance = this;
         }
 
-        public string CurrentCulture { get; private set; } = CultureInfo.CurrentUICulture.Name;
+        // The manager of the program's main window.
+        public static LocalizationManager Instance { get; private set; }
+
+        // The culture chosen in an earlier run (WriteCurrentCulture), else the system's.
+        public string CurrentCulture { get; private set; } =
+            Regedit.ReadString(false, Programs.DVS_REG_ROOT, CultureValueName, CultureInfo.CurrentUICulture.Name);
+
+        private const string CultureValueName = "Culture";
+
+        public void WriteCurrentCulture()
+        {
+            Regedit.WriteValue(false, Programs.DVS_REG_ROOT, CultureValueName, CurrentCulture);
+        }
 
         public void Add(Form form)
         {
@@ -30,6 +43,12 @@ namespace DVDVideoSoft.Utils
                 CurrentCulture = culture;
             if (!string.IsNullOrEmpty(CurrentCulture))
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo(CurrentCulture);
+        }
+
+        // The text of a localized string by its name; the stand-in has no translations and gives the name.
+        public string GetString(string name)
+        {
+            return name;
         }
     }
 }

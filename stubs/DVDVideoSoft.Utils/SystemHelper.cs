@@ -15,7 +15,13 @@ namespace DVDVideoSoft.Utils
             kNoAmdCodecs,
             kNoKLite,
             kNoKLite32,
-            kReady
+            kReady,
+            ETA_Available = kReady
+        }
+
+        // The crash report handler of the Windows build; none here.
+        public static void createCrashHandler(ref System.IntPtr holder)
+        {
         }
 
         public static ETranscoderAvailability GetTranscoderAvailability(EGpuTranscoder transcoder)

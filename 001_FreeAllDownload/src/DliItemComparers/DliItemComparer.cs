@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using DVDVideoSoft.Utils;
-using DVDVideoSoft.Utils.HtmlParsers;
 
 namespace DliItemComparers
 {
@@ -12,6 +11,10 @@ namespace DliItemComparers
 		internal static void ResetSharedState()
 		{
 			MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+		}
+
+		private static void VgACYsO3Ig6EvdYNxWo(object e)
+		{
 		}
 
 		internal static int CompareTitles(object e, object m)

@@ -168,6 +168,23 @@ namespace DownloadListPersistence
         {
             this.modified = value;
         }
+
+        public DliItem CurrentPlaylist
+        {
+            get { return this.GetCurrentItem(); }
+            set { this.SetCurrentItem(value); }
+        }
+
+        public DliItem RunningItem
+        {
+            get { return this.GetCurrentItem(); }
+            set { this.SetCurrentItem(value); }
+        }
+
+        public bool ConvInfoAutoUpdate
+        {
+            get { return this.HasCompletedItem(); }
+        }
         #endregion Properties
 
         #region Constructor and helpers
@@ -290,6 +307,27 @@ namespace DownloadListPersistence
             // Only the in-memory lists and the current item are reset. Files on disk are left as
             // they are.
             this.modified = false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string TakeNextUrl()
+        {
+            string url = this.itemUrls[0];
+            this.itemUrls.RemoveAt(0);
+            return url;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ClearPlaylists()
+        {
+            this.Playlists.Clear();
+            this.SetCurrentItem(null);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ClearVideos()
+        {
+            this.Videos.Clear();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1007,6 +1045,24 @@ namespace DownloadListPersistence
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Update()
+        {
+            this.LoadFromBackup();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DownloadThreadProc()
+        {
+            this.Save();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SavePlaylists(bool toTempFile)
+        {
+            this.SaveItems(toTempFile);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeleteTempFile()
         {
             try
@@ -1143,6 +1199,7 @@ namespace DownloadListPersistence
                             // balanced.
                             if (video.State == DliItem.ItemState.Completed && this.WriteItem(writer, video))
                             {
+                                this.WriteSubItems(writer, video);
                                 writer.WriteFullEndElement();
                             }
                         }
@@ -1154,6 +1211,7 @@ namespace DownloadListPersistence
                                 DliItem playlist = this.Playlists[i];
                                 if (playlist.State == DliItem.ItemState.Completed && this.WriteItem(writer, playlist))
                                 {
+                                    this.WriteSubItems(writer, playlist);
                                     writer.WriteFullEndElement();
                                 }
                             }
@@ -1177,6 +1235,7 @@ namespace DownloadListPersistence
                                 }
                                 if (this.WriteItem(writer, item))
                                 {
+                                    this.WriteSubItems(writer, item);
                                     writer.WriteFullEndElement();
                                 }
                             }
@@ -1234,6 +1293,7 @@ namespace DownloadListPersistence
                     WriteAttribute(writer, ImagePathAttributeName, string.Empty);
                     WriteAttribute(writer, StatusAttributeName, DateTime.Now.ToString(StringTable.n9OjsNWTba(74276)));
                     WriteAttribute(writer, OutputFileNameAttributeName, string.Empty);
+                    writer.WriteEndElement();
                 }
                 else if (DownloadHelpers.TryGetItemInfo(subItem, out info))
                 {

@@ -52,7 +52,7 @@ namespace FreeAllDownload {
 
 			CompletePlaylistItem(parent);
 
-			if (!IsStatisticsEnabled()) {
+			if (!IsStatReady()) {
 				return;
 			}
 
@@ -108,7 +108,7 @@ namespace FreeAllDownload {
 				downloadItems.Add(parent);
 			}
 			downloadView.Refresh(true);
-			UpdateControlsState();
+			UpdateButtonStates();
 			// Restarted so the worker can take up the next queued item.
 			StartDownloadWorker();
 		}

@@ -129,8 +129,8 @@ namespace FreeAllDownload
 				return;
 
 			DliItemComparer freeHistoryComparer = new DliItemComparer();
-			freeHistoryComparer.SortOrder = SortOrder.Descending;
-			freeHistoryComparer.SortType  = MediaFormatHelper.SortType.ByDownloadDate;
+			freeHistoryComparer.SortDirection = SortOrder.Descending;
+			freeHistoryComparer.SortMode  = MediaFormatHelper.SortType.ByDownloadDate;
 
 			((List<DliItem>)(historyItems)).Sort( freeHistoryComparer );
 			DateTime prevDate = ((DliItemInfo)historyItems[0].UserData).DownloadDate;
@@ -621,7 +621,7 @@ namespace FreeAllDownload
 		private Form				_parent;
 
 		private IList<DliItem>		_historyItems;
-		private IList<DliItem>		_itemsToRemove;
+		private IList<DliItem>		_itemsToRemove = new List<DliItem>();
 		private bool				_isResettingView;
 		private bool				_toResetAgain;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DVDVideoSoft.Presets;
+using DVDVideoSoft.Utils;
 using App.Presets;
 
 namespace FreeAllDownload
@@ -77,7 +78,7 @@ namespace FreeAllDownload
                 if (!String.IsNullOrEmpty(ItemInfo.ThumbnailUrl))
                 {
                     ChildItemToDetect.ThumbnailUrl = ItemInfo.ThumbnailUrl;
-                    CvqI76HP3(ChildItemToDetect);
+                    ReleaseObject(ChildItemToDetect);
                 }
 
                 ChildItemToDetect.Title = ItemInfo.Title;
@@ -127,8 +128,8 @@ namespace FreeAllDownload
 
                 ItemToDetect.State = DVDVideoSoft.Utils.DliItem.ItemState.Ready;
 
-                hd6E3NgMX();
-                yntqydMRu();
+                ScanDownloadQueue();
+                UpdateEmptyState();
                 getBannerParamsAndShowBannerInThread(3000);
 
                 // Auto download starts when the preference is set, or when command-line URLs or a
@@ -174,7 +175,7 @@ namespace FreeAllDownload
             }
 
             // Multi items are never reported here, and finished items are not reported twice.
-            if (xaLs6RSbly() && !finishedItems.Contains(ItemToDetect) && !ItemToDetect.IsMultiItem)
+            if (IsStatReady() && !finishedItems.Contains(ItemToDetect) && !ItemToDetect.IsMultiItem)
             {
                 if (IsPaused)
                     ReportMediaItemAddedWithName(info.UrlType, info.OriginalUrl);
@@ -239,7 +240,7 @@ namespace FreeAllDownload
 
                     // The parent row shows conversion progress across the playlist rather than the
                     // child's download percentage.
-                    float ConversionProgress = GetConversionProgress(ItemInfo, GetProvider().getBool(Main.PreferenceKeys.ConversionNeeded.ToString()));
+                    float ConversionProgress = ItemInfo.GetOverallProgress(GetProvider().getBool(Main.PreferenceKeys.ConversionNeeded.ToString()));
 
                     ItemInfo.Progress = ConversionProgress;
                     ItemInfo.Status = String.Format(StringResources2.StringTable.n9OjsNWTba(10790), ConversionProgress);
@@ -319,7 +320,7 @@ namespace FreeAllDownload
             DownloadHelpers.UpdateEstimatedSize(Item, true);
 
             // Reporting depends on xaLs6RSbly and is skipped for items that have already finished.
-            if (!xaLs6RSbly())
+            if (!IsStatReady())
                 return;
 
             if (finishedItems.Contains(Item))

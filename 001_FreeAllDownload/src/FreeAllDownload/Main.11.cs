@@ -59,7 +59,7 @@ namespace FreeAllDownload
 		    if (null == downloadHelper)
 		    {
 				  downloadHelper = new VideoDownloadHelper(this.GetProvider(), (null!=this.SelectedPreset())?this.SelectedPreset().Extension:"",
-					base.Log);
+					Log);
 				  downloadHelper.calcDownloadSpeedEventHandler = OnCalcDownloadSpeed;
 				  downloadHelper.progressEventHandler = OnDownloadProgress;
 				  downloadHelper.downloadCompletedEventHandler = OnItemDownloadCompleted;
@@ -79,7 +79,7 @@ namespace FreeAllDownload
 	  {
 		    if (null == detectHelper)
 		    {
-				  detectHelper = new VideoDownloadHelper(this.GetProvider(),(null!=this.SelectedPreset())?this.SelectedPreset().Extension:"", base.Log);
+				  detectHelper = new VideoDownloadHelper(this.GetProvider(),(null!=this.SelectedPreset())?this.SelectedPreset().Extension:"", Log);
 				  detectHelper.detectCompletedEventHandler = OnDetectCompleted;
 				  detectHelper.playlistDetectCompletedEventHandler = OnPlaylistCompleted;
 				  detectHelper.errorEventHandler = HandleDownloadError;
@@ -194,7 +194,7 @@ namespace FreeAllDownload
 				  // The downloaded count is raised before the skip check, so a skipped sub-item
 				  // still counts as downloaded.
 				  downloadedCount++;
-				  if (IsStatisticsEnabled())
+				  if (IsStatReady())
 				  {
 						ReportMediaItemDownloadedState(currDliItem.Duration > LongDurationThreshold);
 				  }
@@ -205,11 +205,11 @@ namespace FreeAllDownload
 					&& File.Exists(itemInfo.OutputFileNameAfterConversion))
 				  {
 						currDliItem.State = DliItem.ItemState.Completed;
-						UpdateItemView(currDliItem);
+						RefreshItem(currDliItem);
 						m_bShowOfferScreen = true;
 						return;
 				  }
-				  if (IsConversionEnabled())
+				  if (RequiresConversion())
 				  {
 						// Playlist sub-items are named with the parent's IndexToAddToFileName,
 						// while single items below pass -1.
@@ -239,8 +239,8 @@ namespace FreeAllDownload
 							DownloadSubtitles(currDliItem);
 						}
 						currDliItem.State = DliItem.ItemState.Completed;
-						UpdateItemView(currDliItem);
-						MarkItemFinished(currDliItem);
+						RefreshItem(currDliItem);
+						StampDownloadDate(currDliItem);
 						m_bShowOfferScreen = true;
 						WriteTestLog(currDliItem, TestResult.DownloadingSuccess, true);
 				  }
@@ -249,7 +249,7 @@ namespace FreeAllDownload
 		    {
 				  dliInfo.DownloadTime = DateTime.Now.Subtract(dliInfo.StartDownloadTime);
 				  dliInfo.DownloadSpeed = 0;
-				  if (IsStatisticsEnabled())
+				  if (IsStatReady())
 				  {
 						ReportMediaItemDownloadedState(currDli.Duration > LongDurationThreshold);
 				  }
@@ -261,13 +261,13 @@ namespace FreeAllDownload
 						m_bShowOfferScreen = true;
 						downloadedCount++;
 						currDli.State = DliItem.ItemState.Completed;
-						UpdateItemView(currDli);
+						RefreshItem(currDli);
 						StartNextDownload(currDli);
 						return;
 				  }
 				  // Items whose UrlType is 7600 or 7601 are never queued for conversion, even when
 				  // conversion is enabled; they take the plain completion path below.
-				  if (IsConversionEnabled() && dliInfo.UrlType != 7601 && dliInfo.UrlType != 7600)
+				  if (RequiresConversion() && dliInfo.UrlType != 7601 && dliInfo.UrlType != 7600)
 				  {
 						string outputName = DownloadHelpers.BuildOutputFileName(GetProvider(), currDli, (SelectedPreset() != null) ? SelectedPreset().Extension : "", -1, true);
 						string path = string.IsNullOrEmpty(dliInfo.OutputFolder) ? GetProvider().getString(Defs.PN.OutputFolder.ToString()) : dliInfo.OutputFolder;
@@ -289,8 +289,8 @@ namespace FreeAllDownload
 						m_bShowOfferScreen = true;
 						downloadedCount++;
 						currDli.State = DliItem.ItemState.Completed;
-						UpdateItemView(currDli);
-						MarkItemFinished(currDli);
+						RefreshItem(currDli);
+						StampDownloadDate(currDli);
 						StartNextDownload(currDli);
 				  }
 		    }
@@ -298,7 +298,7 @@ namespace FreeAllDownload
 		    // Test logging and URL removal run only when conversion is off, and for a playlist
 		    // only once its last sub-item has finished; with conversion on, the conversion
 		    // completion path is left to report the outcome.
-		    if (!IsConversionEnabled()
+		    if (!RequiresConversion()
 			  && (!currDli.IsMultiItem || dliInfo.SubItems.IndexOf(currDliItem) == dliInfo.SubItems.Count - 1))
 		    {
 				  TestResult result = currDli.IsMultiItem ? TestResult.PlaylistDownloadingSuccess : TestResult.DownloadingSuccess;
@@ -320,7 +320,7 @@ namespace FreeAllDownload
 				  }
 		    }
 
-		    if (IsStatisticsEnabled())
+		    if (IsStatReady())
 		    {
 				  if (!currDli.IsMultiItem)
 				  {

@@ -110,10 +110,10 @@ namespace FreeAllDownload
                 // Counted before FinishItem and the Completed state, so anything triggered there
                 // already sees the new count.
                 downloadedCount++;
-                FinishItem(item);
+                StampDownloadDate(item);
                 item.State = DliItem.ItemState.Completed;
-                UpdateItemDisplay(item);
-                ProcessCompletedItem(item);
+                RefreshItem(item);
+                ApplyArtwork(item);
                 // The intermediate file is deleted only after ProcessCompletedItem has run; a
                 // failed delete is only logged and does not undo the completion.
                 if (!GetProvider().getBool(Defs.PN.SaveOriginalFiles.ToString()))
@@ -137,7 +137,7 @@ namespace FreeAllDownload
                     DownloadSubtitles(subitem);
 
                 subitem.State = DliItem.ItemState.Completed;
-                UpdateItemDisplay(subitem);
+                RefreshItem(subitem);
                 if (!GetProvider().getBool(Defs.PN.SaveOriginalFiles.ToString()))
                 {
                     try
@@ -149,14 +149,14 @@ namespace FreeAllDownload
                         DvsMain.Log.Debug("Unable to delete intermediate file: " + info.OutputFileNameAfterDownloading + "; Exception = " + e.ToString());
                     }
                 }
-                ProcessCompletedItem(subitem);
+                ApplyArtwork(subitem);
                 WriteTestLog(subitem, TestResult.ConversionSuccess, true);
 
                 // A playlist is finished when the last checked entry completes, judged by its
                 // position in CheckedSubItems rather than by how many entries have completed.
                 int index = parentInfo.CheckedSubItems.IndexOf(subitem);
                 if (index == parentInfo.CheckedSubItems.Count - 1)
-                    FinishItem(item);
+                    StampDownloadDate(item);
             }
 
             m_bShowOfferScreen = true;
@@ -217,12 +217,12 @@ namespace FreeAllDownload
                 // generic conversion failure text is used.
                 string message = MediaConverter.GetErrorMessage(parentInfo.LastError);
                 if (String.IsNullOrEmpty(message))
-                    message = Resources.UnkConversionFailure;
+                    message = DVDVideoSoft.AppFx.Resources.UnkConversionFailure;
 
                 //we save the latest message!
                 parentInfo.LastErrorMessage = message;
 
-                item.SetError(parentInfo.LastError, Resources.UnkConversionFailure);
+                item.SetError(parentInfo.LastError, DVDVideoSoft.AppFx.Resources.UnkConversionFailure);
                 item.State = DliItem.ItemState.Failed;
             }
             else
@@ -234,18 +234,18 @@ namespace FreeAllDownload
                 info.LastError = (uint)errNumber;
                 string message = MediaConverter.GetErrorMessage(info.LastError);
                 if (String.IsNullOrEmpty(message))
-                    message = Resources.UnkConversionFailure;
+                    message = DVDVideoSoft.AppFx.Resources.UnkConversionFailure;
 
                 //we save the latest message!
                 info.LastErrorMessage = message;
 
-                subitem.SetError(info.LastError, Resources.UnkConversionFailure);
+                subitem.SetError(info.LastError, DVDVideoSoft.AppFx.Resources.UnkConversionFailure);
                 subitem.State = DliItem.ItemState.Failed;
                 WriteTestLog(subitem, TestResult.ConversionFailed, true);
 
                 int index = parentInfo.SubItems.IndexOf(subitem);
                 if (index == item.VideoCount - 1)
-                    FinishItem(item);
+                    StampDownloadDate(item);
             }
 
             if (!item.IsMultiItem || parentInfo.CheckedSubItems.IndexOf(subitem) == parentInfo.CheckedSubItems.Count - 1)
@@ -274,7 +274,7 @@ namespace FreeAllDownload
 
             // Failure statistics are sent only when statistics are enabled, after the item is
             // marked failed.
-            if (IsStatisticsEnabled())
+            if (IsStatReady())
                 statistics_onConvertMediaItemFailed(errNumber);
 
             if (AreAllItemsFinished())

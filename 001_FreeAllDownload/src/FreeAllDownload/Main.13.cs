@@ -6,7 +6,7 @@ using App.Presets;
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Utils;
-using DVDVideoSoft.AppFxApi.Defs;
+using static DVDVideoSoft.AppFxApi.Defs;
 using DVDVideoSoft.YouTubeResources;
 
 namespace FreeAllDownload
@@ -77,12 +77,12 @@ namespace FreeAllDownload
                         strTestError = YouTubeParser.GetTranslatedMessage(videoInfo.LastError);
                         if (string.IsNullOrEmpty(strTestError))
                         {
-                            strTestError = GetDefaultErrorMessage();
+                            strTestError = (string)GetDownloadingErrorMessage();
                         }
                         videoInfo.LastErrorMessage = strTestError;
                     }
 
-                    ReportItemError(item, videoInfo.LastError, GetDefaultErrorMessage());
+                    item.SetError(videoInfo.LastError, (string)GetDownloadingErrorMessage());
                     item.State = DliItem.ItemState.Failed;
                     // A video with no stream definitions never got past detection, so it is logged
                     // as a detection failure rather than a download failure.
@@ -129,12 +129,12 @@ namespace FreeAllDownload
                     strTestError = YouTubeParser.GetTranslatedMessage(playlistInfo.LastError);
                     if (string.IsNullOrEmpty(strTestError))
                     {
-                        strTestError = GetDefaultErrorMessage();
+                        strTestError = (string)GetDownloadingErrorMessage();
                     }
                     playlistInfo.LastErrorMessage = strTestError;
                 }
 
-                ReportItemError(playlist, playlistInfo.LastError, GetDefaultErrorMessage());
+                playlist.SetError(playlistInfo.LastError, (string)GetDownloadingErrorMessage());
                 playlist.State = DliItem.ItemState.Failed;
 
                 if (File.Exists(playlistInfo.OutputFileNameAfterDownloading))
@@ -190,7 +190,7 @@ namespace FreeAllDownload
                 }
             }
 
-            if (IsStatisticsEnabled())
+            if (IsStatReady())
             {
                 if (playlist.IsMultiItem)
                 {
@@ -263,7 +263,7 @@ namespace FreeAllDownload
             if (string.IsNullOrEmpty(urls) && itemInfo.OriginalUrlSubtype == 1)
             {
                 RemoveItem(item, false);
-                AddUrl(itemInfo.OriginalUrl, false, true, true, false, false);
+                AddUrls(itemInfo.OriginalUrl, false, true, true, false, false);
             }
 
             for (int i = 0; i < lines.Count; i++)
@@ -345,11 +345,11 @@ namespace FreeAllDownload
                 (item.UserData as DliItemInfo).InfoDetectedSuccessfully = true;
                 // The format text shows the entry count between the prefix and suffix, for example
                 // prefix, 12, suffix for a list of 12 entries.
-                item.SelectedFormat = string.Format(StringResources2.StringTable.GetString(11776), GetPlaylistFormatPrefix(), entries.Count, GetPlaylistFormatSuffix());
+                item.SelectedFormat = string.Format(StringResources2.StringTable.GetString(11776), GetPlaylistText(), entries.Count, GetVideoText());
                 AddPlaylistItems(item, entries, item.Thumbnail);
                 item.State = DliItem.ItemState.Ready;
-                RefreshItemList();
-                UpdateControlStates();
+                ScanDownloadQueue();
+                UpdateButtonStates();
 
                 // Downloads start automatically when the preference is on, when URLs came from the
                 // command line with auto-download set, or in batch mode.
@@ -382,12 +382,12 @@ namespace FreeAllDownload
                     string strTestError = YouTubeParser.GetTranslatedMessage(itemInfo.LastError);
                     if (string.IsNullOrEmpty(strTestError))
                     {
-                        strTestError = GetDefaultErrorMessage();
+                        strTestError = (string)GetDownloadingErrorMessage();
                     }
                     itemInfo.LastErrorMessage = strTestError;
                 }
 
-                ReportItemError(item, itemInfo.LastError, GetDefaultErrorMessage());
+                item.SetError(itemInfo.LastError, (string)GetDownloadingErrorMessage());
 
                 // This test log is written only when the EnableTestLogs preference equals 1, and
                 // it always records a detection failure.
@@ -420,7 +420,7 @@ namespace FreeAllDownload
 
             // An item is counted as added only once; items already in finishedItems are skipped.
             // When paused, its URL is reported too.
-            if (IsStatisticsEnabled() && !finishedItems.Contains(item))
+            if (IsStatReady() && !finishedItems.Contains(item))
             {
                 if (IsPaused)
                 {

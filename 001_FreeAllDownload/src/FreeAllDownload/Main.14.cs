@@ -112,7 +112,7 @@ namespace FreeAllDownload
             RestoreAndActivate();
             // The checkbox result comes back through num; checking it turns off the prompt for
             // later pastes.
-            var dialogResult = checkedMessageBox.Show((string)WXlvSHgWxwTJbTR9ShZ(), (string)gfpgTBHZmrbkUmfgxtn(), (string)U8Md0PH2dnb96qpLHZU(), ref num);
+            var dialogResult = checkedMessageBox.Show((string)GetConfirmText(), (string)GetVideoPlaylistHint(), (string)GetDontAskAgainText(), ref num);
             GetProvider().@set(Main.PreferenceKeys.PasteVideoAsPlaylist.ToString(), dialogResult == DialogResult.Yes);
             GetProvider().@set(Main.PreferenceKeys.AskToPastePlaylist.ToString(), !num);
             // The answer is stored first and then read back, so the return value always matches
@@ -137,15 +137,15 @@ namespace FreeAllDownload
             // order differs between them.
             if (string.IsNullOrEmpty(m))
             {
-                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12010), PtqmDUgheaEV75dSJ7L(), e, EN3yodHILr8YgntwLWh(), ottCtwHg2AaMIkns97M());
+                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12010), GetVideoAlreadyInListText(), e, GetReDownloadUrlText(), GetRePasteLinkText());
             }
             else
             {
-                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12048), PtqmDUgheaEV75dSJ7L(), m, e, EN3yodHILr8YgntwLWh(), ottCtwHg2AaMIkns97M());
+                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12048), GetVideoAlreadyInListText(), m, e, GetReDownloadUrlText(), GetRePasteLinkText());
             }
 
             RestoreAndActivate();
-            var dialogResult = checkedMessageBox.Show((string)WXlvSHgWxwTJbTR9ShZ(), text, (string)U8Md0PH2dnb96qpLHZU(), ref e2);
+            var dialogResult = checkedMessageBox.Show((string)GetConfirmText(), text, (string)GetDontAskAgainText(), ref e2);
             GetProvider().@set(Main.PreferenceKeys.PasteAddedUrls.ToString(), dialogResult == DialogResult.Yes);
             GetProvider().@set(Main.PreferenceKeys.AskToPasteAddedUrls.ToString(), !e2);
         }
@@ -153,14 +153,14 @@ namespace FreeAllDownload
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void OnCloseTimerTick(object e, EventArgs m)
         {
-            jyAVgBIybreBDPCk0IW(e as Timer);
+            StopTimer(e as Timer);
             pleaseWaitForm.CloseForm();
             // The tag is read from closeTimer itself, not from the sender; an empty tag means
             // nothing is opened after closing.
             var text = closeTimer.Tag as string;
             if (!string.IsNullOrEmpty(text))
             {
-                RayXjvKhiL(text, true, false, false, false, false);
+                AddUrls(text, true, false, false, false, false);
             }
         }
 
@@ -240,7 +240,7 @@ namespace FreeAllDownload
                     // download helper.
                     if (!HasEnoughDiskSpace(null, out requiredSpace))
                     {
-                        T2JBWogTs88HrIjeYyC(B99U4GgO6qJfco67DUh(z090L4AQPflcbEWdj3(VEw7W3HoK8mmG0WyCrd(), StringResources2.StringTable.n9OjsNWTba(12152), StringResources2.StringTable.n9OjsNWTba(12160)), EbkVgKHfkEs8KZuGNLd(requiredSpace, false), hZKUIlHYWaBqg2Yemo0(getOutputFolder())), W7kTKfIpdvQhoI2uVPu(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        ShowMessageBox(FormatThreeArgs(VersionNumber.ReplaceText(GetNotEnoughSpaceText(), StringResources2.StringTable.n9OjsNWTba(12152), StringResources2.StringTable.n9OjsNWTba(12160)), FormatByteSize(requiredSpace, false), GetDirectoryRootPath(getOutputFolder())), GetWarningText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         DeleteItem(null);
                         return;
                     }
@@ -280,8 +280,8 @@ namespace FreeAllDownload
             }
 
             v0OPplyaiG = true;
-            t6benuM0x();
-            Mxcy8LXQw();
+            UpdateButtonStates();
+            UpdateMenuItems();
             DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(12234));
         }
 

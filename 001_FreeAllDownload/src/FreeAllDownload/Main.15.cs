@@ -106,8 +106,8 @@ namespace FreeAllDownload
                 DownloadHelpers.DeleteCacheFiles(GetProvider().getString(Defs.PN.OutputFolder.ToString()), true);
             }
 
-            RefreshControls();
-            UpdateView();
+            UpdateButtonStates();
+            UpdateEmptyState();
 
             // The visibility of actionButton3 stands for whether work is still running, and it
             // controls both the speed combo and system sleep.
@@ -170,7 +170,7 @@ namespace FreeAllDownload
                         ResumeDownload(di);
             }
 
-            RefreshControls();
+            UpdateButtonStates();
 
             if (Log.IsDebugEnabled)
                 Log.Debug("*** ResumeItem done");
@@ -196,8 +196,8 @@ namespace FreeAllDownload
                         PauseDownload(di);
             }
 
-            RefreshControls();
-            UpdateView();
+            UpdateButtonStates();
+            UpdateEmptyState();
 
             if (Log.IsDebugEnabled)
                 Log.Debug("*** PauseItem done");
@@ -221,10 +221,10 @@ namespace FreeAllDownload
 
             if (!GetProvider().getBool(PreferenceKeys.SaveCover.ToString()))
             {
-                DeleteCoverImage(e);
+                ResetState(e);
             }
             // Cover image deletion depends on SaveCover, but resources are released in every case.
-            ReleaseItemResources(e);
+            ReleaseTarget(e);
 
             // When m is true, the caller has already cleared the helper and converter queues in
             // bulk, so per item task removal is skipped.
@@ -257,7 +257,7 @@ namespace FreeAllDownload
             }
 
             if (e.State == DliItem.ItemState.Opening)
-                StopOpeningItem(e);
+                cancelPlaylistOpening(e);
 
             downloadView.Items.Remove(e, m);
             downloadView.Refresh(true);
@@ -276,7 +276,7 @@ namespace FreeAllDownload
 
             // Start processing next items 
 
-            if (GetDownloadHelper().IsFinished && CanStartConversion() && GetProvider().getBool(PreferenceKeys.ConversionAfterDownload.ToString()) && GetMediaConverter().isQueuedTasks())
+            if (GetDownloadHelper().IsFinished && RequiresConversion() && GetProvider().getBool(PreferenceKeys.ConversionAfterDownload.ToString()) && GetMediaConverter().isQueuedTasks())
             {
                 GetMediaConverter().start();
             }
@@ -363,7 +363,7 @@ namespace FreeAllDownload
             }
 
             // Update view
-            UpdateView();
+            UpdateEmptyState();
 
             // Enable sleep accroding to activation
             v0OPplyaiG = actionButton3.Visible;
@@ -375,7 +375,7 @@ namespace FreeAllDownload
             }
 
             // Reupdate add/paste/download buttons enabled state
-            UpdateButtonsState();
+            UpdateButtonStates();
 
             // Removing items may free room in the queue, so the download worker is started again.
             StartDownloadWorker();
@@ -397,8 +397,8 @@ namespace FreeAllDownload
         private void OnRefreshTimerTick(object sender, EventArgs e)
         {
             // The timer is handled first so it can be stopped before the list is refreshed.
-            stopDummyStart(sender as Timer, false);
-            RefreshDownloadList();
+            SetTimerEnabled(sender as Timer, false);
+            RefreshView();
         }
     }
 }

@@ -211,7 +211,7 @@ namespace FreeAllDownload
 						{
 							break;
 						}
-						onMyDetectReady2(child);
+						ReleaseObject(child);
 					}
 				}
 			}
@@ -356,7 +356,7 @@ namespace FreeAllDownload
 			{
 				return;
 			}
-			float p = GettTotalProc(item, GetProvider().getBool(PreferenceKeys.ConversionNeeded.ToString()));
+			float p = item.GetOverallProgress(GetProvider().getBool(PreferenceKeys.ConversionNeeded.ToString()));
 			// Negative totals are clamped to 0, but the status text still shows the raw value p.
 			item.Progress = (p > 0 ? p : 0);
 			item.Status = string.Format(ResStr.Get("C_MergingWithPercent", ResStr.LanguageEnum.Cur), p);
@@ -368,7 +368,7 @@ namespace FreeAllDownload
 			{
 				// Returns as soon as any entry can still start and is not paused; the paused state
 				// is shown only when there is no such entry.
-				if (canStartItem(item) && item.State != DliItem.ItemState.Paused)
+				if (CanDownloadItem(item, false) && item.State != DliItem.ItemState.Paused)
 				{
 					return;
 				}

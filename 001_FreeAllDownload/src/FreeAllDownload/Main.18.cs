@@ -65,7 +65,7 @@ namespace FreeAllDownload
 			// least one item. An empty list throws here.
 			var o = downloadView.Items[0];
 
-			if (!KNASKTC3y())
+			if (!ConfirmUpdatePrompt())
 				return;
 
 			// The URL is kept on the timer's Tag before the item is removed, because after
@@ -131,7 +131,7 @@ namespace FreeAllDownload
 		{
 			ReadProxySettingsFromRegistry();
 
-			backgroundThread = new Thread(new ParameterizedThreadStart(EAH0E9cdav));
+			backgroundThread = new Thread(new ParameterizedThreadStart(CheckForUpdates));
 			backgroundThread.Start(true);
 
 			startupTimer.Start();
@@ -195,7 +195,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandleHelpRequested(object sender, HelpEventArgs e)
 		{
-			OnHelpRequested();
+			OnOpenHelpPage(sender, e);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnFormShown2(object sender, EventArgs e)
@@ -204,6 +204,8 @@ namespace FreeAllDownload
 			{
 				DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(13716));
 			}
+
+			CloseSplash();
 
 			downloadView.NotifyParentEvent(Dl2View.ParentEvent.Activated);
 
@@ -222,7 +224,7 @@ namespace FreeAllDownload
 					Resources.Resources.STR_NEED_ACCOUNT_CAPTION, 
 					MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
-				vQ6WRnqA7().SetNecessaryTab(OptionsForm.TabType.Accounts);
+				OptionsForm_c.SetNecessaryTab(OptionsForm.TabType.Accounts);
 				ApplySettingsFromDialog(this, null);
 			}
 
@@ -235,7 +237,7 @@ namespace FreeAllDownload
 
 			// A URL passed on the command line is opened last, after the startup dialogs and
 			// checks have finished.
-			RayXjvKhiL(m_sUrlFromTheCommandLine, true, false, true, false, false);
+			AddUrls(m_sUrlFromTheCommandLine, true, false, true, false, false);
 		}
 
         #endregion // Events

@@ -62,7 +62,7 @@ namespace FreeAllDownload {
 					break;
 
 				case ListItemActionType.OutputFolderButtonClicked:
-					showDefaultFolder();
+					OpenOutputFolder();
 					// Start here repeats a single item, unless this program runs as the
 					// YouTube-to-DVD converter with actionButton3 hidden; then it behaves like
 					// Start All and returns.
@@ -139,8 +139,8 @@ namespace FreeAllDownload {
 					if(e.Item == null)
 						return;
 					RemoveItem(e.Item, false);
-					RefreshItemsList();
-					UpdateButtonsState();
+					UpdateEmptyState();
+					UpdateButtonStates();
 					break;
 
 				case ListItemActionType.CancelOpeningClick:
@@ -179,7 +179,7 @@ namespace FreeAllDownload {
             {
                 try
                 {
-                    playlistParser.Stop();
+                    playlistParser.StopImmediatly();
                 }
                 catch (Exception ex)
                 {
@@ -300,7 +300,7 @@ namespace FreeAllDownload {
 				return;
 			string url = Clipboard.GetText();
 			RememberUrl(url);
-			loadItem(url,false,false,true,false,false);
+			AddUrls(url,false,false,true,false,false);
 		}
 
 	}

@@ -83,7 +83,7 @@ namespace FreeAllDownload
 						int desiredVideoQuality = GetProvider().getInt(Defs.PN.DesiredVideoQuality.ToString());
 						// An out-of-range quality leaves the preset null, so entry 0 keeps no
 						// preset.
-						if (desiredVideoQuality >= 0 && desiredVideoQuality < presetCollection.Presets.Length)
+						if (desiredVideoQuality >= 0 && desiredVideoQuality < presetCollection.Presets.Count)
 							preset = presetCollection.Presets[desiredVideoQuality];
 
 						(presetComboBox.Items[0] as ComboBoxItem<Preset>).Value = preset;
@@ -103,7 +103,7 @@ namespace FreeAllDownload
 
 			// Detached so that filling the list does not run the selection handler; it is
 			// reattached below.
-			presetComboBox.SelectedIndexChanged -= presetComboBox_SelectedIndexChanged;
+			presetComboBox.SelectedIndexChanged -= PresetSelector_SelectedIndexChanged;
 
 			var resources = new ResourceManager(
 				"DVDVideoSoft.Resources.CommonData", typeof(CommonData).Assembly);
@@ -125,7 +125,7 @@ namespace FreeAllDownload
 				presetComboBox.Items.Add(new ComboBoxItem<Preset>(p, String.IsNullOrEmpty(s) ? fallbackName : s));
 			}
 			
-			presetComboBox.SelectedIndexChanged += presetComboBox_SelectedIndexChanged;
+			presetComboBox.SelectedIndexChanged += PresetSelector_SelectedIndexChanged;
 
 			if (Log.IsTraceEnabled)
 				Log.Trace("SetActionComboItems <--");

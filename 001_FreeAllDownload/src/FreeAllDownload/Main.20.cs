@@ -37,7 +37,7 @@ namespace FreeAllDownload
 
       // The selected id is stored only past this check, so a skipped update leaves the previous
       // selection in place.
-      if (SkipStreamUpdate(item))
+      if (AdvanceEnumerator(item))
       {
         return;
       }
@@ -125,7 +125,7 @@ namespace FreeAllDownload
 
       // Everything below runs only on OK; Cancel leaves the downloader, menus and tray as they
       // were, though the pre-dialog clamping above has already been written to the provider.
-      DialogResult result = GetPreferencesForm().ShowModal(GetProvider());
+      DialogResult result = OptionsForm_c.ShowModal(GetProvider());
       if (result == DialogResult.OK)
       {
         // While AVG is detected and the limit option is on, the user's connection count is
@@ -167,13 +167,13 @@ namespace FreeAllDownload
         // re-queued every time the dialog is confirmed.
         if (!autoPasteWasOn && GetProvider().getBool(Defs.PN.AutoPasteUrl.ToString()) && Clipboard.ContainsText())
         {
-          RunFormForFreeProgram(Clipboard.GetText(), true, false, true, false, false);
+          AddUrls(Clipboard.GetText(), true, false, true, false, false);
         }
 
         if (prevDesiredQuality != GetProvider().getInt(Defs.PN.DesiredVideoQuality.ToString()))
         {
-          UpdateDesiredVideoQuality();
-          RefreshFormatLists();
+          ApplyQualityToUnfinishedItems();
+          RefreshView(false);
         }
 
         bool addToCtxMenu = GetProvider().getBool(PreferenceKeys.AddToIECtxMenu.ToString());
@@ -199,7 +199,7 @@ namespace FreeAllDownload
           return;
         }
         UpdateProxySettings();
-        ApplyConnectionSettings();
+        ApplyNicoVideoCredentials();
         ApplyTagsToItems();
         ScheduleHistoryClear();
 
@@ -272,13 +272,13 @@ namespace FreeAllDownload
     {
       // Opens the first preset key in the program's own form instead of the external browser,
       // unlike OnWebsiteLinkClicked.
-      RunFormForFreeProgram(App.Presets.DownloadHelpers.FirstListKey, false, false, true, false, false);
+      AddUrls(App.Presets.DownloadHelpers.FirstListKey, false, false, true, false, false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnForumLinkClicked(object sender, EventArgs e)
     {
-      RunFormForFreeProgram(App.Presets.DownloadHelpers.SecondListKey, false, false, true, false, false);
+      AddUrls(App.Presets.DownloadHelpers.SecondListKey, false, false, true, false, false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.AppFxApi;
-using DVDVideoSoft.AppFxApi.Defs;
+using static DVDVideoSoft.AppFxApi.Defs;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.DialogForms;
 using DVDVideoSoft.Presets;
@@ -31,7 +31,7 @@ namespace FreeAllDownload
             // preset-changed notification, otherwise its controls are hidden.
             if ((object)appExtender is DummyExtender == false)
             {
-                appExtender.DoAction(ACT.OnPresetChanged, this, mEXPA8geFO, null, null);
+                appExtender.DoAction(ACT.OnPresetChanged, this, actionPresets, null, null);
             }
             else
             {
@@ -157,7 +157,7 @@ namespace FreeAllDownload
             versionLbl.Text = StringResources2.StringTable.n9OjsNWTba(15854) + Application.ProductVersion;
             listDialogControls.Add(versionLbl);
             // Each label's text is measured so the dialog can be made as wide as the widest line.
-            textSize = this.GetGraphics().MeasureString(versionLbl.Text, versionLbl.Font);
+            textSize = this.CreateGraphics().MeasureString(versionLbl.Text, versionLbl.Font);
             maxWidth = textSize.Width;
 
             osLbl.AutoSize = true;
@@ -166,7 +166,7 @@ namespace FreeAllDownload
             osLbl.Size = new Size(389, 17);
             osLbl.UseCompatibleTextRendering = true;
             osLbl.Text = StringResources2.StringTable.n9OjsNWTba(15902) + Environment.OSVersion;
-            textSize = this.GetGraphics().MeasureString(osLbl.Text, osLbl.Font);
+            textSize = this.CreateGraphics().MeasureString(osLbl.Text, osLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
             {
@@ -179,7 +179,7 @@ namespace FreeAllDownload
             frameworkLbl.Name = StringResources2.StringTable.n9OjsNWTba(15912);
             frameworkLbl.Size = new Size(388, 13);
             frameworkLbl.Text = StringResources2.StringTable.n9OjsNWTba(15950) + Environment.Version;
-            textSize = this.GetGraphics().MeasureString(frameworkLbl.Text, frameworkLbl.Font);
+            textSize = this.CreateGraphics().MeasureString(frameworkLbl.Text, frameworkLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
             {
@@ -194,7 +194,7 @@ namespace FreeAllDownload
             cultureLbl.Size = new Size(420, 17);
             cultureLbl.UseCompatibleTextRendering = true;
             cultureLbl.Text = StringResources2.StringTable.n9OjsNWTba(15992) + Application.CurrentCulture;
-            textSize = this.GetGraphics().MeasureString(cultureLbl.Text, cultureLbl.Font);
+            textSize = this.CreateGraphics().MeasureString(cultureLbl.Text, cultureLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
             {
@@ -208,7 +208,7 @@ namespace FreeAllDownload
             pathLbl.Size = new Size(420, 17);
             pathLbl.UseCompatibleTextRendering = true;
             pathLbl.Text = Application.ExecutablePath;
-            textSize = this.GetGraphics().MeasureString(pathLbl.Text, pathLbl.Font);
+            textSize = this.CreateGraphics().MeasureString(pathLbl.Text, pathLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
             {
@@ -257,8 +257,8 @@ namespace FreeAllDownload
         /// </summary>
         private void OnProxyOptionsLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            GetOptionsForm().SetNecessaryTab(OptionsForm.TabType.Advanced);
-            GetOptionsForm().SetFocusToProxyOptions();
+            OptionsForm_c.SetNecessaryTab(OptionsForm.TabType.Advanced);
+            OptionsForm_c.SetFocusToProxyOptions();
             ApplySettingsFromDialog(this, null);
         }
 

@@ -29,7 +29,7 @@ namespace FreeAllDownload
 
 				playlistForm.Blind = GetProvider().getBool(PreferenceKeys.NonVisualAccessSupport.ToString());
 
-				playlistForm.UpdatePresetTranslations(presets);
+				playlistForm.UpdatePresetTranslations(presetCollection.Presets);
 
 				playlistForm.RedownloadActionClick += new DVDVideoSoft.AppFxApi.VoidStringDelegate(OnRedownloadClick);
 				playlistForm.CancelActionClick += new TaskActionClickDelegate(OnCancelAction);
@@ -47,8 +47,8 @@ namespace FreeAllDownload
 
 		private void OnSetDefaultFormat()
 		{
-			SetDefaultStreamDef();
-			UpdatePlaylist();
+			ApplyQualityToUnfinishedItems();
+			UpdateButtonStates();
 		}
 
 
@@ -151,7 +151,7 @@ namespace FreeAllDownload
 
 			if (ii.LastError == 3001u)
 			{
-				if (!ConfirmRestart())
+				if (!ConfirmUpdatePrompt())
 					return;
 
 				// The URL travels in the timer's Tag, so it still exists after the item is removed
@@ -191,7 +191,7 @@ namespace FreeAllDownload
 			// when the user confirms with OK.
 			if (ii.LastError == 2005u || (ii.LastError == 10003u && r == DialogResult.OK))
 			{
-				GetOptionsForm().SetNecessaryTab(OptionsForm.TabType.Output);
+				OptionsForm_c.SetNecessaryTab(OptionsForm.TabType.Output);
 				ApplySettingsFromDialog(this, null);
 			}
 		}
@@ -251,7 +251,7 @@ namespace FreeAllDownload
 
 			TagsFormStateData ret;
 
-			if (GetTagsForm().ShowModal(this, ciItems, out ret, state, true))
+			if (TagsForm_c.ShowModal(this, ciItems, out ret, state, true))
 			{
 				AssignConversionInfos(ciItems, ret);
 
@@ -298,7 +298,7 @@ namespace FreeAllDownload
 			plItem.VideoCount = item.SubItems.Count;
 			plItem.CheckedVideoCount = numChecked;
 
-			RefreshDownloadView();
+			RefreshView(false);
 			playlistForm.Dispose();
 			playlistForm = null;
 		}
@@ -317,7 +317,7 @@ namespace FreeAllDownload
 			if (itemInfo.StreamDefs.Count == 0)
 				return;
 
-			FillStreamsMenu(itemInfo);
+			buildFormatMenuItem(itemInfo);
 			contextMenu.Show(downloadView.GetRowSpecialPoint(item));
 		}
 
@@ -334,7 +334,7 @@ namespace FreeAllDownload
 			if (Log.IsDebugEnabled)
 				Log.Debug("PlaylistForm::OnUrlChanged");
 
-			CheckUrl(url, false, true, false, false, false);
+			AddUrls(url, false, true, false, false, false);
 
 		}
 
@@ -359,7 +359,7 @@ namespace FreeAllDownload
 
 		private void ShowPremiumOffer()
 		{
-			LaunchPremiumMembershipOffer();
+			ShowPremiumOffer(false);
 		}
 
 	}

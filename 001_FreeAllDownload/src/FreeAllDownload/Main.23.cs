@@ -100,7 +100,7 @@ namespace FreeAllDownload
 
       // xRUPhcesWp is assigned here, after the thread has started; if the lookup finishes before
       // this line, the worker sees the previous value and this dialog can stay open.
-      xRUPhcesWp = new GettingTagsForm(GetTagsEditorForm());
+      xRUPhcesWp = new GettingTagsForm(TagsForm_c);
 
       xRUPhcesWp.ShowModal(finfo.Name);
     }
@@ -156,7 +156,7 @@ namespace FreeAllDownload
       switch (fileType)
       {
         case 1287:
-          MessageBox.Show(GetTagsEditorForm(), GetProvider().getString("04552"), Application.ProductName);
+          MessageBox.Show(TagsForm_c, GetProvider().getString("04552"), Application.ProductName);
           break;
 
         // These two codes show no message box but still fall through to the error log below.
@@ -165,7 +165,7 @@ namespace FreeAllDownload
           break;
 
         default:
-          MessageBox.Show(GetTagsEditorForm(), GetProvider().getString("04553"), Application.ProductName);
+          MessageBox.Show(TagsForm_c, GetProvider().getString("04553"), Application.ProductName);
           break;
       }
 
@@ -181,7 +181,7 @@ namespace FreeAllDownload
 
       // While the editor is open, the tags are filled into a copy and passed to the editor through
       // Update, so the item's own TagsInfo stays unchanged.
-      if (GetTagsEditorForm().Visible)
+      if (TagsForm_c.Visible)
         tagsInfo = new TagsInfo(tagsInfo);
 
       FillTagsFromEntries(dict, tagsInfo);
@@ -260,8 +260,8 @@ namespace FreeAllDownload
         }
       }
 
-      if (GetTagsEditorForm().Visible)
-        GetTagsEditorForm().Update(newTagsInfo);
+      if (TagsForm_c.Visible)
+        TagsForm_c.Update(newTagsInfo);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -52,7 +52,7 @@ namespace FreeAllDownload
 					if (seg.State == DliItem.ItemState.Failed) continue;
 
 					seg.State = DliItem.ItemState.Cancelled;
-					ChangeStatusLabel(seg);
+					RefreshItem(seg);
 				}
 
 				// One completed part is enough for the entry to count as Completed.
@@ -63,7 +63,7 @@ namespace FreeAllDownload
 				by9.State = DliItem.ItemState.Cancelled;
 			}
 
-			ChangeStatusLabel(by9);
+			RefreshItem(by9);
 			AddDownloadItem(by9);
 			downloadView.Refresh(true);
 		}

@@ -13,7 +13,7 @@ using System.Drawing;
 
 using DVDVideoSoft.AppFx;
 using DVDVideoSoft.AppFxApi;
-using DVDVideoSoft.AppFxApi.Defs;
+using static DVDVideoSoft.AppFxApi.Defs;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.Resources;
 using DVDVideoSoft.Presets;
@@ -178,7 +178,7 @@ namespace FreeAllDownload
 		private void SelectPreset(int index)
 		{
 			Preset preset =
-			  mEXPA8geFO.Presets[index];
+			  actionPresets.Presets[index];
 
 			if (appExtender is DummyExtender)
 			{
@@ -186,7 +186,7 @@ namespace FreeAllDownload
 				return;
 			}
 
-			int categoryIndex = mEXPA8geFO.Categories.IndexOf(preset.Category);
+			int categoryIndex = actionPresets.Categories.IndexOf(preset.Category);
 			if (categoryIndex >= 0)
 			{
 				GetProvider().set(PN.LastCategoryIndex.ToString(), categoryIndex);
@@ -198,7 +198,7 @@ namespace FreeAllDownload
 				GetProvider().set(PN.LastPresetIndex.ToString(), presetIndex);
 			}
 
-			appExtender.DoAction(ACT.OnPresetChanged, this, mEXPA8geFO, null, null);
+			appExtender.DoAction(ACT.OnPresetChanged, this, actionPresets, null, null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -210,9 +210,9 @@ namespace FreeAllDownload
 			}
 
 			IList<Preset> presets = new List<Preset>();
-			string category = mEXPA8geFO.Categories[categoryIndex];
+			string category = actionPresets.Categories[categoryIndex];
 
-			foreach (Preset preset in mEXPA8geFO.Presets)
+			foreach (Preset preset in actionPresets.Presets)
 				if (preset.Category == category)
 					presets.Add(preset);
 
@@ -234,10 +234,10 @@ namespace FreeAllDownload
 			adsThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
 			adsThread.Start();
 
-			VkegNBo5qRdDJreJyld(downloadQueue);
-			if (!xNSsNXFPSXHibgPwJd(S6Wl70or9Seqj5iseQ0(downloadQueue)))
+			RunWorkerCycle(downloadQueue);
+			if (!File.Exists((string)GetWorkerState(downloadQueue)))
 			{
-				downloadQueue.PopularItems = LoadDummyIds();
+				downloadQueue.PopularItems = GetPopularListItems();
 			}
 			FillPopularMenu(downloadQueue.PopularItems);
 			downloadView.Refresh();
@@ -253,7 +253,7 @@ namespace FreeAllDownload
 					GetProvider().set(PN.DesiredVideoQuality.ToString(), presetCollection.DefaultPreset);
 				}
 
-				if (CommandLineHelper.PresetCIndex > 0 && CommandLineHelper.PresetCIndex <= mEXPA8geFO.Presets.Count)
+				if (CommandLineHelper.PresetCIndex > 0 && CommandLineHelper.PresetCIndex <= actionPresets.Presets.Count)
 				{
 					SelectPreset(CommandLineHelper.PresetCIndex - 1);
 				}
@@ -273,7 +273,7 @@ namespace FreeAllDownload
 			GetProvider().set(PreferenceKeys.AskToPastePlaylist.ToString(), false);
 			if (!string.IsNullOrEmpty(CommandLineHelper.Urls))
 			{
-				RayXjvKhiL(CommandLineHelper.Urls, true, false, true, false, false);
+				AddUrls(CommandLineHelper.Urls, true, false, true, false, false);
 			}
 			if (!string.IsNullOrEmpty(CommandLineHelper.UrlsFilePath))
 			{
@@ -287,12 +287,12 @@ namespace FreeAllDownload
 			}
 			actionButton2.Enabled = true;
 			actionButton2.Focus();
-			Mxcy8LXQw();
-			yntqydMRu();
+			UpdateMenuItems();
+			UpdateEmptyState();
 
 			if (GetProvider().getBool(PN.AutoPasteUrl.ToString()) && Clipboard.ContainsText())
 			{
-				RayXjvKhiL(Clipboard.GetText(), true, false, true, false, false);
+				AddUrls(Clipboard.GetText(), true, false, true, false, false);
 			}
 
 			if (GetProvider().getBool(PreferenceKeys.NotifyAboutRunningAvg.ToString()) && Functions.checkForAVG())

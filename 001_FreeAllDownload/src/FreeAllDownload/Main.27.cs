@@ -143,7 +143,7 @@ namespace FreeAllDownload
 			MediaFormatHelper.PopularListItem itm = tsmi.Tag as MediaFormatHelper.PopularListItem;
 			if (itm != null)
 			{
-				PnA_TopList(itm.Url, false, false, false, false, false);
+				AddUrls(itm.Url, false, false, false, false, false);
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -285,9 +285,9 @@ namespace FreeAllDownload
 			}
 
 			// The result is shown here only when the activation dialog is not open.
-			if (!GetActivationDialog().Visible)
+			if (!OptionsForm_c.Visible)
 			{
-				ShowActivationResult(activationResult, this);
+				BindObjects(activationResult, this);
 			}
 
 			Log.Info(String.Format("errorCode {0}, ext error: {1}, err state: {2}, err info: {3}, web err code: {4}", activationResult.ErrorCode, activationResult.ExtendedErrorCode, activationResult.WebServerActivationState,

@@ -195,14 +195,14 @@ namespace FreeAllDownload
                 backgroundThread.Join();
             }
 
-            QMrFREHiWxcWqaR9oj9(downloadQueue);
+            DisposeWorker(downloadQueue);
             StartDownloadWorker();
-            plKKYvoQRIEVsQy9oas(downloadQueue);
+            StopWorker(downloadQueue);
             // Cache and temp files are removed from the current output folder setting, not from
             // folders set per item.
             App.Presets.DownloadHelpers.DeleteCacheFiles(GetProvider().getString(DVDVideoSoft.AppFxApi.Defs.PN.OutputFolder.ToString()), true);
             App.Presets.DownloadHelpers.DeleteTempFiles(GetProvider().getString(DVDVideoSoft.AppFxApi.Defs.PN.OutputFolder.ToString()), true);
-            zTJXpcsGa();
+            FlushStatistics();
 
             // The result code is only logged, so a failed call does not stop shutdown.
             int res = DVDVideoSoft.Utils.SysUtils.ActivateSystemSleep();
@@ -284,7 +284,7 @@ namespace FreeAllDownload
                 return;
 
             string name = DVDVideoSoft.Utils.FileUtils.MakeSafeName(bi.Title);
-            name += CywLD62VIR59QgnByXu("\\");
+            name += ToStringValue("\\");
 
             // A playlist gets its own subfolder named after its title only when the per-playlist
             // folder option is on; single items always use the output folder directly.
@@ -293,9 +293,9 @@ namespace FreeAllDownload
                 : outputFolder;
 
             if (bi.IsMultiItem && GetProvider().getBool(PreferenceKeys.CreateFolderForPlaylist.ToString()))
-                Path.Combine(eVHXqGbtnh(outputFolder), name);
+                Path.Combine(ResolveOutputFolder(outputFolder), name);
             else
-                eVHXqGbtnh(outputFolder);
+                ResolveOutputFolder(outputFolder);
 
             bii.OutputFolder = folder;
 

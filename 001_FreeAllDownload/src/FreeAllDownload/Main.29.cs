@@ -210,7 +210,7 @@ namespace FreeAllDownload
 			}
 			string url = this.downloadQueue.TakeNextUrl();
 			Tracking.TrackUrl(url);
-			this.AddUrl(url, true, false, true, true, false);
+			this.AddUrls(url, true, false, true, true, false);
 		}
 
 		private void SaveDownloadList()

@@ -57,7 +57,7 @@ namespace FreeAllDownload
 					optionsForm = new OptionsForm(this, presetCollection.Presets);
 					this.optionsForm.Icon = Icon;
 					this.optionsForm.ClearHistoryClicked += new VoidDelegate(this.RefreshPlaylist);
-					this.optionsForm.InstallToolbar += new VoidDelegate(this.LaunchPremiumMembershipOffer);
+					this.optionsForm.InstallToolbar += new VoidDelegate(this.ShowPremiumOffer);
 					this.optionsForm.CheckUpdatesClicked += new EventHandler<EventArgs>(OnCheckUpdatesClick);
 					this.optionsForm.CultureChanged += new VoidStringDelegate(this.RefreshMenuForFile);
 					this.optionsForm.PerformRegistration += new OptionsForm.PerformRegistrationDelegate(this.ActivateSubscription);
@@ -104,7 +104,7 @@ namespace FreeAllDownload
 		{
 			if (Log.IsDebugEnabled)
 				Log.Debug("Main.htyredown");
-			handleCommandLineLink(e, false, false, false, false, false);
+			AddUrls(e, false, false, false, false, false);
 		}
 
 		void _historyForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -162,7 +162,7 @@ namespace FreeAllDownload
 				Invoke(new VoidStringDelegate(rmDub), new object[] { s });
 				return;
 			}
-			handleCommandLineLink(s, true, false, true, false, false);
+			AddUrls(s, true, false, true, false, false);
 		}
 
 		protected override void WndProc(ref Message m)
@@ -220,11 +220,11 @@ namespace FreeAllDownload
 			// args[0] is never handled; only later elements are treated as links.
 			for (i = 1; i < args.Length; i++)
 			{
-				BringWindowToTop();
+				RestoreAndActivate();
 				s = string.Empty;
 				try
 				{
-					s = (String)URLIn((string)args[i]);
+					s = (String)TrimString((string)args[i]);
 				}
 				catch (Exception)
 				{
@@ -244,7 +244,7 @@ namespace FreeAllDownload
 				}
 				else
 				{
-					handleCommandLineLink(args[i], true, false, true, false, false);
+					AddUrls(args[i], true, false, true, false, false);
 				}
 			}
 		}

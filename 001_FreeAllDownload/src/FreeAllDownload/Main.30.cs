@@ -28,9 +28,9 @@ namespace FreeAllDownload
                 historyItems.Add(item);
             // Both GetHistoryForm calls must return the same form, or the closing handler ends up
             // on a different form from the one that is shown. The handler is attached before
-            // ShowHistory so that closing the shown form reaches HistoryFormClosing.
-            AddFormClosingHandler(GetHistoryForm(), new FormClosingEventHandler(HistoryFormClosing));
-            GetHistoryForm().ShowHistory(historyItems, GetProvider());
+            // ShowHistory so that closing the shown form reaches _historyForm_FormClosing.
+            AddFormClosingHandler(HistoryForm_c, new FormClosingEventHandler(_historyForm_FormClosing));
+            HistoryForm_c.ShowHistory(historyItems, GetProvider());
         }
         private void OpenStartPage(object sender, EventArgs e)
         {

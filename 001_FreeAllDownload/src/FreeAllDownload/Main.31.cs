@@ -195,7 +195,7 @@ namespace FreeAllDownload
 		private ToolStripMenuItem BuildHelperMenu ()
 		{
 			helperMenuItem = new ToolStripMenuItem (GetFmtLS ("IDS_FILTER_QUALITY_CAPTION", 0));
-			helperMenuItem.Click += new EventHandler (OnHelperMenuClick);
+			helperMenuItem.Click += new EventHandler (OnQualityMenuClick);
 
 			return helperMenuItem;
 		}
@@ -213,9 +213,9 @@ namespace FreeAllDownload
 			// itself, so the menu order must match presetCollection.Presets.
 			GetProvider().@set (DVDVideoSoft.AppFxApi.Defs.PN.DesiredVideoQuality.ToString(), convertMenuItem.DropDownItems.IndexOf (e.ClickedItem));
 
-			ApplyDesiredQuality ();
+			ApplyQualityToUnfinishedItems();
 
-			UpdateControls();
+			UpdateButtonStates();
 		}
 
 		private void RefreshQualityMenu (object sender, EventArgs e)

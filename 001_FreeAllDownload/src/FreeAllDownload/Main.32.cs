@@ -31,7 +31,7 @@ namespace FreeAllDownload
             if (backgroundThread != null)
                 return;
 
-            backgroundThread = new Thread(new ParameterizedThreadStart(BackgroundWorkProc));
+            backgroundThread = new Thread(new ParameterizedThreadStart(CheckForUpdates));
             // The true argument is handed to BackgroundWorkProc as its state object.
             backgroundThread.Start(true);
         }
@@ -75,7 +75,7 @@ namespace FreeAllDownload
         private void RefreshPopularList()
         {
             if (popularListForm != null)
-                popularListForm.UpdatePopularList(GetSavedPopularItems());
+                popularListForm.UpdatePopularList(GetPopularListItems());
         }
 
         private void HandleDragDrop(object sender, DragEventArgs e)
@@ -95,7 +95,7 @@ namespace FreeAllDownload
             // text format is present, and that null is passed on.
             string strTemp = (string)e.Data.GetData(DataFormats.Text);
 
-            AddNewVideoURL(strTemp, false, false, true, false, false);
+            AddUrls(strTemp, false, false, true, false, false);
         }
 
         private void Main_DragEnter(object sender, DragEventArgs e)
@@ -205,7 +205,7 @@ namespace FreeAllDownload
 
         private void OnFormShown(object sender, EventArgs e)
         {
-            label_DVS1_Click_2(sender, e);
+            OnFormShown2(sender, e);
         }
 
         private void OnTitleMouseDown(object sender, MouseEventArgs e)

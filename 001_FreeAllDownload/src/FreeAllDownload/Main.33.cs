@@ -296,11 +296,11 @@ namespace FreeAllDownload
             }
             else
             {
-                titleLabel.Text = string.Format(GetTitleFormat(), DVDVideoSoft.Utils.Programs.GetHumanName(legacyDvsProgId));
+                titleLabel.Text = string.Format((string)GetNewVersionMessage(), DVDVideoSoft.Utils.Programs.GetHumanName(legacyDvsProgId));
 
                 linkLabel.Visible = true;
                 linkLabel.Location = new Point(titleLabel.Left + titleLabel.Width, titleLabel.Top - 1);
-                linkLabel.Text = GetLinkText();
+                linkLabel.Text = (string)GetDownloadItNowText();
 
                 contentPanel2.Top = downloadView.Top;
                 contentPanel2.Width = downloadView.Width - downloadView.ScrollerWidth;
@@ -339,7 +339,7 @@ namespace FreeAllDownload
                     return;
                 }
 
-                ActivateWindow(GetWindowHandle(GetCurrentProcessInfo()));
+                ActivateWindow(GetWindowHandle(GetCurrentProcess()));
 
                 // If the dialog throws, choice stays 0 and the flow falls through to the idle
                 // layout with the update panel shown, as if the user had put the update off.
@@ -373,7 +373,7 @@ namespace FreeAllDownload
             // with the window hidden stays silent.
             if (result == UpdateCheckResult.NoError && Visible)
             {
-                MessageBox.Show(GetNoUpdateText(), GetUpdateCaption(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show((string)GetVersionUpToDateMessage(), ProjectName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
 
@@ -381,8 +381,8 @@ namespace FreeAllDownload
             {
                 // The error code is formatted into the message first and the replacement is
                 // applied to the whole result afterwards.
-                string message = string.Format(GetConnectionErrorFormat(), updateChecker.LastErrorCode).Replace(StringTable.GetString(30732), StringTable.GetString(30740));
-                MessageBox.Show(this, message, GetErrorCaption(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                string message = string.Format((string)GetUpdateCheckFailedMessage(), updateChecker.LastErrorCode).Replace(StringTable.GetString(30732), StringTable.GetString(30740));
+                MessageBox.Show(this, message, ProjectName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
 

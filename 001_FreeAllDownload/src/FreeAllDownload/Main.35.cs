@@ -30,8 +30,8 @@ namespace FreeAllDownload
 
 			// Prefer a readable description of the error code; if the lookup gives null or empty
 			// text, fall back to the raw numeric code so the dialog never shows a blank reason.
-			info = (string)zPo6BJIuWIMee0oWbXe(e);
-			if (R0MlC5rFdH0Fp0KpBf(info))
+			info = (string)GetSystemErrorMessage(e);
+			if (VersionNumber.IsNullOrEmptyText(info))
 			{
 				info = e.ToString();
 			}
@@ -45,8 +45,8 @@ namespace FreeAllDownload
 			switch (result)
 			{
 				case 13:
-					vQ6WRnqA7().SetNecessaryTab(OptionsForm.TabType.Proxy);
-					vQ6WRnqA7().SetFocusToProxyOptions();
+					OptionsForm_c.SetNecessaryTab(OptionsForm.TabType.Proxy);
+					OptionsForm_c.SetFocusToProxyOptions();
 					// Must run after the tab and focus are set, because this call is what shows
 					// the options dialog and saves the user's changes.
 					ApplySettingsFromDialog(this, null);
@@ -86,7 +86,7 @@ namespace FreeAllDownload
 			ctrls = new List<Control>();
 
 			info = "";
-			info1 = (string)zPo6BJIuWIMee0oWbXe(e);
+			info1 = (string)GetSystemErrorMessage(e);
 
 			code = e;
 			// Only these codes get a headline: 12002 and 103007 share the internet-connection
@@ -165,7 +165,7 @@ namespace FreeAllDownload
 			linkInfo.LinkClicked += new LinkLabelLinkClickedEventHandler(OnOpenFolderLinkClicked);
 			ctrls.Add(linkInfo);
 
-			sizeInfo = GetGraphics().MeasureString(linkInfo.Text, linkInfo.Font);
+			sizeInfo = CreateGraphics().MeasureString(linkInfo.Text, linkInfo.Font);
 			max_width = sizeInfo.Width;
 
 			linkMessage.AutoSize = true;
@@ -182,7 +182,7 @@ namespace FreeAllDownload
 			linkMessage.Links.Add(4 + ((string)GetMakeSureYouCanSuccessfullyText()).Length, ((string)GetAccessVideoWithBrowserText()).Length, m);
 			linkMessage.LinkClicked += new LinkLabelLinkClickedEventHandler(OnTagLinkClicked);
 
-			sizeMessage = GetGraphics().MeasureString(linkMessage.Text, linkMessage.Font);
+			sizeMessage = CreateGraphics().MeasureString(linkMessage.Text, linkMessage.Font);
 			
 			// max_width holds the widest measured line. For example, if the measured widths are
 			// 350, 410, 395 and 430, it ends at 430. linkVector and lblCode are not measured, so a
@@ -199,7 +199,7 @@ namespace FreeAllDownload
 			lblWiki.TabIndex = 5;
 			lblWiki.Text = string.Concat(StringResources2.StringTable.n9OjsNWTba(43088), GetTemporarilyDisableSoftwareText());
 
-			sizeW = GetGraphics().MeasureString(lblWiki.Text, lblWiki.Font);
+			sizeW = CreateGraphics().MeasureString(lblWiki.Text, lblWiki.Font);
 			
 			if (max_width < (width = sizeW.Width))
 				max_width = width;
@@ -219,7 +219,7 @@ namespace FreeAllDownload
 
 			// Measuring happens before UseCompatibleTextRendering is set, but MeasureString uses
 			// GDI+ either way, so the result matches how the text will be drawn.
-			sizeV = GetGraphics().MeasureString(linkWiki.Text, linkWiki.Font);
+			sizeV = CreateGraphics().MeasureString(linkWiki.Text, linkWiki.Font);
 			
 			if (max_width < (width = sizeV.Width))
 				max_width = width;
@@ -257,7 +257,7 @@ namespace FreeAllDownload
 			// The extra 30 px covers the 12 px left margin plus the window border. The height
 			// stays fixed at 347 whatever the text length.
 			dlg.SetSize(new Size((int)max_width + 30, 347));
-			dlg.Text = (string)W7kTKfIpdvQhoI2uVPu();
+			dlg.Text = (string)GetWarningText();
 			
 			dlg.Show(ctrls);
 		}
@@ -267,14 +267,14 @@ namespace FreeAllDownload
 		{
 			// The item list is cleared before the help page opens.
 			RemoveItems(null);
-			rguexVodhOKUmrFSAOp(this, StringResources2.StringTable.n9OjsNWTba(43280),
+			ShowMessageBoxWithOwner(this, StringResources2.StringTable.n9OjsNWTba(43280),
 			                    StringResources2.StringTable.n9OjsNWTba(43502));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void OpenWebsiteLink()
 		{
-			rguexVodhOKUmrFSAOp(this, StringResources2.StringTable.n9OjsNWTba(43536),
+			ShowMessageBoxWithOwner(this, StringResources2.StringTable.n9OjsNWTba(43536),
 			                    StringResources2.StringTable.n9OjsNWTba(43774));
 		}
 		#endregion

@@ -422,7 +422,7 @@ namespace FreeAllDownload
 
         internal static object GetSystemErrorMessage(uint errorCode)
         {
-            return App.Presets.DownloadHelpers.GetSystemErrorText(errorCode);
+            return App.Presets.DownloadHelpers.GetErrorText(errorCode);
         }
 
         internal static object GetNoVideoToDownloadMessage()

@@ -166,7 +166,7 @@ namespace FreeAllDownload
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetIeMustCloseMessage() => CommonData.InternetExplorerHasToBeClosed;
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetWorkerResult(object e) => ((DownloadListStore)e).ARTWL61Pnb();
+        internal static object GetWorkerResult(object e) => ((DownloadListStore)e).JoinItemUrls();
         /// <summary>
         /// Clears the store's download folder.
         /// </summary>

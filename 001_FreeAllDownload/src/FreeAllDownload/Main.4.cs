@@ -76,7 +76,7 @@ namespace FreeAllDownload
 			{
 				return;
 			}
-			ProcessPlaylistItem(playlistItem);
+			UpdateItemStatus(playlistItem);
 			Log.Debug("WriteToITunesIfNeeded: IsITunesInstalled = " + iTunesHelper.IsITtunesInstalled.ToString());
 			Log.Debug("WriteToITunesIfNeeded: CreateITunesPlaylist = " + GetProvider().getBool(Defs.PN.CreateITunesPlaylist.ToString()));
 			bool noPlays = AreAllItemsFinished();

@@ -43,7 +43,7 @@ namespace FreeAllDownload
             // conversion, the preference asks for conversion after download, and the converter has
             // queued tasks.
             if (GetDownloadHelper().IsFinished
-                && HasItemsForConversion()
+                && RequiresConversion()
                 && GetProvider().getBool(PreferenceKeys.ConversionAfterDownload.ToString())
                 && GetMediaConverter().isQueuedTasks())
             {
@@ -62,7 +62,7 @@ namespace FreeAllDownload
             // only successful ones.
             if (iTunesHelper.IsITtunesInstalled && GetProvider().getBool(Defs.PN.CreateITunesPlaylist.ToString()))
             {
-                AddCompletedToITunes();
+                ShowITunesUnsuppotedMessageAndQuit();
                 completedItems.Clear();
                 foreach (DliItem item in downloadView.Items)
                 {
@@ -190,13 +190,13 @@ namespace FreeAllDownload
 
                 foreach (string url in failedUrls)
                 {
-                    SetupData(url, false, false, true, false, false);
+                    AddUrls(url, false, false, true, false, false);
                 }
 
                 m_bProxyIsChanged = false;
             }
 
-            UpdateUiState();
+            UpdateEmptyState();
         }
 
         #endregion
@@ -262,15 +262,15 @@ namespace FreeAllDownload
                         DialogResult result = MessageBox.Show(this,
                             GetStringTranslation("MassageBoxBodyFormatText1Error1001000",
                             "Login is required. Please go to account settings and provide your account information."),
-                            GetMessageBoxCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                            ProjectName, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
 
                         if (result == DialogResult.Yes)
                         {
-                            RefreshCookies(true);
+                            SetUseCookies(true);
                             // The pause gives the refreshed cookies time to be in place before the
                             // link is set up again; it blocks the calling thread for 1.5 seconds.
                             Thread.Sleep(1500);
-                            SetupData(CurrentlyProccessingItem.Url, true, false, false, false, false);
+                            AddUrls(CurrentlyProccessingItem.Url, true, false, false, false, false);
                             // The returns skip the failure marking below, because the item has
                             // been replaced by a new one for the same link.
                             RemoveItemById(itemId);
@@ -282,9 +282,9 @@ namespace FreeAllDownload
                 {
                     if (!useCookies)
                     {
-                        RefreshCookies(true);
+                        SetUseCookies(true);
                         Thread.Sleep(1500);
-                        SetupData(CurrentlyProccessingItem.Url, true, false, false, false, false);
+                        AddUrls(CurrentlyProccessingItem.Url, true, false, false, false, false);
                         RemoveItemById(itemId);
                         return;
                     }
@@ -292,7 +292,7 @@ namespace FreeAllDownload
                     if (!CurrentlyProccessingItem.CaptchaDlgIsShown)
                     {
                         CurrentlyProccessingItem.CaptchaDlgIsShown = true;
-                        if (ShowCaptchaDialog())
+                        if (ConfirmUpdatePrompt())
                         {
                             // The link is handed to closeTimer through its Tag, so the timer
                             // handler can add it again after the captcha is solved and the item
@@ -309,7 +309,7 @@ namespace FreeAllDownload
                     ShowProxyError(103007u, CurrentlyProccessingItem.Url);
                 }
 
-                string report = (string)GetErrorFromUi(info.LastError);
+                string report = (string)GetSystemErrorMessage(info.LastError);
                 if (string.IsNullOrEmpty(report))
                 {
                     report = (string)GetUnknownErrorText();
@@ -323,13 +323,13 @@ namespace FreeAllDownload
                 {
                     if (!useCookies)
                     {
-                        RefreshCookies(true);
+                        SetUseCookies(true);
                         Thread.Sleep(1500);
                     }
 
                     string url = CurrentlyProccessingItem.Url;
                     RemoveItem(CurrentlyProccessingItem, false);
-                    SetupData(url, false, true, false, false, false);
+                    AddUrls(url, false, true, false, false, false);
                 }
 
                 info.LastErrorMessage = report;
@@ -341,7 +341,7 @@ namespace FreeAllDownload
             {
                 // Only reached with a non-null info when TryGetItemInfo succeeded; otherwise the
                 // item is marked failed without a stored exception.
-                PutItemException(CurrentlyProccessingItem, info.LastError, (string)GetUnknownErrorText());
+                CurrentlyProccessingItem.SetError(info.LastError, (string)GetUnknownErrorText());
             }
 
             CurrentlyProccessingItem.State = DliItem.ItemState.Failed;

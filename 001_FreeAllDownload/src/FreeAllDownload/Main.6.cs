@@ -127,7 +127,7 @@ namespace FreeAllDownload
             string ctpth = FileUtils.GetTempFileName(info_item.Title, output_folder, "Thumbnail_" + info_item.Title) + StringResources2.StringTable.n9OjsNWTba(8544);
             try
             {
-                NetUtils.DownLoadData(info_item.Thumbnail, ctpth);
+                NetUtils.DownLoadData(info_item.ThumbnailUrl, ctpth);
             }
             catch
             {
@@ -200,7 +200,7 @@ namespace FreeAllDownload
                 // only, so one bad file does not stop the caller.
                 if(!string.IsNullOrEmpty(item.OutFilePath))
                 {
-                    H1mnnlBhY().Write(item.OutFilePath, info);
+                    MediaTagsWriter.Write(item.OutFilePath, info);
                 }
             }
             catch (Exception err)

@@ -17,7 +17,7 @@ namespace FreeAllDownload
 	public partial class Main : DvsMain
 	{
         /// <summary>
-        /// Sums each item's progress weighted by its share of total_duration(). For example, a 30 s
+        /// Sums each item's progress weighted by its share of GetSelectedDuration(). For example, a 30 s
         /// item of 120 s total at 70% adds 0.25 × 70 = 17.5. Any exception is logged and the
         /// partial sum so far is returned.
         /// </summary>
@@ -28,7 +28,7 @@ namespace FreeAllDownload
             {
                 double itemDuration;
                 float itemProgress;
-                float total = (float)total_duration();
+                float total = (float)GetSelectedDuration();
 
                 foreach (DliItem item in downloadView.Items)
                 {
@@ -75,7 +75,7 @@ namespace FreeAllDownload
             }
 
             // An empty or null error falls back to the localized default text.
-            setItemStatusHelper(item, (item.UserData as DliItemInfo).LastError, String.IsNullOrEmpty(error) ? getString("WnHVKpEtB0DmCgzzLwL") : error);
+            item.SetError((item.UserData as DliItemInfo).LastError, String.IsNullOrEmpty(error) ? GetLS("WnHVKpEtB0DmCgzzLwL") : error);
             item.State = DliItem.ItemState.Failed;
         }
 
@@ -277,7 +277,7 @@ namespace FreeAllDownload
             if (lnk == null)
                 return;
 
-            banner.LinkText = EvalStrExp(getString("TZujJtpl3A")) + " " + SUBSCRIPTION_PRICE;
+            banner.LinkText = EvalStrExp(GetLS("TZujJtpl3A")) + " " + SUBSCRIPTION_PRICE;
             banner.AttachToControl(this);
             banner.Visible = true;
 

@@ -59,7 +59,7 @@ namespace FreeAllDownload {
     #region Auto-paste wishlist
 
     private DialogResult ShowMessage(string text) {
-      string message = GetNoValidUrlsMessage();
+      string message = (string)GetNoValidUrlsMessage();
       return MessageBoxEx.Show(this, message, GetConfirmText(), MessageBoxButtons.OK,
         MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
     }
@@ -113,7 +113,7 @@ namespace FreeAllDownload {
             }
             MessageBox.Show(string.Format(StringResources2.StringTable.n9OjsNWTba(10212),
               shortUrl, GetTooManyVideosMessage(), GetChooseSpecificVideosMessage()),
-              GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+              (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           } else if (!IsSupportedUrl(url)) {
             unsupportedFound = true;
           } else if (!checkDuplicates || CheckDuplicateItems(url)) {
@@ -208,9 +208,9 @@ namespace FreeAllDownload {
               if (useCookies) {
                 break;
               }
-              DialogResult answer = MessageBox.Show(GetUseCookiesMessage().Replace(
+              DialogResult answer = MessageBox.Show(((string)GetUseCookiesMessage()).Replace(
                 StringResources2.StringTable.n9OjsNWTba(10456), StringResources2.StringTable.n9OjsNWTba(10464)),
-                GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
               if (answer != DialogResult.Yes) {
                 break;
               }
@@ -232,9 +232,9 @@ namespace FreeAllDownload {
             if (urlType == -3 || urlType == -2 || urlType == -1) {
               itemInfo.LastError = 1000u;
               if (string.IsNullOrEmpty(itemInfo.LastErrorMessage)) {
-                string errorMessage = GetSystemErrorMessage(itemInfo.LastError);
+                string errorMessage = (string)GetSystemErrorMessage(itemInfo.LastError);
                 if (string.IsNullOrEmpty(errorMessage)) {
-                  errorMessage = GetNoVideoToDownloadMessage();
+                  errorMessage = (string)GetNoVideoToDownloadMessage();
                 }
                 itemInfo.LastErrorMessage = errorMessage;
               }
@@ -281,7 +281,7 @@ namespace FreeAllDownload {
                 itemInfo.OriginalUrlSubtype = (int)urlSubtype;
                 item.Kind = DliItem.ItemKind.Playlist;
                 item.State = DliItem.ItemState.Opening;
-                GetPlaylistParser().AddTask(itemInfo.Id, item.Url, itemInfo.UrlType, playlistSubtype);
+                GetPlaylistParser().AddTask((uint)itemInfo.Id, item.Url, itemInfo.UrlType, playlistSubtype);
               }
             }
 

@@ -136,14 +136,14 @@ namespace FreeAllDownload
             psh.addStorableValue(PreferenceKeys.NicoVideoPasswd.ToString(), "");
 
             {
-                int nPreSelectedCategory = mEXPA8geFO.Categories.IndexOf(mEXPA8geFO.DefaultCategory);
+                int nPreSelectedCategory = actionPresets.Categories.IndexOf(actionPresets.DefaultCategory);
                 // IndexOf returns -1 when the default category is not in the list; that is clamped
                 // to the first category.
                 if (nPreSelectedCategory < 0) nPreSelectedCategory = 0;
                 psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.LastCategoryIndex.ToString(), nPreSelectedCategory);
             }
 
-            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.LastPresetIndex.ToString(), mEXPA8geFO.DefaultPreset);
+            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.LastPresetIndex.ToString(), actionPresets.DefaultPreset);
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.DesiredVideoQuality.ToString(), presetCollection.DefaultPreset);
 
             // An already stored negative quality index is replaced by the collection default, so

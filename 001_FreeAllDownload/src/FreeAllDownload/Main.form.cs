@@ -63,13 +63,13 @@ namespace FreeAllDownload {
                 && SelectedIndex > 0
                 && GetProvider().getInt(Defs.PN.DesiredVideoQuality.ToString()) == presetCollection.Presets.Count - 1) {
                 GetProvider().set(Defs.PN.DesiredVideoQuality.ToString(), presetCollection.DefaultPreset);
-                Yw4Clke1qd();
+                ApplyQualityToUnfinishedItems();
             }
 
-            axxXnHtSRs();
+            ApplyMediaPresets();
 
             GetProvider().set(Defs.PN.LastPresetIndex.ToString(), SelectedIndex);
-            GetProvider().set(PreferenceKeys.ConversionNeeded.ToString(), rAvXWIM1cI());
+            GetProvider().set(PreferenceKeys.ConversionNeeded.ToString(), RequiresConversion());
 
             appExtender.DoAction(Defs.ACT.UpdateSize, this, EstimateOutputSize(), null, null);
         }
@@ -96,7 +96,7 @@ namespace FreeAllDownload {
                         ConversionItem subConvItem = (subItem.UserData as DliItemInfo).ConvItem;
                         // Sub-items and items without a ConvItem are skipped silently.
                         if(subConvItem != null) {
-                            sDLT8KTS4(subConvItem);
+                            SaveConversionInfo(subConvItem);
                         }
                     }
                     continue;
@@ -104,7 +104,7 @@ namespace FreeAllDownload {
 
                 ConversionItem convItem = (dlItem.UserData as DliItemInfo).ConvItem;
                 if(convItem != null) {
-                    sDLT8KTS4(convItem);
+                    SaveConversionInfo(convItem);
                 }
             }
 
@@ -127,7 +127,7 @@ namespace FreeAllDownload {
             }
 
             if(!allCompleted) {
-                DvsFrmUtils.ShowMsgBox(GetProgramTitle(), SR.get(SRID.DownloadItemIsProcessed), MessageBoxButtons.OK);
+                DvsFrmUtils.ShowMsgBox(ProjectName, SR.get(SRID.DownloadItemIsProcessed), MessageBoxButtons.OK);
                 return;
             }
 
@@ -136,7 +136,7 @@ namespace FreeAllDownload {
             IList<ConversionInfo> convs = BuildConversionList(downloadView.SelectedItems, out stateInfoIn);
             // If the dialog is cancelled, the conversions are not changed and no worker thread is
             // started.
-            if(!QrR1MVEgd().ShowModal(this, convs, out stateInfoOut, stateInfoIn, true)) {
+            if(!TagsForm_c.ShowModal(this, convs, out stateInfoOut, stateInfoIn, true)) {
                 return;
             }
 
@@ -216,7 +216,7 @@ namespace FreeAllDownload {
         void ShowStatistics(object e, EventArgs m) {
             // The using block disposes the statistics form once ShowForm returns.
             using(StatisticsForm dlg = new StatisticsForm(this)) {
-                dlg.ShowForm(aaW0Auky1v());
+                dlg.ShowForm(GetDownloadsStatistics());
             }
         }
 
@@ -230,15 +230,15 @@ namespace FreeAllDownload {
             // Row m.Index is drawn from the preset at m.Index + 1, so the first entry of the
             // collection never appears as a row. For example, row 0 shows preset 1.
             string comboBoxItemText = Util.ResExpand("{00}-{02}",
-                mEXPA8geFO.Presets[m.Index +1].Category,
-                mEXPA8geFO.Presets[m.Index +1].Name);
+                actionPresets.Presets[m.Index +1].Category,
+                actionPresets.Presets[m.Index +1].Name);
 
-            DrawComboBoxItem(
+            DrawTextString(
                 m.Graphics,
                 comboBoxItemText,
                 m_FontComboCombo,
                 new SolidBrush(m.ForeColor),
-                GetItemRectangle(m)
+                GetItemBounds(m)
                 );
         }
 
@@ -250,7 +250,7 @@ namespace FreeAllDownload {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void OnHelpLinkClicked(object e, LinkLabelLinkClickedEventArgs m) {
-            XCr0NcUSA0();
+            OpenHelpLink();
         }
 
         #endregion
@@ -258,7 +258,7 @@ namespace FreeAllDownload {
         #region Delegates
         [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateProgress(bool forceUpdate = false) {
-            float progressPercentage = IiGXs959mV();
+            float progressPercentage = GetOverallProgress();
             // The negated comparison also catches NaN, which would fail both p >= 0 and p < 0. A
             // disabled button or a negative or NaN percentage clears the progress display.
             if(!actionButton3.Enabled || !(progressPercentage >= 0)) {

@@ -112,7 +112,7 @@ namespace FreeAllDownload
             {
                 // This returns at once instead of just clearing the result, so the items after it
                 // are never checked.
-                if (lwOUV92M3gShiID3Xx9(o))
+                if (AdvanceEnumerator(o))
                 {
                     return false;
                 }
@@ -185,7 +185,7 @@ namespace FreeAllDownload
         private void UpdateMenuState()
         {
             int num = this.downloadView.SelectedItems.Count;
-            this.menuOpenFolder.Visible = iy2WitHLaLwrhlAnuRy(this.actionButton2);
+            this.menuOpenFolder.Visible = IsControlEnabled(this.actionButton2);
             this.menuCopyLink.Visible = this.HasIncompleteItems();
             this.menuStartAll.Visible = num > 0;
             this.menuRemove.Visible = num > 0;
@@ -194,7 +194,7 @@ namespace FreeAllDownload
             this.menuStop.Visible = num > 0;
             this.menuRetry.Visible = num > 0;
             this.menuMoveUp.Visible = num > 0;
-            this.menuShowInfo.Visible = HEuYeMHvocC8ZSLhHOP(this.menuShowInfo) && (num > 0);
+            this.menuShowInfo.Visible = IsItemVisible(this.menuShowInfo) && (num > 0);
 
             // The format caption changes only when exactly one item with usable info is selected.
             // Otherwise menuFormat keeps the text it had before.
@@ -202,26 +202,26 @@ namespace FreeAllDownload
             if (num == 1)
             {
                 DliItemInfo info = this.downloadView.SelectedItems[0].UserData as DliItemInfo;
-                if (info != null && !R0MlC5rFdH0Fp0KpBf(KsQciFInn5RBF9e88Jo(info.OutputFileNameAfterDownloading)))
+                if (info != null && !VersionNumber.IsNullOrEmptyText(GetFileNameOnly(info.OutputFileNameAfterDownloading)))
                 {
                     completed = this.downloadView.SelectedItems[0].State == DliItem.ItemState.Completed;
                     if (VideoDefs.IsVideoFormat(info.OutputFileNameAfterDownloading))
                     {
-                        this.menuFormat.Text = Dys259HyuTv5ZepkC18();
+                        this.menuFormat.Text = (string)GetPlayDownloadedVideoText();
                     }
                     else
                     {
-                        this.menuFormat.Text = JSf3TpHJjhsSUarA7gG();
+                        this.menuFormat.Text = (string)GetPlayDownloadedAudioText();
                     }
                 }
             }
-            Jky7eLIWbArTBp6Cvbf(this.menuFormat, completed);
+            SetToolStripItemEnabled(this.menuFormat, completed);
 
             this.menuOpen.Visible = this.HasPendingSelection();
             // Visibility is set before the menu is built, because BuildPresetMenu can hide the
             // menu again when no preset applies.
             this.menuPresets.Visible = this.HasUnlistedSelection();
-            if (LqMDK5HCdB2CWJnEhUu(this.menuPresets))
+            if (IsItemEnabled(this.menuPresets))
             {
                 this.BuildPresetMenu();
             }

@@ -140,7 +140,7 @@ namespace FreeAllDownload
 
         private void HandleRefresh(object sender, EventArgs e)
         {
-            Aituwht0n1();
+            UpdateProxyControls();
         }
 
         private void OpenGpuInfo(object sender, EventArgs e)
@@ -208,7 +208,7 @@ namespace FreeAllDownload
             if (folderBrowser.ShowDialog() != DialogResult.OK)
                 return;
 
-            rsTuOWeHBH(folderBrowser.SelectedPath);
+            SetOutputFolder(folderBrowser.SelectedPath);
         }
 
         private void ReorderItems(object sender, EventArgs e)
@@ -247,7 +247,7 @@ namespace FreeAllDownload
 
             itemList.EndUpdate();
 
-            RoUuAO0Mx4(sender, e);
+            HandleListSettingChanged(sender, e);
         }
 
         private void MoveSelectedItems(object sender, EventArgs e)
@@ -290,7 +290,7 @@ namespace FreeAllDownload
 
             itemList.EndUpdate();
 
-            RoUuAO0Mx4(sender, e);
+            HandleListSettingChanged(sender, e);
         }
 
         private void UpdateFormatState(object sender, EventArgs e)

@@ -43,7 +43,7 @@ namespace FreeAllDownload
 
         internal static void RefreshSharedState()
         {
-            MemoryCleaner.ApplicationStartup.Initialize();
+            DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.Initialize();
         }
 
         internal static void ClearDictionary(object dictionary)

@@ -40,21 +40,21 @@ namespace FreeAllDownload
         {
             // A selection already on screen is kept across reloads, and the saved preference is
             // read only when nothing is selected (-1).
-            int nIdx = GetCurrentSelection(MxtEgBwsme);
+            int nIdx = GetComboSelectedIndex(historyCombo1);
 
             if (-1 == nIdx)
                 nIdx = provider.@get<int>(Defs.PN.CheckForUpdatesIndex.ToString(), 0);
 
-            MxtEgBwsme.Items.Clear();
-            MxtEgBwsme.Items.Add(FirstUpdateOptionText());
-            MxtEgBwsme.Items.Add(SecondUpdateOptionText());
+            historyCombo1.Items.Clear();
+            historyCombo1.Items.Add(GetAutoUpdateSetting());
+            historyCombo1.Items.Add(GetMonthlyUpdateSetting());
 
             // An out-of-range index, whether saved or current, falls back to the first entry
             // instead of throwing.
-            MxtEgBwsme.SelectedIndex = nIdx >= 0 && nIdx < MxtEgBwsme.Items.Count ? nIdx : 0;
+            historyCombo1.SelectedIndex = nIdx >= 0 && nIdx < historyCombo1.Items.Count ? nIdx : 0;
             // Update checks can be changed only on an activated copy, and a successful activation
             // enables this later.
-            MxtEgBwsme.Enabled = provider.@get<bool>(Defs.PN.IsActivated.ToString(), false);
+            historyCombo1.Enabled = provider.@get<bool>(Defs.PN.IsActivated.ToString(), false);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace FreeAllDownload
 
         private void LoadCookiePolicy()
         {
-            int nIdx = GetCurrentSelection(cookiePolicyCombo);
+            int nIdx = GetComboSelectedIndex(cookiePolicyCombo);
 
             if (-1 == nIdx)
                 nIdx = MapCookiePolicy(provider.@get<int>(Defs.CommonPN.CookiePolicy.ToString(), 0));
@@ -103,31 +103,31 @@ namespace FreeAllDownload
 
         private void LoadProxySettings()
         {
-            int nSelectedIndex = GetCurrentSelection(j19bopl0AO);
+            int nSelectedIndex = GetComboSelectedIndex(connectionCombo);
 
             if (-1 == nSelectedIndex)
                 nSelectedIndex = provider.@get<int>(Defs.CommonPN.UseProxy.ToString(), 0);
 
-            j19bopl0AO.Items.Clear();
-            j19bopl0AO.Items.Add(DirectConnectionText());
-            j19bopl0AO.Items.Add(SystemProxyText());
-            j19bopl0AO.Items.Add(ManualProxyText());
+            connectionCombo.Items.Clear();
+            connectionCombo.Items.Add(GetNoProxyOption());
+            connectionCombo.Items.Add(GetSystemProxyOption());
+            connectionCombo.Items.Add(GetManualProxyOption());
 
-            j19bopl0AO.SelectedIndex = nSelectedIndex >= 0 && nSelectedIndex < j19bopl0AO.Items.Count ? nSelectedIndex : 0;
+            connectionCombo.SelectedIndex = nSelectedIndex >= 0 && nSelectedIndex < connectionCombo.Items.Count ? nSelectedIndex : 0;
         }
 
         private void LoadClearHistory()
         {
-            int nIdx = GetCurrentSelection(clearHistoryCombo);
+            int nIdx = GetComboSelectedIndex(clearHistoryCombo);
 
             // Unlike the other lists, the default with no saved preference is the second entry.
             if (-1 == nIdx)
                 nIdx = provider.@get<int>(Main.PreferenceKeys.ClearHistoryIndex.ToString(), 1);
 
             clearHistoryCombo.Items.Clear();
-            clearHistoryCombo.Items.Add(FirstClearHistoryOptionText());
-            clearHistoryCombo.Items.Add(SecondClearHistoryOptionText());
-            clearHistoryCombo.Items.Add(ThirdClearHistoryOptionText());
+            clearHistoryCombo.Items.Add(GetDailyText());
+            clearHistoryCombo.Items.Add(GetWeeklyText());
+            clearHistoryCombo.Items.Add(GetMonthlyText());
 
             clearHistoryCombo.SelectedIndex = nIdx >= 0 && nIdx < clearHistoryCombo.Items.Count ? nIdx : 0;
         }
@@ -200,7 +200,7 @@ namespace FreeAllDownload
                 nErrorCode = res.ExtendedErrorCode;
             }
 
-            ShowRegistrationResult(res, this);
+            DelegateToHelper(res, this);
             SubscriptionHelper.GetRegistrationResultString(nErrorCode);
 
             // The paid options unlock only when the codes report no error and the web server
@@ -208,7 +208,7 @@ namespace FreeAllDownload
             // and update choice as they were.
             if (nErrorCode == 0 && res.WebServerActivationState == 1)
             {
-                MxtEgBwsme.Enabled = true;
+                historyCombo1.Enabled = true;
 
                 // The maximum is raised before Value is assigned. A NumericUpDown rejects a Value
                 // above its current Maximum, so reversing these two lines can throw.

@@ -24,11 +24,11 @@ namespace FreeAllDownload
 			if ((e.ClickedItem as ToolStripMenuItem).Checked)
 				return;
 
-			if (null != this.completedCallback)
+			if (null != this.setDefaultFormatClick)
 			{
 				// The stored quality is the position of the clicked entry in the menu.
 				this.Properties.set(Defs.PN.DesiredVideoQuality.ToString(), this.qualityMenu.DropDownItems.IndexOf(e.ClickedItem));
-				this.completedCallback();
+				this.setDefaultFormatClick();
 			}
 		}
 
@@ -186,19 +186,19 @@ namespace FreeAllDownload
 				// Picking the same non-default sort type again flips the order; a new type, or
 				// Default, always starts Ascending. Example: Type, Type gives Descending; a third
 				// Type gives Ascending again.
-				if (GetSortComparer().LastSortType == selectedIndex && selectedIndex != MediaFormatHelper.SortType.Default)
+				if (GetSortComparer().SortMode == selectedIndex && selectedIndex != MediaFormatHelper.SortType.Default)
 				{
-					GetSortComparer().SortOrder = (GetSortComparer().SortOrder == System.Windows.Forms.SortOrder.Ascending)
+					GetSortComparer().SortDirection = (GetSortComparer().SortDirection == System.Windows.Forms.SortOrder.Ascending)
 						? System.Windows.Forms.SortOrder.Descending
 						: System.Windows.Forms.SortOrder.Ascending;
 				}
 				else
 				{
-					GetSortComparer().LastSortType = selectedIndex;
-					GetSortComparer().SortOrder = System.Windows.Forms.SortOrder.Ascending;
+					GetSortComparer().SortMode = selectedIndex;
+					GetSortComparer().SortDirection = System.Windows.Forms.SortOrder.Ascending;
 				}
 
-				Logger.Debug("LastSortType=" + selectedIndex.ToString() + " SortOrder=" + GetSortComparer().SortOrder.ToString());
+				Logger.Debug("LastSortType=" + selectedIndex.ToString() + " SortOrder=" + GetSortComparer().SortDirection.ToString());
 
 				// The copy is sorted first so updateCgiParts sees the new order before the shared
 				// lists are reordered.

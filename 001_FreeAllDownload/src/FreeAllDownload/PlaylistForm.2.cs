@@ -26,15 +26,15 @@ namespace FreeAllDownload
             int selectedCount = GetSelectedVideoItems().Count;
 
             ClearMenuItem.Enabled = false;
-            Skelb4BZ84.Enabled = false;
+            RemoveSelectedMenuItem.Enabled = false;
             DeleteMenuItem.Enabled = selectedCount > 0;
-            DvGlaSemuV.Enabled = !currentItem.IsFinished && HasFailedItems();
+            ActionMenuItem.Enabled = !currentItem.IsFinished && HasFailedItems();
             PauseToggleMenuItem.Enabled = currentItem.State == DliItem.ItemState.Processing;
             ExtractMenuItem.Enabled = selectedCount > 0;
             CopyLinkMenuItem.Enabled = selectedCount > 0;
             RemoveMenuItem.Enabled = selectedCount > 0;
             SelectAllMenuItem.Enabled = itemInfo.SubItems.Count > 0;
-            vNjlDPLE6r.Enabled = itemInfo.SubItems.Count > 0 && !string.IsNullOrEmpty(SearchBox.Text);
+            CheckAllMenuItem.Enabled = itemInfo.SubItems.Count > 0 && !string.IsNullOrEmpty(SearchBox.Text);
             OpenFileMenuItem.Enabled = IsSingleCompletedSelection();
 
             // SubItems.Count >= 0 always holds, so this flag depends only on currentItem being
@@ -176,7 +176,7 @@ namespace FreeAllDownload
         /// </summary>
         private void ExportPlaylist(object sender, EventArgs e)
         {
-            if (JXbli3MB8X.ShowDialog(this) != DialogResult.OK)
+            if (PlaylistSaveFileDialog.ShowDialog(this) != DialogResult.OK)
             {
                 return;
             }
@@ -187,7 +187,7 @@ namespace FreeAllDownload
             }
             // An IO exception here propagates to the caller, and the writer is not closed on that
             // path.
-            StreamWriter writer = new StreamWriter(JXbli3MB8X.FileName);
+            StreamWriter writer = new StreamWriter(PlaylistSaveFileDialog.FileName);
             writer.Write(builder.ToString());
             writer.Close();
             builder.Length = 0;
@@ -196,22 +196,22 @@ namespace FreeAllDownload
         }
 
         /// <summary>
-        /// Calls UrlCallback once per selected item, in selection order. It does nothing when no
+        /// Raises RedownloadActionClick once per selected item, in selection order. It does nothing when no
         /// callback is set.
         /// </summary>
         private void InvokeUrlCallbackForSelection(object sender, EventArgs e)
         {
             foreach (DliItem item in GetSelectedVideoItems())
             {
-                if (UrlCallback != null)
+                if (RedownloadActionClick != null)
                 {
-                    UrlCallback(item.Url);
+                    RedownloadActionClick(item.Url);
                 }
             }
         }
 
         /// <summary>
-        /// With nothing selected, removes only the focused row of whichever view NR6kLbib0C picks.
+        /// With nothing selected, removes only the focused row of whichever view ActiveListControl picks.
         /// With a selection, removes each selected item from that view.
         /// </summary>
         private void RemoveSelectedItems(object sender, EventArgs e)
@@ -219,7 +219,7 @@ namespace FreeAllDownload
             if (GetSelectedVideoItems().Count == 0)
             {
                 int index;
-                if (NR6kLbib0C())
+                if (ActiveListControl == ItemListView)
                 {
                     // FocusedItem can be null; -1 then means there is nothing to remove.
                     index = ItemListView.FocusedItem != null ? ItemListView.FocusedItem.Index : -1;
@@ -230,7 +230,7 @@ namespace FreeAllDownload
                 }
                 if (index != -1)
                 {
-                    if (NR6kLbib0C())
+                    if (ActiveListControl == ItemListView)
                     {
                         ItemListView.Items.RemoveAt(index);
                     }
@@ -248,9 +248,9 @@ namespace FreeAllDownload
                     // count and the indexes follow the list as it shrinks.
                     for (int i = 0; i < GetSelectedVideoItems().Count; i++)
                     {
-                        if (NR6kLbib0C())
+                        if (ActiveListControl == ItemListView)
                         {
-                            int subIndex = itemInfo.SubItems.IndexOf(GetSelectedVideoItems()[i]);
+                            int subIndex = ItemListView.SelectedIndices[i];
                             ItemListView.Items.RemoveAt(subIndex);
                         }
                         else
@@ -262,7 +262,7 @@ namespace FreeAllDownload
             }
             // Refreshes the counts only after every removal is done.
             UpdateVideosInfo();
-            ne0hMUhfc6();
+            UpdateControls();
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace FreeAllDownload
             }
             PlaylistView.Items.Clear();
             ItemListView.Items.Clear();
-            ne0hMUhfc6();
+            UpdateControls();
             UpdateVideosInfo();
         }
 

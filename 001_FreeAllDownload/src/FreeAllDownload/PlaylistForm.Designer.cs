@@ -119,7 +119,7 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             // 
             this.CopyLinkMenuItem.Name = "NFllkFwHpQ";
             resources.ApplyResources(this.CopyLinkMenuItem, "NFllkFwHpQ");
-            this.CopyLinkMenuItem.Click += new System.EventHandler(this.OnCopyLinkClick);
+            this.CopyLinkMenuItem.Click += new System.EventHandler(this.CopyUrlsToClipboard);
             // 
             // RemoveMenuItem
             // 

@@ -92,8 +92,8 @@ public partial class PlaylistForm : LocalizableForm, IPlaylist
 			break;
 
 		case ListItemActionType.LearnMoreButtonClicked:
-			if (learnMoreHandler != null)
-				learnMoreHandler(args.Item, 0);
+			if (LearnMoreActionClick != null)
+				LearnMoreActionClick(args.Item, 0);
 			break;
 
 		case ListItemActionType.OutputFolderButtonClicked:
@@ -209,11 +209,11 @@ public partial class PlaylistForm : LocalizableForm, IPlaylist
 		}
 
 		// Runs when the last entry was just unchecked and only completed entries remain, so the
-		// parent entry is handed to selectAllHandler and the select-all state is cleared.
+		// parent entry is handed to CancelActionClick and the select-all state is cleared.
 		if (!anyChecked && !isChecked && anyCompleted)
 		{
-			if (selectAllHandler != null)
-				selectAllHandler(currentItem, 0);
+			if (CancelActionClick != null)
+				CancelActionClick(currentItem, 0);
 
 			SetSelectAllState(false);
 		}

@@ -535,7 +535,7 @@ namespace FreeAllDownload
         {
             if (progressEventHandler != null && !(m_bForceStop))
             {
-                progressEventHandler(m_VideoTaskId, m_VideoChildId, new DownloadProgressData(progress, speed, remaining));
+                progressEventHandler(m_VideoTaskId, m_VideoChildId, new DownloadProgressData(progress, remaining, speed));
             }
         }
         private void OnRtmpDownloadStarted(ulong downloadId)

@@ -93,12 +93,10 @@ namespace FreeAllDownload
                     return VideoIsPrivate;
                 case VideoNoLongerAvailable:
                     return VideoNoLongerAvailable;
-                // These two cases swap their codes: 3000 comes back as 3001 and 3001 comes back as
-                // 3000.
                 case AgeRestrictedContent:
-                    return EnterVerificationCode;
-                case EnterVerificationCode:
                     return AgeRestrictedContent;
+                case EnterVerificationCode:
+                    return EnterVerificationCode;
                 case ProtocolNotSupported:
                     return ProtocolNotSupported;
                 case RtmpNotSupported:

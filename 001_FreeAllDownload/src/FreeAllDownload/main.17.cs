@@ -55,7 +55,7 @@ namespace FreeAllDownload
     {
       Log.Debug(DnlDlgErrors_ReadStreamRecord + urlTrgt);
 
-      string urlTrgt_01 = NormalizeUrl(urlTrgt);
+      string urlTrgt_01 = (string)TrimString(urlTrgt);
 
       RememberUrl(urlTrgt_01);
 
@@ -67,7 +67,7 @@ namespace FreeAllDownload
         return;
       }
 
-      AddNewDl(urlTrgt_01, fShowChooseDownloadingOptions, fForceDownloadToFile, true, false, false);
+      AddUrls(urlTrgt_01, fShowChooseDownloadingOptions, fForceDownloadToFile, true, false, false);
 
       Log.Debug(DnlDlgErrors_WhatToDnl);
     }
@@ -112,11 +112,11 @@ namespace FreeAllDownload
       // playlists are cleared.
       foreach (DliItem item in downloadQueue.Playlists)
       {
-        DelDwnldCompleted(item);
+        ResetState(item);
 
         if (downloadView.Items.IndexOf(item) >= 0)
         {
-          StopDwnld(item);
+          UnRegisterItemOperation(item);
           downloadView.Items.Remove(item, false);
           downloadItems.Remove(item);
           pendingItems.Remove(item);
@@ -126,7 +126,7 @@ namespace FreeAllDownload
       downloadQueue.ClearPlaylists();
 
       foreach (DliItem item in downloadQueue.Videos)
-        DelDwnldCompleted(item);
+        ResetState(item);
 
       // Stores the clear time as DateTime ticks, which ScheduleHistoryClear can read when it plans
       // the next clear.
@@ -141,7 +141,7 @@ namespace FreeAllDownload
       downloadQueue.ClearVideos();
       downloadQueue.SaveItems(true);
 
-      ReCntDwnl();
+      UpdateEmptyState();
     }
 
 
@@ -157,7 +157,7 @@ namespace FreeAllDownload
 
     void OnViewLoaded(object sender, EventArgs e)
     {
-      InitializeDownloadView();
+      RefreshView();
     }
 
 
@@ -169,7 +169,7 @@ namespace FreeAllDownload
 
       String urls = ""; // Буфер для хранения адресов
 
-      // Joins the selected links with line separators into one string, which AddNewDl receives as
+      // Joins the selected links with line separators into one string, which AddUrls receives as
       // a single request.
       foreach (DliItem msl in downloadView.SelectedItems)
       {
@@ -179,7 +179,7 @@ namespace FreeAllDownload
         urls += msl.Url;
       }
 
-      AddNewDl(urls, false, false, false, false, false);
+      AddUrls(urls, false, false, false, false, false);
     }
 
     // Получить название в буфер
@@ -298,7 +298,7 @@ namespace FreeAllDownload
       if (indx != -1)
         RemoveItem(downloadView.Items[indx], false);
 
-      ReCntDwnl();
+      UpdateEmptyState();
     }
 
     void OnSelectionCleared(object sender, EventArgs e)

@@ -156,5 +156,9 @@ namespace FreeYTVDownloader
 		}
 
 		internal static void InitializeRuntime() => Q17Z4h6CDjrFKLr9eG.tnIjH9cz9Tp22();
+
+		private static void GZ0h9uKBAjSZWUDTEhn(object e)
+		{
+		}
 	}
 }

@@ -212,7 +212,7 @@ namespace Launcher
 		[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
 		internal static void InitializeCore()
 		{
-			MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+			DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
 		}
 		[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
 		internal static object GetCommandLineArgs()

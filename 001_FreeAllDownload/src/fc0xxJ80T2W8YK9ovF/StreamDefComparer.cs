@@ -10,7 +10,11 @@ namespace fc0xxJ80T2W8YK9ovF
     {
         internal static void ResetSharedState()
         {
-            MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+            DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+        }
+
+        private static void BK26BbOtj3BOWjnFp0Y(object e)
+        {
         }
 
         /// <summary>

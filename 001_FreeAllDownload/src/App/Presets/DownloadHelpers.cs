@@ -17,12 +17,13 @@ namespace App.Presets
 {
 internal class DownloadHelpers
     {
-    internal static readonly object FirstListKey;
-        internal static readonly object SecondListKey;
+    internal static readonly string FirstListKey;
+        internal static readonly string SecondListKey;
         internal static readonly object FilePattern;
         internal static readonly IList<string> PatternList;
         internal static readonly object FileNameSuffix;
         private static readonly object AdditionalParamsMarker;
+        internal const string ConnectionSettingsArguments = "shell32.dll,Control_RunDLL inetcpl.cpl,,4";
   
         static DownloadHelpers()
         {

@@ -1,0 +1,11 @@
+// Stand-in for DVDVideoSoft.AppFxApi.Resources.RockIdIds: the texts of the update dialog, by number (neutral texts).
+namespace DVDVideoSoft.AppFxApi.Resources
+{
+    public static class RockIdIds
+    {
+        public static string uVHkGA5BDX(int id)
+        {
+            return "Update text " + id;
+        }
+    }
+}

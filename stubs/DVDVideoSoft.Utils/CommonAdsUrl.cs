@@ -1,0 +1,8 @@
+// Stand-in for DVDVideoSoft.Utils.CommonAdsUrl: an advertising link. Ads are inert here: none is ever made.
+namespace DVDVideoSoft.Utils
+{
+    public class CommonAdsUrl
+    {
+        public string Url { get; set; }
+    }
+}
