@@ -109,6 +109,7 @@ namespace DVDVideoSoft.Utils
             if (!Uri.TryCreate((url ?? "").Trim(), UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
             {
                 urlType = UnsupportedUrlType;
+                Write(resolvedUrl, url ?? "", size);
                 return 0;
             }
             string path = uri.AbsolutePath.ToLowerInvariant();

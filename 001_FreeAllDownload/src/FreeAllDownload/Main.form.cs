@@ -227,11 +227,10 @@ namespace FreeAllDownload {
             m.DrawBackground();
             m.DrawFocusRectangle();
 
-            // Row m.Index is drawn from the preset at m.Index + 1, so the first entry of the
-            // collection never appears as a row. For example, row 0 shows preset 1.
+            // Row m.Index is drawn from the preset at m.Index. For example, row 0 shows preset 0.
             string comboBoxItemText = Util.ResExpand("{00}-{02}",
-                actionPresets.Presets[m.Index +1].Category,
-                actionPresets.Presets[m.Index +1].Name);
+                actionPresets.Presets[m.Index].Category,
+                actionPresets.Presets[m.Index].Name);
 
             DrawTextString(
                 m.Graphics,
