@@ -208,10 +208,24 @@ namespace DVDVideoSoft.AppFx
             return m_bActivated;
         }
 
-        // The program's images and texts by name; the stand-in has none.
-        protected object GetResource(string name)
+        // The program's images and texts by name; the stand-in has no images and gives the name as the text.
+        protected ResourceValue GetResource(string name)
         {
-            return null;
+            return new ResourceValue(name);
+        }
+
+        protected sealed class ResourceValue
+        {
+            private readonly string name;
+
+            public ResourceValue(string name)
+            {
+                this.name = name;
+            }
+
+            public static explicit operator string(ResourceValue value) => value.name;
+
+            public static explicit operator System.Drawing.Image(ResourceValue value) => null;
         }
 
         protected string GetLS(string id)

@@ -3,6 +3,5 @@ namespace DVDVideoSoft.Utils
 {
     public class CommonAdsUrl
     {
-        public string Url { get; set; }
     }
 }

@@ -5,14 +5,12 @@ namespace DVDVideoSoft.Utils
     {
         public ConversionItem(string inFilePath, string outFilePath, TagsInfo info, object preset, TagsFormStateData stateData)
         {
-            InFilePath = inFilePath;
             OutFilePath = outFilePath;
             Info = info;
             Preset = preset;
             StateData = stateData;
         }
 
-        public string InFilePath { get; set; }
         public string OutFilePath { get; set; }
         public TagsInfo Info { get; set; }
         public object Preset { get; set; }

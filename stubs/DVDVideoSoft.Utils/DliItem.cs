@@ -73,7 +73,8 @@ namespace DVDVideoSoft.Utils
 
         public bool IsFinished => State == ItemState.Completed || State == ItemState.Failed || State == ItemState.Cancelled;
 
-        public bool IsBusy => State == ItemState.Opening || State == ItemState.Downloading
+        // Queued or working; an item still opening is told apart by its callers.
+        public bool IsBusy => State == ItemState.Enqueued || State == ItemState.Downloading
             || State == ItemState.Processing || State == ItemState.Converting;
 
         public void EditTitle()

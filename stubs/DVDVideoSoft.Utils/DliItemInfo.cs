@@ -43,7 +43,6 @@ namespace DVDVideoSoft.Utils
         public string OutputFolder { get; set; }
         public string OutputFileNameAfterDownloading { get; set; }
         public string OutputFileNameAfterConversion { get; set; }
-        public string OutputFullFileName { get; set; }
         public uint LastError { get; set; }
         public string LastErrorMessage { get; set; }
         public DateTime DownloadDate { get; set; }

@@ -24,13 +24,13 @@ namespace DVDVideoSoft.Utils
         // AppData: ~/.config/FreeAllDownload (created when missing); CommonBin: the program's folder.
         public static string GetDvsPath(DvsFolderType type, string subFolder = null)
         {
-            string root = type == DvsFolderType.AppData
-                ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "FreeAllDownload")
-                : InstallDir;
-            string path = string.IsNullOrEmpty(subFolder) ? root : Path.Combine(root, subFolder);
+            string root = InstallDir;
             if (type == DvsFolderType.AppData)
-                Directory.CreateDirectory(path);
-            return path;
+            {
+                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "FreeAllDownload");
+                Directory.CreateDirectory(root);
+            }
+            return string.IsNullOrEmpty(subFolder) ? root : Path.Combine(root, subFolder);
         }
 
         public static string GetMyVideoFolderPath()
@@ -103,7 +103,9 @@ namespace DVDVideoSoft.Utils
         {
             try
             {
-                string full = Path.GetFullPath(string.IsNullOrEmpty(path) ? "." : path);
+                if (string.IsNullOrEmpty(path))
+                    return 0;
+                string full = Path.GetFullPath(path);
                 DriveInfo best = null;
                 foreach (DriveInfo d in DriveInfo.GetDrives())
                     if (d.IsReady && full.StartsWith(d.RootDirectory.FullName, StringComparison.Ordinal)
@@ -146,8 +148,11 @@ namespace DVDVideoSoft.Utils
 
         public static void OpenDirectory(string folder)
         {
+            // Mono's shell execute does not open folders, so on Linux the desktop's opener is asked.
             if (DirectoryExists(folder))
-                Process.Start(new ProcessStartInfo(folder) { UseShellExecute = true });
+                Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                    ? new ProcessStartInfo("xdg-open", "\"" + folder + "\"") { UseShellExecute = false }
+                    : new ProcessStartInfo(folder) { UseShellExecute = true });
         }
 
         public static void OpenContainingFolder(string fileName)

@@ -1,5 +1,5 @@
 // Stand-in for DVDVideoSoft.Utils.Functions: text encodings for the download engine, tools of the suite,
-// system shutdown.
+// system shutdown (inert).
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -10,8 +10,7 @@ namespace DVDVideoSoft.Utils
     {
         public enum FinishSound
         {
-            Success,
-            Failure
+            Success
         }
 
         // The engine's path form: UTF-8 bytes ending with a 0 byte.
@@ -65,9 +64,9 @@ namespace DVDVideoSoft.Utils
             return false;
         }
 
+        // Powering the machine off is left to the user: the request does nothing here.
         public static void Shutdown(bool reboot, bool force)
         {
-            Process.Start("shutdown", reboot ? "-r now" : "-h now");
         }
     }
 }

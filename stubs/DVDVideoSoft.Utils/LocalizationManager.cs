@@ -14,14 +14,17 @@ namespace DVDVideoSoft.Utils
         {
             forms.Add(owner);
             Instance = this;
+            ApplyCultureForAll(null);
         }
 
         // The manager of the program's main window.
         public static LocalizationManager Instance { get; private set; }
 
-        // The culture chosen in an earlier run (WriteCurrentCulture), else the system's.
+        // The culture chosen in an earlier run (WriteCurrentCulture), else the system's when the program has it, else
+        // the first of the program's cultures (LocaleUtils.CulturesSupportedOnSite).
         public string CurrentCulture { get; private set; } =
-            Regedit.ReadString(false, Programs.DVS_REG_ROOT, CultureValueName, CultureInfo.CurrentUICulture.Name);
+            Regedit.ReadString(false, Programs.DVS_REG_ROOT, CultureValueName,
+                LocaleUtils.CulturesSupportedOnSite.Contains(CultureInfo.CurrentUICulture.Name) ? CultureInfo.CurrentUICulture.Name : LocaleUtils.CulturesSupportedOnSite[0]);
 
         private const string CultureValueName = "Culture";
 
@@ -36,13 +39,15 @@ namespace DVDVideoSoft.Utils
                 forms.Add(form);
         }
 
-        // Sets the UI culture of this thread; null keeps the current one.
+        // Sets the UI culture of this thread and hands it to the localizable forms; null keeps the current one.
         public void ApplyCultureForAll(string culture)
         {
             if (!string.IsNullOrEmpty(culture))
                 CurrentCulture = culture;
             if (!string.IsNullOrEmpty(CurrentCulture))
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo(CurrentCulture);
+            foreach (Form form in forms)
+                (form as DVDVideoSoft.AppFx.LocalizableForm)?.SetCulture(CurrentCulture);
         }
 
         // The text of a localized string by its name; the stand-in has no translations and gives the name.

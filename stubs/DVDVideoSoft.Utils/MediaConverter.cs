@@ -21,9 +21,9 @@ namespace DVDVideoSoft.Utils
         public delegate void OnConversionStartEventHandler(ulong id, object userData);
         public delegate void OnOutputNameChangedEventHandler(object userData, string newFileName);
 
-        public const int ErrorConversionFailed = 1;
-        public const int ErrorConverterMissing = 2;
-        public const int ErrorInputMissing = 3;
+        private const int ErrorConversionFailed = 1;
+        private const int ErrorConverterMissing = 2;
+        private const int ErrorInputMissing = 3;
 
         private const string FfmpegPath = "/usr/bin/ffmpeg";
 
@@ -327,7 +327,7 @@ namespace DVDVideoSoft.Utils
                     a.Append(" -r ").Append(s.VideoFrameRate.ToString(CultureInfo.InvariantCulture));
                 if (s.VideoWidth > 0 && s.VideoHeight > 0)
                     a.Append(s.KeepAspect
-                        ? string.Format(" -vf scale={0}:{1}:force_original_aspect_ratio=decrease,scale=trunc(iw/2)*2:trunc(ih/2)*2", s.VideoWidth, s.VideoHeight)
+                        ? string.Format(" -vf scale={0}:{1}:force_original_aspect_ratio=decrease,pad={0}:{1}:(ow-iw)/2:(oh-ih)/2,setsar=1", s.VideoWidth, s.VideoHeight)
                         : string.Format(" -vf scale={0}:{1}", s.VideoWidth, s.VideoHeight));
             }
             if (task.KeepSourceAudio)

@@ -8,12 +8,12 @@ namespace DVDVideoSoft.Utils
     {
         public enum SortType
         {
-            Default,
             ById,
             ByTitle,
             ByDuration,
             BySize,
             ByUploadDate,
+            Default,
             ByDownloadDate
         }
 

@@ -21,13 +21,13 @@ namespace DVDVideoSoft.Utils
         public static WebProxy WebProxy { get; set; }
 
         // Starts the browser (through the desktop's opener under Mono); 0 when started, else the system's error code
-        // (under Mono the start fails when no opener is installed), for the caller's error path.
+        // or the opener's exit code (it fails when it finds no browser), for the caller's error path.
         public static int OpenUrlInBrowser(string url)
         {
             try
             {
-                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
-                return 0;
+                using (Process opener = Process.Start(new ProcessStartInfo(url) { UseShellExecute = true }))
+                    return opener != null && opener.WaitForExit(5000) ? opener.ExitCode : 0;
             }
             catch (Win32Exception e)
             {

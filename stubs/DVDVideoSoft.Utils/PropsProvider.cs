@@ -105,9 +105,6 @@ namespace DVDVideoSoft.Utils
         public bool getBool(string key) => get(key, false);
         public int getInt(string key) => get(key, 0);
         public string getString(string key) => get(key, "");
-        public bool GetBool(string key) => getBool(key);
-        public int GetInt(string key) => getInt(key);
-        public string GetString(string key) => getString(key);
 
         public string getAsString(string key)
         {

@@ -6,8 +6,7 @@ namespace DVDVideoSoft.Utils
     {
         public enum LanguageEnum
         {
-            Cur,
-            Eng
+            Cur
         }
 
         public static string Get(string name)

@@ -3,8 +3,6 @@ namespace DVDVideoSoft.Utils
 {
     public enum SessionInfo
     {
-        Normal,
-        FirstRun,
-        AfterUpdate
+        Normal
     }
 }

@@ -4,9 +4,6 @@ namespace DVDVideoSoft.Utils
     public enum UIProgressState
     {
         NoProgress,
-        Indeterminate,
-        Normal,
-        Error,
         Paused
     }
 }

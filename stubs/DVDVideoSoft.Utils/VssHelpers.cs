@@ -17,10 +17,6 @@ namespace DVDVideoSoft.Utils
             public uint FrameHeight { get; set; }
 
             public uint DRStandard => GetDRStandard(FrameHeight);
-
-            public string GetSizeStr() => GetStreamSizeStr(this, 0);
-
-            public string ToLongString() => StreamDefToLongString(this, 0);
         }
 
         // The usual picture standard (a frame height such as 1080 or 720) nearest below the given height; 0 for audio.

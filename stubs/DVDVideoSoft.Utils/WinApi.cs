@@ -10,7 +10,6 @@ namespace DVDVideoSoft.Utils
     public static class WinApi
     {
         public const int WM_GETMINMAXINFO = 0x0024;
-        public const int WM_COPYDATA = 0x004A;
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
         public struct COPYDATASTRUCT

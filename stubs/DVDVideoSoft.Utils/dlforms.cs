@@ -15,8 +15,17 @@ namespace DVDVideoSoft.Utils
 
         public static int showInfoErrorForm(string language, string info, string message)
         {
-            MessageBox.Show(message + "\n\n" + info, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-            return 0;
+            // The answer is the button chosen: 13 the proxy settings, 8 a log report, 0 close.
+            switch (MessageBox.Show(message + "\n\n" + info + "\n\nYes: proxy settings. No: send a log report.", Application.ProductName,
+                MessageBoxButtons.YesNoCancel, MessageBoxIcon.Error))
+            {
+                case DialogResult.Yes:
+                    return 13;
+                case DialogResult.No:
+                    return 8;
+                default:
+                    return 0;
+            }
         }
 
         public static int showPremiumOfferForm(uint ownerHandle, string language)

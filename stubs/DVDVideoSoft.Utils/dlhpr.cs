@@ -156,6 +156,9 @@ namespace DVDVideoSoft.Utils
         public static int parseUrlsFromText(string text, StringBuilder urls, uint size)
         {
             List<string> found = new List<string>();
+            // A links file (opened from the menu or named on the command line) is read for its links.
+            if (File.Exists(text))
+                text = File.ReadAllText(text);
             foreach (Match match in Regex.Matches(text ?? "", "https?://[^\\s\"'<>]+", RegexOptions.IgnoreCase))
             {
                 found.Add(match.Value);

@@ -1047,7 +1047,10 @@ namespace DownloadListPersistence
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update()
         {
-            this.LoadFromBackup();
+            if (this.itemUrls == null)
+            {
+                this.LoadFromBackup();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -219,8 +219,8 @@ namespace FreeAllDownload
             if (l_dProgress <= 0.0 || l_dProgress > 100.0)
                 return;
 
-            // Progress updates are ignored while actionButton is enabled.
-            if (actionButton.Enabled)
+            // Progress updates are ignored while the Stop button is disabled, as in UpdateProgress.
+            if (!actionButton3.Enabled)
                 return;
 
             if (!FindItemAndSubItem(_id, _requestId, out ItemInfo, out ChildItemInfo))

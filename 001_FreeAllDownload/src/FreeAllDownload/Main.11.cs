@@ -240,6 +240,7 @@ namespace FreeAllDownload
 						}
 						currDliItem.State = DliItem.ItemState.Completed;
 						RefreshItem(currDliItem);
+						ApplyArtwork(currDliItem);
 						StampDownloadDate(currDliItem);
 						m_bShowOfferScreen = true;
 						WriteTestLog(currDliItem, TestResult.DownloadingSuccess, true);
@@ -290,6 +291,7 @@ namespace FreeAllDownload
 						downloadedCount++;
 						currDli.State = DliItem.ItemState.Completed;
 						RefreshItem(currDli);
+						ApplyArtwork(currDli);
 						StampDownloadDate(currDli);
 						StartNextDownload(currDli);
 				  }

@@ -39,6 +39,8 @@ namespace FreeAllDownload
 
 				playlistForm.showAllFormatsClick += new TaskActionClickDelegate(OnShowAllFormats);
 				playlistForm.setDefaultFormatClick += new DVDVideoSoft.AppFxApi.VoidDelegate(OnSetDefaultFormat);
+				playlistForm.startItemHandler += ResumeItemTree;
+				playlistForm.openItemHandler += PauseSelectedItem;
 
 			}
 

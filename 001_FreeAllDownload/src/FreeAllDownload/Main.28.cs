@@ -195,7 +195,7 @@ namespace FreeAllDownload
                 backgroundThread.Join();
             }
 
-            DisposeWorker(downloadQueue);
+            StopDownloads(downloadQueue);
             StartDownloadWorker();
             StopWorker(downloadQueue);
             // Cache and temp files are removed from the current output folder setting, not from

@@ -280,7 +280,7 @@ namespace FreeAllDownload
 
 			downloadQueue.PopularItems = (List<MediaFormatHelper.PopularListItem>)lines;
 
-			downloadQueue.Save ();
+			downloadQueue.SaveToListFile ();
 		}
 		#endregion
 

@@ -321,6 +321,10 @@ namespace FreeAllDownload
             this.settingsMenuItem.Text = "Settings...";
             this.settingsMenuItem.Click += new EventHandler(this.ApplySettingsFromDialog);
             this.languageMenuItem.Text = "Language";
+            this.languageMenuItem.Enabled = false;
+            foreach (string culture in LocaleUtils.CulturesSupportedOnSite)
+                this.outputMenu.DropDownItems.Add(new ToolStripMenuItem(new System.Globalization.CultureInfo(culture).NativeName, null, this.OnQualityMenuClick)
+                    { Tag = culture, Checked = culture == System.Threading.Thread.CurrentThread.CurrentUICulture.Name });
             // 
             // programsTopMenuItem
             // 
@@ -394,6 +398,7 @@ namespace FreeAllDownload
             this.webMenuItem.Text = "Website";
             this.webMenuItem.Click += new EventHandler(this.OnWebsiteMenuItemClicked);
             this.supportMenuItem.Text = "Support";
+            this.supportMenuItem.Click += (sender, e) => this.OnSupportLinkClicked(sender, null);
             this.feedbackMenuItem.Text = "Feedback";
             this.updatesMenuItem.Text = "Check for updates";
             this.updatesMenuItem.Click += new EventHandler(this.OnCheckUpdatesClick);
@@ -411,7 +416,7 @@ namespace FreeAllDownload
             new ToolStripSeparator(),
             this.menuCopyLink,
             new ToolStripMenuItem("Copy title", null, this.CopySelectedTitles),
-            new ToolStripMenuItem("Rename", null, this.EditSelectedTitle),
+            this.menuMoveUp,
             new ToolStripMenuItem("Move to folder...", null, this.ChooseOutputFolder),
             this.menuShowInfo,
             this.menuPresets,
@@ -421,7 +426,6 @@ namespace FreeAllDownload
             this.menuRetry,
             this.menuResume,
             this.menuCancel,
-            this.menuMoveUp,
             new ToolStripSeparator(),
             this.menuRemove,
             this.menuDelete,
@@ -448,7 +452,8 @@ namespace FreeAllDownload
             this.menuResume.Text = "Retry failed";
             this.menuResume.Click += new EventHandler(this.OnRetryClicked2);
             this.menuCancel.Text = "Cancel";
-            this.menuMoveUp.Text = "Move up";
+            this.menuMoveUp.Text = "Rename";
+            this.menuMoveUp.Click += new EventHandler(this.EditSelectedTitle);
             this.menuRemove.Text = "Clear list";
             this.menuRemove.Click += new EventHandler(this.OnSelectionCleared);
             this.menuDelete.Text = "Remove";

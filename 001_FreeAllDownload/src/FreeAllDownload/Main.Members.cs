@@ -32,7 +32,11 @@ namespace FreeAllDownload
 			m_FontComboCombo = presetComboBox.Font;
 			LoadSettings();
 			SavePreferences();
+			ScheduleHistoryClear();
 			SetupMainForm();
+			InitializeBanner();
+			BuildPresetsMenu();
+			BuildHelperMenu();
 			RestoreLastPreset();
 		}
 
@@ -63,6 +67,7 @@ namespace FreeAllDownload
 		{
 			AddDownloadItem(item);
 			downloadItems.Add(item);
+			UpdateButtonStates();
 			StartDownloadWorker();
 		}
 
@@ -107,7 +112,7 @@ namespace FreeAllDownload
 		private void OnStopClicked(object sender, EventArgs e)
 		{
 			foreach (DliItem item in new List<DliItem>(downloadView.SelectedItems))
-				PauseItem2(item);
+				DeleteItem(item);
 		}
 
 		private void OnResumeClicked(object sender, EventArgs e)

@@ -227,10 +227,11 @@ namespace FreeAllDownload {
             m.DrawBackground();
             m.DrawFocusRectangle();
 
-            // Row m.Index is drawn from the preset at m.Index. For example, row 0 shows preset 0.
-            string comboBoxItemText = Util.ResExpand("{00}-{02}",
-                actionPresets.Presets[m.Index].Category,
-                actionPresets.Presets[m.Index].Name);
+            // The preset rows follow the leading plain download row, when the program has one.
+            int presetIndex = m.Index - (presetComboBox.Items.Count - actionPresets.Presets.Count);
+            string comboBoxItemText = presetIndex < 0 ? presetComboBox.Items[m.Index].ToString() : Util.ResExpand("{00}-{02}",
+                actionPresets.Presets[presetIndex].Category,
+                actionPresets.Presets[presetIndex].Name);
 
             DrawTextString(
                 m.Graphics,

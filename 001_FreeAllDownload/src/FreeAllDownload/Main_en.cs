@@ -59,7 +59,6 @@ namespace FreeAllDownload
             {
                 menuStrip.Items.Remove(popularMenu);
             }
-            menuStrip.Items.Remove(popularMenu);
 
             // Menus are built before ApplyMenuTexts so that every item exists when the localized
             // texts are assigned.

@@ -314,6 +314,9 @@ namespace FreeAllDownload
         {
             this.provider = provider;
 
+            foreach (ComboBox combo in new[] { historyCombo1, cookiePolicyCombo, connectionCombo, clearHistoryCombo })
+                combo.SelectedIndex = -1;
+
             // Load runs once, when the window is first created; a later showing reloads here.
             if (IsHandleCreated)
                 LoadAllSettings();

@@ -220,7 +220,7 @@ namespace FreeAllDownload
 			foreach (DliItem item in shownItems)
 			{
 				DliItemInfo info = item.UserData as DliItemInfo;
-				ListViewItem row = new ListViewItem(info != null ? (info.VideoIndex + 1).ToString() : "");
+				ListViewItem row = new ListViewItem(info != null ? info.VideoIndex.ToString() : "");
 				row.SubItems.Add(item.Title);
 				row.SubItems.Add(TimeSpan.FromSeconds(item.Duration).ToString());
 				row.SubItems.Add(info != null ? VssHelpers.GetStreamSizeStr(info.GetSelectedFormat(), 0) : "");

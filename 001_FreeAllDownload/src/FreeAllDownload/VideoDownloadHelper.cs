@@ -477,13 +477,16 @@ namespace FreeAllDownload
         /// </summary>
         private void ReleasePropertiesBuffer(object e)
         {
-            if (m_sbProperties != null)
+            // Every instance's timer releases the one shared buffer: each works on the buffer it found,
+            // so a timer that waited on the lock leaves alone a field another one already released.
+            StringBuilder properties = m_sbProperties;
+            if (properties != null)
             {
-                lock (m_sbProperties)
+                lock (properties)
                 {
-                    m_sbProperties.Length = 0;
-                    m_sbProperties.Capacity = 1;
-                    m_sbProperties = null;
+                    properties.Length = 0;
+                    properties.Capacity = 1;
+                    Interlocked.CompareExchange(ref m_sbProperties, null, properties);
                     GC.Collect();
                 }
             }

@@ -167,12 +167,11 @@ namespace Launcher
 
 				if (ptrHWND != IntPtr.Zero)
 				{
-					// Every argument, including the executable path at index 0, is joined with a
-					// single space, and a trailing space is left in. Arguments that contain spaces
-					// cannot be split apart again on the receiving side.
+					// Every argument, including the executable path at index 0, is followed by
+					// '|', the separator the main window splits on before it skips index 0.
 					string text = "";
 					for( int j = 0; j < arrArgs.Length; j++ )
-						text = text + arrArgs[ j ] + " ";
+						text = text + arrArgs[ j ] + "|";
 
 					byte[] arrBytes = System.Text.Encoding.Default.GetBytes( text );
 
@@ -182,7 +181,7 @@ namespace Launcher
 					cds.dwData = (IntPtr)100;
 					cds.lpData = text;
 					// The byte count comes from Encoding.Default plus one byte for the terminating
-					// zero. For "a.exe x " that is 8 bytes plus 1, which gives 9.
+					// zero. For "a.exe|x|" that is 8 bytes plus 1, which gives 9.
 					cds.cbData = arrBytes.Length + 1;
 					// SendMessage blocks until the running copy has handled WM_COPYDATA. Because
 					// of this, the text stays valid for the whole transfer.

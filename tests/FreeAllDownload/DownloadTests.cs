@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.Controls;
+using DVDVideoSoft.Utils;
+using Xunit;
+
+namespace Tests.FreeAllDownload
+{
+    public class DownloadTests : IDisposable
+    {
+        // Serves files from memory on 127.0.0.1, answering HEAD, GET and "Range: bytes=N-" requests.
+        sealed class MediaServer : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+            readonly List<long> rangeStarts = new List<long>();
+
+            public MediaServer(int port)
+            {
+                Port = port;
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public int Port { get; }
+
+            public void Put(string path, byte[] data)
+            {
+                lock (files)
+                    files[path] = data;
+            }
+
+            public List<long> TakeRangeStarts()
+            {
+                lock (rangeStarts)
+                {
+                    var starts = new List<long>(rangeStarts);
+                    rangeStarts.Clear();
+                    return starts;
+                }
+            }
+
+            void Serve()
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = listener.GetContext();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                    ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                }
+            }
+
+            void Answer(HttpListenerContext context)
+            {
+                HttpListenerResponse response = context.Response;
+                try
+                {
+                    byte[] data;
+                    lock (files)
+                        files.TryGetValue(context.Request.Url.AbsolutePath, out data);
+                    if (data == null)
+                    {
+                        response.StatusCode = 404;
+                        response.Close();
+                        return;
+                    }
+                    long from = 0;
+                    string range = context.Request.Headers["Range"];
+                    if (range != null && range.StartsWith("bytes="))
+                    {
+                        from = long.Parse(range.Substring(6).Split('-')[0]);
+                        lock (rangeStarts)
+                            rangeStarts.Add(from);
+                        response.StatusCode = 206;
+                        response.AddHeader("Content-Range", "bytes " + from + "-" + (data.Length - 1) + "/" + data.Length);
+                    }
+                    response.ContentType = "video/mp4";
+                    response.ContentLength64 = data.Length - from;
+                    if (context.Request.HttpMethod != "HEAD")
+                    {
+                        for (long at = from; at < data.Length; at += 65536)
+                            response.OutputStream.Write(data, (int)at, (int)Math.Min(65536, data.Length - at));
+                    }
+                    response.Close();
+                }
+                catch (Exception)
+                {
+                    response.Abort();
+                }
+            }
+
+            public void Dispose()
+            {
+                listener.Close();
+            }
+        }
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
+        readonly List<IDisposable> owned = new List<IDisposable>();
+
+        public DownloadTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        // The helpers' worker threads hand their last events to the window through Invoke, so the
+        // window is pumped until they have ended before it goes away.
+        public void Dispose()
+        {
+            owned.Reverse();
+            foreach (IDisposable item in owned)
+            {
+                if (item is global::FreeAllDownload.Main main)
+                {
+                    foreach (string name in new[] { "downloadHelper", "detectHelper" })
+                    {
+                        var helper = Private.Field<global::FreeAllDownload.VideoDownloadHelper>(main, name);
+                        Thread worker = helper == null ? null : Private.Field<Thread>(helper, "m_ProcessingThread");
+                        var clock = Stopwatch.StartNew();
+                        while (worker != null && worker.IsAlive && clock.Elapsed.TotalSeconds < 10)
+                            Application.DoEvents();
+                    }
+                }
+                item.Dispose();
+            }
+            Directory.Delete(dir, true);
+        }
+
+        static int FreePort()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            return port;
+        }
+
+        static byte[] RandomBytes(int length)
+        {
+            var data = new byte[length];
+            new Random(length).NextBytes(data);
+            return data;
+        }
+
+        MediaServer StartServer(int port)
+        {
+            var server = new MediaServer(port);
+            owned.Add(server);
+            return server;
+        }
+
+        global::FreeAllDownload.Main NewMain(int maxSpeed = 0)
+        {
+            var main = new global::FreeAllDownload.Main();
+            owned.Add(main);
+            _ = main.Handle;
+            main.GetProvider().set(Defs.PN.OutputFolder.ToString(), dir);
+            main.GetProvider().set("DownloadMaxSpeed", maxSpeed);
+            main.GetProvider().set("AutoRedownloadFailedVideos", false);
+            return main;
+        }
+
+        static DliItem Add(global::FreeAllDownload.Main main, string url)
+        {
+            Private.Call(main, "AddUrls", url, false, false, true, false, false);
+            var view = Private.Field<Dl2View>(main, "downloadView");
+            foreach (DliItem item in view.Items)
+                if (item.Url == url)
+                    return item;
+            throw new InvalidOperationException("no row for " + url);
+        }
+
+        static void Row(global::FreeAllDownload.Main main, ListItemActionType action, DliItem item)
+        {
+            var view = Private.Field<Dl2View>(main, "downloadView");
+            Private.Call(main, "dl2View_ThrowUserEvent", view, new Dl2View.RowActionEventArgs(action, item));
+        }
+
+        static void WaitFor(Func<bool> done, int seconds = 30)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        static bool Settled(DliItem item) =>
+            item.State != DliItem.ItemState.Opening && item.State != DliItem.ItemState.Enqueued && item.State != DliItem.ItemState.Downloading;
+
+        static string OutputFile(DliItem item) => ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading;
+
+        // A link added through Main's path is detected (size into its stream list), downloaded
+        // into the output folder and ends Completed with the server's bytes.
+        [Fact]
+        public void AddedLinkIsDetectedDownloadedAndCompleted()
+        {
+            byte[] clip = RandomBytes(300000);
+            var server = StartServer(FreePort());
+            server.Put("/s10644/clip.mp4", clip);
+            var main = NewMain();
+
+            DliItem item = Add(main, "http://127.0.0.1:" + server.Port + "/s10644/clip.mp4");
+            WaitFor(() => item.State == DliItem.ItemState.Ready);
+            Assert.Equal((ulong)clip.Length, ((DliItemInfo)item.UserData).GetSelectedFormat().Size);
+
+            Row(main, ListItemActionType.StartButtonClicked, item);
+            WaitFor(() => item.State == DliItem.ItemState.Completed);
+
+            Assert.Equal(dir, Path.GetDirectoryName(OutputFile(item)));
+            Assert.Equal(clip, File.ReadAllBytes(OutputFile(item)));
+        }
+
+        // Text dropped on the window, or a dropped file of links, goes the same way as a paste.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DroppedLinkIsAddedAndDetected(bool asFile)
+        {
+            var server = StartServer(FreePort());
+            server.Put("/s10644/dropped.mp4", RandomBytes(1000));
+            string url = "http://127.0.0.1:" + server.Port + "/s10644/dropped.mp4";
+            var main = NewMain();
+            var data = new DataObject();
+            if (asFile)
+            {
+                string list = Path.Combine(dir, "links.txt");
+                File.WriteAllText(list, "first line\n" + url + "\n");
+                data.SetData(DataFormats.FileDrop, new[] { list });
+            }
+            else
+            {
+                data.SetData(DataFormats.Text, url);
+            }
+
+            Private.Call(main, "HandleDragDrop", main, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+
+            var view = Private.Field<Dl2View>(main, "downloadView");
+            Assert.Single(view.Items);
+            Assert.Equal(url, view.Items[0].Url);
+            WaitFor(() => view.Items[0].State == DliItem.ItemState.Ready);
+        }
+
+        // A link whose file is missing or whose server is down ends Failed with its error text;
+        // Retry failed takes it again (Failed while it is still missing, Completed once it is
+        // there), and Remove takes the row away.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LinkThatCannotBeFetchedEndsFailedAndRetryTakesItAgain(bool serverUp)
+        {
+            int port = FreePort();
+            byte[] clip = RandomBytes(200000);
+            MediaServer server = serverUp ? StartServer(port) : null;
+            var main = NewMain();
+
+            DliItem item = Add(main, "http://127.0.0.1:" + port + "/s10644/later.mp4");
+            WaitFor(() => Settled(item));
+            var info = (DliItemInfo)item.UserData;
+            Assert.Equal(DliItem.ItemState.Failed, item.State);
+            Assert.NotEqual(0u, info.LastError);
+            Assert.False(string.IsNullOrEmpty(info.LastErrorMessage));
+            Assert.False(string.IsNullOrEmpty(item.Status));
+
+            info.LastError = 0;
+            Private.Call(main, "OnRetryClicked2", null, EventArgs.Empty);
+            WaitFor(() => Settled(item) && info.LastError != 0);
+            Assert.Equal(DliItem.ItemState.Failed, item.State);
+
+            if (server == null)
+                server = StartServer(port);
+            server.Put("/s10644/later.mp4", clip);
+            Private.Call(main, "OnRetryClicked2", null, EventArgs.Empty);
+            WaitFor(() => item.State == DliItem.ItemState.Completed);
+            Assert.Equal(clip, File.ReadAllBytes(OutputFile(item)));
+
+            Row(main, ListItemActionType.RemoveButtonClicked, item);
+            Assert.Empty(Private.Field<Dl2View>(main, "downloadView").Items);
+        }
+
+        // Pause stops the transfer where it is; Resume asks the server for the rest and the file
+        // ends whole. Another row waiting to start does not hide the running row's progress.
+        [Fact]
+        public void PausedDownloadResumesFromWhereItStoppedAndEndsWhole()
+        {
+            byte[] big = RandomBytes(6000000);
+            var server = StartServer(FreePort());
+            server.Put("/s10644/big.mp4", big);
+            server.Put("/s10644/waiting.mp4", RandomBytes(1000));
+            var main = NewMain(1500);
+
+            DliItem waiting = Add(main, "http://127.0.0.1:" + server.Port + "/s10644/waiting.mp4");
+            DliItem item = Add(main, "http://127.0.0.1:" + server.Port + "/s10644/big.mp4");
+            WaitFor(() => item.State == DliItem.ItemState.Ready && waiting.State == DliItem.ItemState.Ready);
+            Row(main, ListItemActionType.StartButtonClicked, item);
+            WaitFor(() => item.State == DliItem.ItemState.Downloading && item.Progress > 10);
+
+            Row(main, ListItemActionType.PauseButtonClicked, item);
+            Assert.Equal(DliItem.ItemState.Paused, item.State);
+            WaitFor(() => File.Exists(OutputFile(item)));
+            Thread.Sleep(500);
+            long kept = new FileInfo(OutputFile(item)).Length;
+            Thread.Sleep(700);
+            Assert.Equal(kept, new FileInfo(OutputFile(item)).Length);
+            Assert.True(kept > 0 && kept < big.Length);
+            server.TakeRangeStarts();
+
+            Row(main, ListItemActionType.StartButtonClicked, item);
+            WaitFor(() => item.State == DliItem.ItemState.Completed);
+
+            Assert.Contains(kept, server.TakeRangeStarts());
+            Assert.Equal(big, File.ReadAllBytes(OutputFile(item)));
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using DVDVideoSoft.AppFxApi;
+using DVDVideoSoft.SubscriptionMgr2;
+using DVDVideoSoft.Utils;
+using Xunit;
+
+namespace Tests.FreeAllDownload
+{
+    public class ServicesTests
+    {
+        static ToolStripMenuItem LanguageEntry(global::FreeAllDownload.Main main, string culture) =>
+            Private.Field<ToolStripMenuItem>(main, "outputMenu").DropDownItems.OfType<ToolStripMenuItem>()
+                .Single(item => item.Tag as string == culture);
+
+        // A language chosen in the Options menu moves the check mark, becomes the UI culture and is the one
+        // checked when the program starts again.
+        [Fact]
+        public void ChosenLanguageIsAppliedAndKeptForTheNextStart()
+        {
+            var main = new global::FreeAllDownload.Main();
+            string before = Thread.CurrentThread.CurrentUICulture.Name;
+            string other = LocaleUtils.CulturesSupportedOnSite.First(culture => culture != before);
+            try
+            {
+                Private.Call(main, "OnQualityMenuClick", LanguageEntry(main, other), EventArgs.Empty);
+
+                Assert.True(LanguageEntry(main, other).Checked);
+                Assert.False(LanguageEntry(main, before).Checked);
+                Assert.Equal(other, Thread.CurrentThread.CurrentUICulture.Name);
+                main.Dispose();
+
+                main = new global::FreeAllDownload.Main();
+                Assert.True(LanguageEntry(main, other).Checked);
+                Assert.False(LanguageEntry(main, before).Checked);
+            }
+            finally
+            {
+                Private.Call(main, "OnQualityMenuClick", LanguageEntry(main, before), EventArgs.Empty);
+                main.Dispose();
+            }
+        }
+
+        static readonly object bareMain = FormatterServices.GetUninitializedObject(typeof(global::FreeAllDownload.Main));
+
+        static Version ParseVersion(string text) => (Version)Private.Call(bareMain, "ParseVersion", text);
+
+        // The update check reads both versions with ParseVersion (dots, or commas as the file version has them)
+        // and offers the update only when the installed one is lower.
+        [Theory]
+        [InlineData("1.2.3", "1.2.4", true)]
+        [InlineData("1,2,3", "1.2.3", false)]
+        [InlineData("2.0", "1.9.9", false)]
+        [InlineData("1.0", "1.0.0.1", true)]
+        public void UpdateIsOfferedOnlyForAHigherVersion(string installed, string available, bool offered)
+        {
+            Assert.Equal(offered, ParseVersion(installed).CompareTo(ParseVersion(available)) < 0);
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("beta")]
+        [InlineData("1")]
+        [InlineData(null)]
+        public void UnreadableVersionStopsTheCheck(string text)
+        {
+            Assert.Null(ParseVersion(text));
+        }
+
+        // The stored two-part version (major.minor) is passed by a higher major, or the same major and a higher minor.
+        [Theory]
+        [InlineData("3.12", 4, 0, true)]
+        [InlineData("3.12", 3, 13, true)]
+        [InlineData("3.12", 3, 12, false)]
+        [InlineData("3.12", 2, 99, false)]
+        [InlineData("7", 0, 1, true)]
+        public void VersionNumberIsNewerOnlyForHigherParts(string stored, int major, int minor, bool newer)
+        {
+            Type type = typeof(global::FreeAllDownload.Main).GetNestedType("VersionNumber", BindingFlags.NonPublic);
+            object version = Activator.CreateInstance(type, stored);
+            Assert.Equal(newer, (bool)Private.Call(version, "IsNewerThanParts", major, minor));
+        }
+
+        // The activation server refuses; the copy stays unactivated even with the "recently activated" flag
+        // written, and the gates keep one download slot whatever is stored.
+        [Theory]
+        [InlineData(1)]
+        [InlineData(4)]
+        public void RefusedActivationKeepsTheGatesClosed(int storedSlots)
+        {
+            var main = new global::FreeAllDownload.Main();
+            var options = (Form)main.GetType().GetProperty("OptionsForm_c", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+            try
+            {
+                options.Show();
+                main.GetProvider().set(global::FreeAllDownload.Main.PreferenceKeys.SlotsForContentDownload.ToString(), storedSlots);
+                var result = (ActivationResult)Private.Call(main, "ActivateSubscription",
+                    new ActivationData("KEY-" + storedSlots, "hid", "dl", "product", "0", "", ""));
+
+                Assert.Equal(0, result.WebServerActivationState);
+                Regedit.WriteValue(false, Programs.DVS_REG_KEY, Defs.PN.RecentlyActivated.ToString(), 1);
+                Private.Call(main, "SaveActivationResult", result);
+
+                Assert.False((bool)Private.Call(main, "GetActivated"));
+                Assert.Equal(1, (int)Private.Call(main, "GetSlotsForContentDownload"));
+            }
+            finally
+            {
+                options.Close();
+                main.Dispose();
+            }
+        }
+    }
+}
