@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DVDVideoSoft.AppFxApi;
@@ -116,6 +117,10 @@ namespace Tests.FreeAllDownload
         public DownloadTests()
         {
             Directory.CreateDirectory(dir);
+            // A window closed by an earlier test aborts its helpers' threads, and one aborted while
+            // detecting leaves the detection gate that all helpers share shut.
+            ((ManualResetEvent)typeof(global::FreeAllDownload.VideoDownloadHelper)
+                .GetField("m_eventDetectFinished", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Set();
         }
 
         // The helpers' worker threads hand their last events to the window through Invoke, so the

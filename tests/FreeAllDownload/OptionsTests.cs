@@ -17,12 +17,14 @@ namespace Tests.FreeAllDownload
         readonly string dir = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
         readonly global::FreeAllDownload.Main main = new global::FreeAllDownload.Main();
         readonly string savedFolder;
+        readonly int savedHistory;
 
         public OptionsTests()
         {
             Directory.CreateDirectory(dir);
             _ = main.Handle;
             savedFolder = main.GetProvider().getString(Defs.PN.OutputFolder.ToString());
+            savedHistory = main.GetProvider().getInt(global::FreeAllDownload.Main.PreferenceKeys.ClearHistoryIndex.ToString());
         }
 
         // Puts back what OK wrote to the registry and the engine.
@@ -30,6 +32,7 @@ namespace Tests.FreeAllDownload
         {
             PropsProvider provider = main.GetProvider();
             provider.set(Defs.PN.OutputFolder.ToString(), savedFolder);
+            provider.set(global::FreeAllDownload.Main.PreferenceKeys.ClearHistoryIndex.ToString(), savedHistory);
             provider.set(Defs.CommonPN.UseProxy.ToString(), 0);
             provider.set(Defs.PN.ProxyAddress.ToString(), "");
             provider.set(Defs.PN.ProxyPort.ToString(), "");
@@ -58,9 +61,8 @@ namespace Tests.FreeAllDownload
                 catch (Exception x)
                 {
                     failure = x;
+                    form.Close();
                 }
-                if (form.DialogResult == DialogResult.None)
-                    form.DialogResult = DialogResult.Cancel;
             };
             timer.Start();
             Private.Call(main, "ApplySettingsFromDialog", main, EventArgs.Empty);
