@@ -56,7 +56,8 @@ namespace DVDVideoSoft.AppFx
         {
             this_ = this;
             locMgr = new LocalizationManager(this);
-            appAsmName = Id = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name;
+            appAsmName = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name;
+            Id = Programs.ID.FreeYTVDownloader.ToString();
             propman[App_Title_PN] = Application.ProductName;
             provider = new PropsProvider(new Regedit(Programs.DVS_REG_ROOT + Id));
             updateChecker = new UpdateChecker(this, OnUpdateCheckerComplete);

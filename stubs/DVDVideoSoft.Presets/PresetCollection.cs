@@ -10,14 +10,14 @@ namespace DVDVideoSoft.Presets
         {
             Presets = new List<Preset>
             {
-                new Preset("Mp3", "Audio_320kbps", "mp3", null, 0, 0, 0, 320),
-                new Preset("Mp3", "Audio_192kbps", "mp3", null, 0, 0, 0, 192),
-                new Preset("Mp3", "Audio_128kbps", "mp3", null, 0, 0, 0, 128),
                 new Preset("Mp4", "Video_1080p", "mp4", "libx264", 1920, 1080, 8000, 192),
                 new Preset("Mp4", "Video_720p", "mp4", "libx264", 1280, 720, 5000, 192),
                 new Preset("Mp4", "Video_480p", "mp4", "libx264", 854, 480, 2500, 128),
                 new Preset("Mp4", "Video_360p", "mp4", "libx264", 640, 360, 1000, 128),
-                new Preset("WebM", "Video_720p", "webm", "libvpx-vp9", 1280, 720, 4000, 128)
+                new Preset("WebM", "Video_720p", "webm", "libvpx-vp9", 1280, 720, 4000, 128),
+                new Preset("Mp3", "Audio_320kbps", "mp3", null, 0, 0, 0, 320),
+                new Preset("Mp3", "Audio_192kbps", "mp3", null, 0, 0, 0, 192),
+                new Preset("Mp3", "Audio_128kbps", "mp3", null, 0, 0, 0, 128)
             };
             Categories = new List<string>();
             foreach (Preset preset in Presets)
@@ -27,7 +27,7 @@ namespace DVDVideoSoft.Presets
                     Categories.Add(preset.Category);
                 }
             }
-            DefaultPreset = 4;
+            DefaultPreset = 0;
             DefaultCategory = Presets[DefaultPreset].Category;
         }
 

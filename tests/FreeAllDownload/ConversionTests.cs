@@ -1,9 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
-using DVDVideoSoft.AppFx;
+using Microsoft.Win32;
 using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.Presets;
@@ -30,11 +29,7 @@ namespace Tests.FreeAllDownload
         // The downloader program keeps row 0 for a plain download and converts with the presets below it.
         static global::FreeAllDownload.Main NewDownloaderMain()
         {
-            var main = new global::FreeAllDownload.Main();
-            typeof(DvsMain).GetField("Id", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(main, Programs.ID.FreeYTVDownloader.ToString());
-            Private.Call(main, "RestoreLastPreset");
-            return main;
+            return new global::FreeAllDownload.Main();
         }
 
         static void ChooseRow(global::FreeAllDownload.Main main, int row)
@@ -97,6 +92,27 @@ namespace Tests.FreeAllDownload
             Assert.Contains(format, probe);
         }
 
+        // A fresh start selects row 0, so a finished download is kept as it came.
+        [Fact]
+        public void FreshStartKeepsTheDownloadUnconverted()
+        {
+            string input = Path.Combine(dir, "clip.mp4");
+            File.WriteAllText(input, "downloaded bytes");
+            using (var settings = Registry.CurrentUser.CreateSubKey(Programs.DVS_REG_ROOT + Programs.ID.FreeYTVDownloader))
+                settings.DeleteValue(Defs.PN.LastPresetIndex.ToString(), false);
+            var main = new global::FreeAllDownload.Main();
+            var info = new DliItemInfo(7, null) { OutputFolder = dir, OutputFileNameAfterDownloading = input };
+            var item = new DliItem("http://127.0.0.1/s10644/clip.mp4") { Title = "clip", UserData = info, State = DliItem.ItemState.Downloading };
+            Private.Field<Dl2View>(main, "downloadView").Items.Add(item);
+
+            Private.Call(main, "OnItemDownloadCompleted", 7ul, 0ul);
+
+            Assert.Equal(0, Private.Field<ComboBox>(main, "presetComboBox").SelectedIndex);
+            Assert.Equal(DliItem.ItemState.Completed, item.State);
+            Assert.Null(info.OutputFileNameAfterConversion);
+            Assert.Equal("downloaded bytes", File.ReadAllText(input));
+        }
+
         static DliItem ItemWithStreams(DliItem.ItemState state)
         {
             var info = new DliItemInfo(1, new System.Collections.Generic.List<StreamDef>
@@ -105,15 +121,15 @@ namespace Tests.FreeAllDownload
                 new StreamDef { Id = 2, FrameWidth = 1280, FrameHeight = 720, Size = 20, VideoFormat = DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_MP4 },
                 new StreamDef { Id = 3, FrameWidth = 1920, FrameHeight = 1080, Size = 40, VideoFormat = DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_MP4 },
             });
-            info.SelectedItemFileId = 3;
+            info.SelectedItemFileId = 1;
             return new DliItem("http://127.0.0.1/s10644/v") { UserData = info, State = state };
         }
 
         // Leaving row 0 while the last quality is stored sets the default quality on unfinished rows only.
         [Theory]
-        [InlineData(DliItem.ItemState.Ready, 2ul)]
-        [InlineData(DliItem.ItemState.Paused, 3ul)]
-        [InlineData(DliItem.ItemState.Completed, 3ul)]
+        [InlineData(DliItem.ItemState.Ready, 3ul)]
+        [InlineData(DliItem.ItemState.Paused, 1ul)]
+        [InlineData(DliItem.ItemState.Completed, 1ul)]
         public void LeavingThePlainDownloadRowResetsTheQualityOfUnfinishedItems(DliItem.ItemState state, ulong expectedStream)
         {
             var main = NewDownloaderMain();

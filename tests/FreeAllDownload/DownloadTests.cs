@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -11,106 +9,12 @@ using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.Utils;
 using Xunit;
+using static Tests.Ui;
 
 namespace Tests.FreeAllDownload
 {
     public class DownloadTests : IDisposable
     {
-        // Serves files from memory on 127.0.0.1, answering HEAD, GET and "Range: bytes=N-" requests.
-        sealed class MediaServer : IDisposable
-        {
-            readonly HttpListener listener = new HttpListener();
-            readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
-            readonly List<long> rangeStarts = new List<long>();
-
-            public MediaServer(int port)
-            {
-                Port = port;
-                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                listener.Start();
-                new Thread(Serve) { IsBackground = true }.Start();
-            }
-
-            public int Port { get; }
-
-            public void Put(string path, byte[] data)
-            {
-                lock (files)
-                    files[path] = data;
-            }
-
-            public List<long> TakeRangeStarts()
-            {
-                lock (rangeStarts)
-                {
-                    var starts = new List<long>(rangeStarts);
-                    rangeStarts.Clear();
-                    return starts;
-                }
-            }
-
-            void Serve()
-            {
-                while (true)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = listener.GetContext();
-                    }
-                    catch (Exception)
-                    {
-                        return;
-                    }
-                    ThreadPool.QueueUserWorkItem(_ => Answer(context));
-                }
-            }
-
-            void Answer(HttpListenerContext context)
-            {
-                HttpListenerResponse response = context.Response;
-                try
-                {
-                    byte[] data;
-                    lock (files)
-                        files.TryGetValue(context.Request.Url.AbsolutePath, out data);
-                    if (data == null)
-                    {
-                        response.StatusCode = 404;
-                        response.Close();
-                        return;
-                    }
-                    long from = 0;
-                    string range = context.Request.Headers["Range"];
-                    if (range != null && range.StartsWith("bytes="))
-                    {
-                        from = long.Parse(range.Substring(6).Split('-')[0]);
-                        lock (rangeStarts)
-                            rangeStarts.Add(from);
-                        response.StatusCode = 206;
-                        response.AddHeader("Content-Range", "bytes " + from + "-" + (data.Length - 1) + "/" + data.Length);
-                    }
-                    response.ContentType = "video/mp4";
-                    response.ContentLength64 = data.Length - from;
-                    if (context.Request.HttpMethod != "HEAD")
-                    {
-                        for (long at = from; at < data.Length; at += 65536)
-                            response.OutputStream.Write(data, (int)at, (int)Math.Min(65536, data.Length - at));
-                    }
-                    response.Close();
-                }
-                catch (Exception)
-                {
-                    response.Abort();
-                }
-            }
-
-            public void Dispose()
-            {
-                listener.Close();
-            }
-        }
-
         readonly string dir = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
         readonly List<IDisposable> owned = new List<IDisposable>();
 
@@ -146,15 +50,6 @@ namespace Tests.FreeAllDownload
             Directory.Delete(dir, true);
         }
 
-        static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
-        }
-
         static byte[] RandomBytes(int length)
         {
             var data = new byte[length];
@@ -162,7 +57,7 @@ namespace Tests.FreeAllDownload
             return data;
         }
 
-        MediaServer StartServer(int port)
+        MediaServer StartServer(int port = 0)
         {
             var server = new MediaServer(port);
             owned.Add(server);
@@ -171,9 +66,8 @@ namespace Tests.FreeAllDownload
 
         global::FreeAllDownload.Main NewMain(int maxSpeed = 0)
         {
-            var main = new global::FreeAllDownload.Main();
+            var main = StartMain();
             owned.Add(main);
-            _ = main.Handle;
             main.GetProvider().set(Defs.PN.OutputFolder.ToString(), dir);
             main.GetProvider().set("DownloadMaxSpeed", maxSpeed);
             main.GetProvider().set("AutoRedownloadFailedVideos", false);
@@ -196,17 +90,6 @@ namespace Tests.FreeAllDownload
             Private.Call(main, "dl2View_ThrowUserEvent", view, new Dl2View.RowActionEventArgs(action, item));
         }
 
-        static void WaitFor(Func<bool> done, int seconds = 30)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(done(), "timed out");
-        }
-
         static bool Settled(DliItem item) =>
             item.State != DliItem.ItemState.Opening && item.State != DliItem.ItemState.Enqueued && item.State != DliItem.ItemState.Downloading;
 
@@ -218,7 +101,7 @@ namespace Tests.FreeAllDownload
         public void AddedLinkIsDetectedDownloadedAndCompleted()
         {
             byte[] clip = RandomBytes(300000);
-            var server = StartServer(FreePort());
+            var server = StartServer();
             server.Put("/s10644/clip.mp4", clip);
             var main = NewMain();
 
@@ -239,7 +122,7 @@ namespace Tests.FreeAllDownload
         [InlineData(true)]
         public void DroppedLinkIsAddedAndDetected(bool asFile)
         {
-            var server = StartServer(FreePort());
+            var server = StartServer();
             server.Put("/s10644/dropped.mp4", RandomBytes(1000));
             string url = "http://127.0.0.1:" + server.Port + "/s10644/dropped.mp4";
             var main = NewMain();
@@ -271,7 +154,7 @@ namespace Tests.FreeAllDownload
         [InlineData(false)]
         public void LinkThatCannotBeFetchedEndsFailedAndRetryTakesItAgain(bool serverUp)
         {
-            int port = FreePort();
+            int port = MediaServer.FreePort();
             byte[] clip = RandomBytes(200000);
             MediaServer server = serverUp ? StartServer(port) : null;
             var main = NewMain();
@@ -306,7 +189,7 @@ namespace Tests.FreeAllDownload
         public void PausedDownloadResumesFromWhereItStoppedAndEndsWhole()
         {
             byte[] big = RandomBytes(6000000);
-            var server = StartServer(FreePort());
+            var server = StartServer();
             server.Put("/s10644/big.mp4", big);
             server.Put("/s10644/waiting.mp4", RandomBytes(1000));
             var main = NewMain(1500);

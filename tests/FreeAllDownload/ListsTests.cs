@@ -3,73 +3,30 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.Utils;
 using Xunit;
+using static Tests.Ui;
 
 namespace Tests.FreeAllDownload
 {
     public class ListsTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lists-" + Guid.NewGuid().ToString("N"));
-        readonly HttpListener listener = new HttpListener();
-        readonly Dictionary<string, byte[]> served = new Dictionary<string, byte[]>();
-        readonly string prefix;
+        readonly MediaServer server = new MediaServer();
 
         public ListsTests()
         {
             Directory.CreateDirectory(dir);
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            prefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public void Dispose()
         {
-            listener.Close();
+            server.Dispose();
             Directory.Delete(dir, true);
-        }
-
-        void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                byte[] body;
-                lock (served)
-                    served.TryGetValue(context.Request.Url.AbsolutePath, out body);
-                context.Response.StatusCode = body == null ? 404 : 200;
-                context.Response.ContentLength64 = body?.Length ?? 0;
-                if (body != null && context.Request.HttpMethod != "HEAD")
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
-        }
-
-        string Put(string path, byte[] body)
-        {
-            lock (served)
-                served[path] = body;
-            return prefix + path.TrimStart('/');
         }
 
         string MakeMp3()
@@ -79,12 +36,9 @@ namespace Tests.FreeAllDownload
             return song;
         }
 
-        // A start without command-line options: the options read by an earlier test are dropped.
         static global::FreeAllDownload.Main NewMain(string outputFolder)
         {
-            ((IDictionary<string, string>)typeof(global::FreeAllDownload.CommandLineHelper).GetField("cmdArgs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            var main = new global::FreeAllDownload.Main();
-            _ = main.Handle;
+            var main = StartMain();
             main.GetProvider().set(Defs.PN.OutputFolder.ToString(), outputFolder);
             return main;
         }
@@ -94,17 +48,15 @@ namespace Tests.FreeAllDownload
         public void OpenedLinksFileAddsEachLink()
         {
             string song = MakeMp3();
-            string first = Put("/s10644/a.mp3", File.ReadAllBytes(song));
-            string second = Put("/s10644/b.mp3", File.ReadAllBytes(song));
+            string first = server.Put("/s10644/a.mp3", File.ReadAllBytes(song));
+            string second = server.Put("/s10644/b.mp3", File.ReadAllBytes(song));
             string links = Path.Combine(dir, "links.txt");
             File.WriteAllText(links, first + "\r\n" + second + "\r\n");
             var main = NewMain(dir);
             var view = Private.Field<Dl2View>(main, "downloadView");
 
             Private.Call(main, "NavigateTo", links, false, false);
-            var clock = Stopwatch.StartNew();
-            while (view.Items.Cast<DliItem>().Any(i => i.State == DliItem.ItemState.Opening) && clock.Elapsed.TotalSeconds < 30)
-                Application.DoEvents();
+            WaitFor(() => !view.Items.Cast<DliItem>().Any(i => i.State == DliItem.ItemState.Opening), 30);
 
             Assert.Equal(new[] { first, second }, view.Items.Cast<DliItem>().Select(i => i.Url).OrderBy(u => u).ToArray());
             Assert.All(view.Items.Cast<DliItem>(), i => Assert.Equal(DliItem.ItemState.Ready, i.State));
@@ -125,7 +77,7 @@ namespace Tests.FreeAllDownload
             var answer = new System.Windows.Forms.Timer { Interval = 100 };
             answer.Tick += (s, e) =>
             {
-                var dialog = Application.OpenForms.OfType<TagsFormAdvanced>().FirstOrDefault(f => f.Visible);
+                var dialog = Application.OpenForms.OfType<TagsFormAdvanced>().LastOrDefault(f => f.Visible);
                 if (dialog == null)
                     return;
                 answer.Stop();
@@ -138,10 +90,8 @@ namespace Tests.FreeAllDownload
 
             Private.Call(main, "EditTagsForSelection", null, EventArgs.Empty);
             string title = null, artist = null;
-            var clock = Stopwatch.StartNew();
-            while (title != "New title" && clock.Elapsed.TotalSeconds < 20)
+            WaitFor(() =>
             {
-                Application.DoEvents();
                 try
                 {
                     using (var file = TagLib.File.Create(song))
@@ -153,7 +103,8 @@ namespace Tests.FreeAllDownload
                 catch (Exception)
                 {
                 }
-            }
+                return title == "New title";
+            }, 20);
 
             Assert.Equal("New title", title);
             Assert.Equal("New artist", artist);
@@ -168,7 +119,7 @@ namespace Tests.FreeAllDownload
             "1|01:01:01,007 --> 01:01:01,507|Late||2|00:00:00,000 --> 00:01:00,000|All|")]
         public void CaptionsBecomeNumberedTimedSrt(string query, string srtName, string texts, string expected)
         {
-            string url = Put("/cc.xml", Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\" ?><transcript>" + texts + "</transcript>")) + query;
+            string url = server.Put("/cc.xml", Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\" ?><transcript>" + texts + "</transcript>")) + query;
             var main = NewMain(dir);
             main.GetProvider().set(global::FreeAllDownload.Main.PreferenceKeys.DownloadSubtitles.ToString(), true);
             var info = new DliItemInfo(1, null) { OutputFileNameAfterDownloading = Path.Combine(dir, "clip.mp4"), CcUrls = new[] { url } };

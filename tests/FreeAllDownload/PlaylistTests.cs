@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using DVDVideoSoft.AppFxApi;
 using DVDVideoSoft.Controls;
 using DVDVideoSoft.Presets;
 using DVDVideoSoft.Utils;
 using Xunit;
+using static Tests.Ui;
 using PlaylistForm = global::FreeAllDownload.PlaylistForm;
 
 namespace Tests.FreeAllDownload
@@ -20,68 +17,17 @@ namespace Tests.FreeAllDownload
     public class PlaylistTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "playlist-" + Guid.NewGuid().ToString("N"));
-        readonly HttpListener listener = new HttpListener();
-        readonly Dictionary<string, byte[]> served = new Dictionary<string, byte[]>();
-        readonly string prefix;
+        readonly MediaServer server = new MediaServer();
 
         public PlaylistTests()
         {
             Directory.CreateDirectory(dir);
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            prefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public void Dispose()
         {
-            listener.Close();
+            server.Dispose();
             Directory.Delete(dir, true);
-        }
-
-        void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                byte[] body;
-                lock (served)
-                    served.TryGetValue(context.Request.Url.AbsolutePath, out body);
-                context.Response.StatusCode = body == null ? 404 : 200;
-                context.Response.ContentType = context.Request.Url.AbsolutePath.EndsWith(".m3u") ? "audio/x-mpegurl" : "video/mp4";
-                context.Response.ContentLength64 = body?.Length ?? 0;
-                if (body != null && context.Request.HttpMethod != "HEAD")
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
-        }
-
-        string Put(string path, byte[] body)
-        {
-            lock (served)
-                served[path] = body;
-            return prefix + path.TrimStart('/');
-        }
-
-        static void WaitFor(Func<bool> done, int seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
         }
 
         // Paste classifies the list link, the parser lists its three entries and each is detected; in the Format
@@ -90,13 +36,12 @@ namespace Tests.FreeAllDownload
         [Fact]
         public void PastedListIsDetectedNarrowedInTheDialogAndDownloaded()
         {
-            string a = Put("/s10644/a.mp4", new byte[3000]);
-            string b = Put("/s10644/b.mp4", new byte[4000]);
-            string c = Put("/s10644/c.mp4", new byte[5000]);
-            string list = Put("/s10644/list.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n" + a + "\n" + b + "\n" + c + "\n"));
-            string empty = Put("/s10644/empty.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n"));
-            var main = new global::FreeAllDownload.Main();
-            _ = main.Handle;
+            string a = server.Put("/s10644/a.mp4", new byte[3000]);
+            string b = server.Put("/s10644/b.mp4", new byte[4000]);
+            string c = server.Put("/s10644/c.mp4", new byte[5000]);
+            string list = server.Put("/s10644/list.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n" + a + "\n" + b + "\n" + c + "\n"));
+            string empty = server.Put("/s10644/empty.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n"));
+            var main = StartMain();
             main.GetProvider().set(Defs.PN.OutputFolder.ToString(), dir);
             main.GetProvider().set(global::FreeAllDownload.Main.PreferenceKeys.AutoDownload.ToString(), false);
             var view = Private.Field<Dl2View>(main, "downloadView");

@@ -191,6 +191,7 @@ namespace FreeAllDownload
 
             // The download queue resumes only when no item is still running, so one finished
             // conversion does not start new work while others are active.
+            UpdateButtonStates();
             if (AreAllItemsFinished())
                 RunDownloadLoop();
         }
@@ -277,6 +278,7 @@ namespace FreeAllDownload
             if (IsStatReady())
                 statistics_onConvertMediaItemFailed(errNumber);
 
+            UpdateButtonStates();
             if (AreAllItemsFinished())
                 RunDownloadLoop();
         }

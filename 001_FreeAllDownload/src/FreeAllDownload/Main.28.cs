@@ -216,7 +216,7 @@ namespace FreeAllDownload
             string value;
             bool enabled;
 
-            value = Regedit.ReadString(false, DVDVideoSoft.Utils.Programs.STARTUP_REG_KEY, appAsmName, "");
+            value = Regedit.ReadString(false, DVDVideoSoft.Utils.Programs.STARTUP_REG_KEY, Id, "");
             enabled = GetProvider().Get(DVDVideoSoft.AppFxApi.Defs.PN.AutoStart.ToString(), false);
 
             if (string.IsNullOrEmpty(value))
