@@ -6,14 +6,7 @@ namespace DVDVideoSoft.SubscriptionMgr2
 {
     public class SubscriptionMgrException : Exception
     {
-        public SubscriptionMgrException(int systemError, int customError)
-            : base("Activation failed: " + systemError + "/" + customError)
-        {
-            SystemError = systemError;
-            CustomError = customError;
-        }
-
-        public int SystemError { get; private set; }
-        public int CustomError { get; private set; }
+        public int SystemError { get; }
+        public int CustomError { get; }
     }
 }

@@ -74,11 +74,6 @@ namespace DVDVideoSoft.Utils
                 values[key] = value;
         }
 
-        public string get(string key)
-        {
-            return getAsString(key);
-        }
-
         public T get<T>(string key, T defaultValue = default(T))
         {
             object value;
