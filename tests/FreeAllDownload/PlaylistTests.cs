@@ -30,9 +30,10 @@ namespace Tests.FreeAllDownload
             Directory.Delete(dir, true);
         }
 
-        // Paste classifies the list link, the parser lists its three entries and each is detected; in the Format
-        // dialog one entry is unchecked and OK keeps the choice; Start downloads the two checked entries and the
-        // playlist row completes. A list with no links ends failed with the engine's code.
+        // From settings with no output folder yet: paste classifies the list link, the parser lists its three entries
+        // and each is detected; in the Format dialog one entry is unchecked and OK keeps the choice; Start downloads
+        // the two checked entries into the list's folder under the default folder and the playlist row completes.
+        // A list with no links ends failed with the engine's code.
         [Fact]
         public void PastedListIsDetectedNarrowedInTheDialogAndDownloaded()
         {
@@ -41,8 +42,10 @@ namespace Tests.FreeAllDownload
             string c = server.Put("/s10644/c.mp4", new byte[5000]);
             string list = server.Put("/s10644/list.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n" + a + "\n" + b + "\n" + c + "\n"));
             string empty = server.Put("/s10644/empty.m3u", Encoding.UTF8.GetBytes("#EXTM3U\n"));
+            new Regedit(Regedit.HKEY.HKEY_CURRENT_USER, Programs.GetRegKey(Programs.ID.FreeYTVDownloader), true).DeleteValue(Defs.PN.OutputFolder.ToString(), false);
+            Environment.SetEnvironmentVariable("XDG_VIDEOS_DIR", dir);
             var main = StartMain();
-            main.GetProvider().set(Defs.PN.OutputFolder.ToString(), dir);
+            Environment.SetEnvironmentVariable("XDG_VIDEOS_DIR", null);
             main.GetProvider().set(global::FreeAllDownload.Main.PreferenceKeys.AutoDownload.ToString(), false);
             var view = Private.Field<Dl2View>(main, "downloadView");
 
@@ -79,6 +82,7 @@ namespace Tests.FreeAllDownload
             WaitFor(() => playlist.State == DliItem.ItemState.Completed, 60);
 
             Assert.Equal(DliItem.ItemState.Completed, playlist.State);
+            Assert.Equal(dir, Path.GetDirectoryName(info.OutputFolder));
             Assert.Equal(new[] { 3000L, 4000L }, Directory.GetFiles(info.OutputFolder).Select(f => new FileInfo(f).Length).OrderBy(n => n));
 
             Private.Call(main, "AddUrls", empty, false, false, true, false, false);

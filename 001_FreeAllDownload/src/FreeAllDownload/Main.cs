@@ -23,7 +23,7 @@ namespace FreeAllDownload
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.AutoPasteUrl.ToString(), false);
             psh.addStorableValue(PreferenceKeys.AutoDownload.ToString(), false);
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.AutoStart.ToString(), false);
-            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.OutputFolder.ToString(), "");
+            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.OutputFolder.ToString(), defaultOutputFolder);
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.ShutDown.ToString(), false);
             psh.addStorableValue(PreferenceKeys.ConversionAfterDownload.ToString(), false);
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.CheckForUpdatesIndex.ToString(), 0);
