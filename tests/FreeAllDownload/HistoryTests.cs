@@ -127,7 +127,8 @@ namespace Tests.FreeAllDownload
         }
 
         // Closing the window saves the list; the next start puts the unfinished link back in the list and
-        // shows the finished download in History, which a further restart keeps.
+        // shows the finished download in History, which opens and closes again and again; closing the program
+        // with History open keeps the download once for the next start.
         [Fact]
         public void AfterARestartTheUnfinishedLinkIsBackAndTheFinishedOneIsInHistory()
         {
@@ -163,10 +164,15 @@ namespace Tests.FreeAllDownload
                 Pump(() => view.Items.Cast<DliItem>().Any(i => i.Url == unfinished));
                 Assert.Equal(new[] { unfinished }, view.Items.Cast<DliItem>().Select(i => i.Url));
 
-                Private.Call(second, "ShowHistoryForSelection", null, EventArgs.Empty);
-                var history = (HistoryForm)Private.Call(second, "get_HistoryForm_c");
-                Assert.Equal(new[] { done.Url }, history.HistoryItems.Select(i => i.Url));
-                history.Close();
+                HistoryForm history = null;
+                for (int opened = 0; opened < 4; opened++)
+                {
+                    history?.Close();
+                    Private.Call(second, "ShowHistoryForSelection", null, EventArgs.Empty);
+                    history = (HistoryForm)Private.Call(second, "get_HistoryForm_c");
+                    Assert.True(history.Visible);
+                    Assert.Equal(new[] { done.Url }, history.HistoryItems.Select(i => i.Url));
+                }
                 second.Close();
                 Pump(() => second.IsDisposed);
 

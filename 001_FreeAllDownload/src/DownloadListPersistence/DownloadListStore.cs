@@ -388,6 +388,8 @@ namespace DownloadListPersistence
                 {
                     this.ReadDeclaration();
                     this.ReadRootElement((string)RootElementName);
+                    // The file holds every finished video, so what an earlier load read is dropped first.
+                    this.Videos.Clear();
                     this.ReadItems();
                 }
                 catch (XmlException xmlEx)

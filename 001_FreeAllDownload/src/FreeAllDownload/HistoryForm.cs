@@ -211,10 +211,6 @@ namespace FreeAllDownload
 
 		private void HistoryForm_FormClosing( object sender, FormClosingEventArgs e )
 		{
-			// Shown subscribes this handler again, so it drops one subscription on each close to
-			// keep show and hide cycles from stacking handlers.
-			this.FormClosing -= new FormClosingEventHandler( HistoryForm_FormClosing );
-
 			_propsProvider.set( Main.PreferenceKeys.HistoryFormHeight.ToString(), Height );
 			_propsProvider.set( Main.PreferenceKeys.HistoryFormLocation.ToString(), string.Format( "{0} {1}", Left, Top ) );
 
@@ -433,8 +429,6 @@ namespace FreeAllDownload
 			if( _historyDl2View.Items.Count != 0 )
 				_historyDl2View.SelectItem( _historyDl2View.Items[0] );
 			_historyDl2View.Refresh();
-
-			this.FormClosing += new FormClosingEventHandler( HistoryForm_FormClosing );
 		}
 
 		#endregion
