@@ -2,7 +2,6 @@
 // settings, program properties, localization, update check and the hooks a program overrides.
 using System;
 using System.Collections.Generic;
-using System.Media;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -78,14 +77,12 @@ namespace DVDVideoSoft.AppFx
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            if (!e.Cancel)
-                appExitRequestedEvent.Set();
-        }
-
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
+            if (e.Cancel)
+                return;
+            // Written here, after the program's own closing handlers: Mono raises FormClosing but not FormClosed when
+            // the program ends through Application.Exit.
             WriteProviderValues();
-            base.OnFormClosed(e);
+            appExitRequestedEvent.Set();
         }
 
         // The application controller: the main window itself, with the program's properties.
@@ -179,10 +176,9 @@ namespace DVDVideoSoft.AppFx
             return AskAboutProxyLogin(ref remember, ref userName, ref password, provider.getString(Defs.PN.ProxyAddress.ToString()));
         }
 
+        // The finish sound needs a sound device, which is not rebuilt here: nothing is played.
         protected void PlayFinishSound(Functions.FinishSound sound)
         {
-            if (provider.getBool(Defs.PN.EnableSounds.ToString()))
-                (sound == Functions.FinishSound.Success ? SystemSounds.Asterisk : SystemSounds.Hand).Play();
         }
 
         // The progress on the Windows taskbar and the window dragging by a custom title need the Windows

@@ -442,7 +442,7 @@ namespace FreeAllDownload
             this.menuCopyLink.Click += new EventHandler(this.CopySelectedUrls);
             this.menuShowInfo.Text = "Tags...";
             this.menuShowInfo.Click += new EventHandler(this.EditTagsForSelection);
-            this.menuPresets.Text = "Convert to";
+            this.menuPresets.Text = "Download format";
             this.menuStartAll.Text = "Start all";
             this.menuStartAll.Click += new EventHandler(this.buttonStart_Click);
             this.menuStop.Text = "Stop";
@@ -463,7 +463,9 @@ namespace FreeAllDownload
             // 
             // presetComboBox
             // 
-            this.presetComboBox.DrawMode = DrawMode.OwnerDrawVariable;
+            // Rows of one height, the one MeasurePresetItem gives: Mono's open list of variable rows fails when it scrolls.
+            this.presetComboBox.DrawMode = DrawMode.OwnerDrawFixed;
+            this.presetComboBox.ItemHeight = 21;
             this.presetComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.presetComboBox.Location = new Point(12, 33);
             this.presetComboBox.Size = new Size(240, 24);
