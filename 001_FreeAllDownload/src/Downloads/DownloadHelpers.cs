@@ -1169,15 +1169,15 @@ namespace Downloads
                 }
 
                 // Best quality without a size, and any unsized preset, look for the largest
-                // audio-only stream. The search starts from the last stream, so if that stream is
-                // not audio and no audio stream is larger, the frame-size match below is used
-                // instead.
+                // audio-only stream. The search starts from the last stream, so when no stream is
+                // audio, the frame-size match below is used instead.
                 if (preset.AdditionalParams.Equals((string)BestQualityParams) || preset.VideoHeight == 0 || preset.VideoWidth == 0)
                 {
                     AlnoZa.Utils.VssHelpers.StreamDef audio = info.StreamDefs[info.StreamDefs.Count - 1];
                     foreach (AlnoZa.Utils.VssHelpers.StreamDef stream in info.StreamDefs)
                     {
-                        if (stream.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO && audio.Size < stream.Size)
+                        if (stream.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO &&
+                            (audio.VideoFormat != AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO || audio.Size < stream.Size))
                         {
                             audio = stream;
                         }

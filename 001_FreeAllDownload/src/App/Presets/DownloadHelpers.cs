@@ -969,7 +969,8 @@ internal class DownloadHelpers
                     var local_2 = local_0.StreamDefs[local_0.StreamDefs.Count - 1];
                     foreach (var local_3_1 in local_0.StreamDefs)
                         if (local_3_1.VideoFormat == DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO &&
-                            local_2.Size < local_3_1.Size)
+                            (local_2.VideoFormat != DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO ||
+                             local_2.Size < local_3_1.Size))
                             local_2 = local_3_1;
                     if (local_2.VideoFormat == DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO)
                     {
