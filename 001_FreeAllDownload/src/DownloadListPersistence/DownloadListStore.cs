@@ -447,8 +447,7 @@ namespace DownloadListPersistence
 
             try
             {
-                // Items are cleared before reading, so a failed read leaves only the entries
-                // parsed before the error.
+                // Items are cleared before reading, and a failed read leaves the list empty.
                 this.PopularItems.Clear();
                 this.ReadDeclaration();
                 this.ReadRootElement((string)ItemElementName);
@@ -475,7 +474,7 @@ namespace DownloadListPersistence
                     logger.Warning(string.Format(StringTable.n9OjsNWTba(72036), xmlEx.Message));
                 }
 
-                this.Videos.Clear();
+                this.PopularItems.Clear();
             }
             catch (Exception ex)
             {
@@ -484,7 +483,7 @@ namespace DownloadListPersistence
                     logger.Warning(string.Format(StringTable.n9OjsNWTba(72194), ex.Message));
                 }
 
-                this.Videos.Clear();
+                this.PopularItems.Clear();
             }
             finally
             {
@@ -1204,7 +1203,6 @@ namespace DownloadListPersistence
                             // balanced.
                             if (video.State == DliItem.ItemState.Completed && this.WriteItem(writer, video))
                             {
-                                this.WriteSubItems(writer, video);
                                 writer.WriteFullEndElement();
                             }
                         }
@@ -1216,7 +1214,6 @@ namespace DownloadListPersistence
                                 DliItem playlist = this.Playlists[i];
                                 if (playlist.State == DliItem.ItemState.Completed && this.WriteItem(writer, playlist))
                                 {
-                                    this.WriteSubItems(writer, playlist);
                                     writer.WriteFullEndElement();
                                 }
                             }
@@ -1240,7 +1237,6 @@ namespace DownloadListPersistence
                                 }
                                 if (this.WriteItem(writer, item))
                                 {
-                                    this.WriteSubItems(writer, item);
                                     writer.WriteFullEndElement();
                                 }
                             }
@@ -1458,6 +1454,7 @@ namespace DownloadListPersistence
                 WriteAttribute(writer, DownloadCultureAttributeName, Thread.CurrentThread.CurrentUICulture.Name);
             }
 
+            this.WriteSubItems(writer, item);
             return true;
         }
         #endregion
