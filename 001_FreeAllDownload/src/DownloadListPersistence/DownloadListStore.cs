@@ -664,6 +664,12 @@ namespace DownloadListPersistence
 
             if (state != DliItem.ItemState.Completed)
             {
+                // A dropped playlist's children are skipped too, so they are not taken for
+                // top-level entries.
+                if (kind > 0)
+                {
+                    this.SkipPlaylist();
+                }
                 return;
             }
 

@@ -376,6 +376,12 @@ namespace DownloadQueue
             }
             if (state != DliItem.ItemState.Completed)
             {
+                // A dropped playlist's sub-elements are read past too, so they are not taken
+                // for top-level entries.
+                if (kind > 0)
+                {
+                    SkipSubItems();
+                }
                 return;
             }
 
