@@ -150,7 +150,7 @@ namespace FreeAllDownload {
 					// gives ".de". Without a following "&", Substring throws, the error is logged
 					// and no suffix is added.
 					int tlangPos = ccUrl.IndexOf("&tlang=") + 7;
-					int langEnd = ccUrl.IndexOf("&", tlangPos);
+					int langEnd = tlangPos < 7 ? tlangPos : ccUrl.IndexOf("&", tlangPos);
 					lang = ccUrl.Substring(tlangPos, langEnd - tlangPos);
 				}
 				catch (Exception ex) {
