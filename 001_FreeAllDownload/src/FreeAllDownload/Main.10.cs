@@ -300,7 +300,7 @@ namespace FreeAllDownload
 
             if (InvokeRequired)
             {
-                hndl = new VideoDownloadHelper.OnPlaylistCompletedEventHandler(ProcessItem);
+                hndl = new VideoDownloadHelper.OnPlaylistCompletedEventHandler(OnPlaylistCompleted);
                 Invoke(hndl, new object[] { _id });
                 return;
             }
