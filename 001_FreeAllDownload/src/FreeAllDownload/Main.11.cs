@@ -328,7 +328,7 @@ namespace FreeAllDownload
 				  {
 						ReportMediaItemDownloadedWithUrl(dliInfo.UrlType, dliInfo.OriginalUrl);
 				  }
-				  else
+				  else if (currDliItem != null)
 				  {
 						DliItemInfo itemInfo = currDliItem.UserData as DliItemInfo;
 						// While paused, the report also carries the original URL; otherwise only
