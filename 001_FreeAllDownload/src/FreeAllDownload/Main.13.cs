@@ -303,9 +303,8 @@ namespace FreeAllDownload
                         thumb = line.Substring(index + 1);
                     }
                     // thumb is tested even when no separator was found, so a thumbnail line
-                    // without one reaches StartsWith with thumb still null unless an earlier line
-                    // set it.
-                    if (thumb.StartsWith(StringResources2.StringTable.GetString(11732)))
+                    // without one keeps the value an earlier line set, if any.
+                    if (thumb != null && thumb.StartsWith(StringResources2.StringTable.GetString(11732)))
                     {
                         thumb = string.Concat(StringResources2.StringTable.GetString(11740), thumb);
                     }
