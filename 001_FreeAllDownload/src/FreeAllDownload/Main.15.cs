@@ -290,6 +290,7 @@ namespace FreeAllDownload
 
             // A null list means clear everything. Saved playlists are kept, and only the other
             // view items are removed.
+            bool allTasksRemoved = itemsToRemove == null;
             if (itemsToRemove == null)
             {
                 //Stop queue if all items to remove or we're resetting list
@@ -334,8 +335,8 @@ namespace FreeAllDownload
 
 	        foreach (DliItem itemToRemove in itemsToRemove)
             {
-                // Passing true tells RemoveItem that the queues are already handled.
-                RemoveItem(itemToRemove, true);
+                // Passing true tells RemoveItem that the queues are already handled in bulk.
+                RemoveItem(itemToRemove, allTasksRemoved);
             }
 
             downloadView.ShowItems(true);
