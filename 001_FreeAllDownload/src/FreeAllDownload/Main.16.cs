@@ -176,7 +176,8 @@ namespace FreeAllDownload
 			}
 			else
 			{
-				// In this branch SubItems is read without a null check, unlike the count above.
+				// SubItems may be null here too when the list was empty; nothing is queued then.
+				if (itemInfo.SubItems != null)
 				foreach (DliItem subItem in itemInfo.SubItems)
 				{
 					GetDetectHelper().AddTask(subItem, VideoDownloadHelper.Mode.Detect, -1);
@@ -202,7 +203,10 @@ namespace FreeAllDownload
 					// The children are copied first, so changes to SubItems during the loop do not
 					// break the enumeration.
 					List<DliItem> tmpList = new List<DliItem>();
-					tmpList.AddRange(info.SubItems);
+					if (info.SubItems != null)
+					{
+						tmpList.AddRange(info.SubItems);
+					}
 					foreach (DliItem child in tmpList)
 					{
 						// Stops early when exit is requested or when the playlist entry has been
