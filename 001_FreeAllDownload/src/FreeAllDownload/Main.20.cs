@@ -135,7 +135,7 @@ namespace FreeAllDownload
           GetProvider().@set(PreferenceKeys.NumberOfConnections.ToString(), NR_OF_CONNECTIONS_IF_AVG_RUNNING);
         }
 
-        int slotsForContent = defaultThreadCount;
+        int slotsForContent = GetProvider().@get<int>(PreferenceKeys.SlotsForContentDownload.ToString(), defaultThreadCount);
         int nr_of_connections = GetProvider().@get<int>(PreferenceKeys.NumberOfConnections.ToString(), defaultConnections);
         // A zero or negative count is not passed on, so the downloader keeps its previous thread
         // count.
