@@ -70,6 +70,10 @@ namespace FreeAllDownload
 				}
 			}
 
+			if (versionInfo == null)
+			{
+				return;
+			}
 			separatorIndex = versionInfo.IndexOf(AppConst.n9OjsNWTba(18208));
 			string appVersionText = null;
 			string updaterVersionText = null;
