@@ -143,15 +143,15 @@ namespace FreeAllDownload
                 {
                     foreach (var item in (convItem.UserData as DliItemInfo).SubItems)
                     {
-                        if (pos < infos.Count)
+                        if (pos < infos.Count && (item.UserData as DliItemInfo).ConvItem != null)
                             (item.UserData as DliItemInfo).ConvItem.Info = infos[pos++];
                     }
-                    if (state != null)
+                    if (state != null && (convItem.UserData as DliItemInfo).ConvItem != null)
                         (convItem.UserData as DliItemInfo).ConvItem.StateData = new TagsFormStateData(state);
                 }
                 else
                 {
-                    if (pos < infos.Count)
+                    if (pos < infos.Count && (convItem.UserData as DliItemInfo).ConvItem != null)
                         (convItem.UserData as DliItemInfo).ConvItem.Info = infos[pos++];
                 }
             }
