@@ -170,7 +170,7 @@ namespace FreeAllDownload
 			switch (m.Msg)
 			{
 				case 0x0011:
-					return;
+					break;
 				case 0x0024:
 					OnGetMinMaxInfo(m.HWnd, m.LParam);
 					return;
