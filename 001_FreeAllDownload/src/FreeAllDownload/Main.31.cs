@@ -244,7 +244,7 @@ namespace FreeAllDownload
 		private void OnOpenHelpPage (object sender, EventArgs e)
 		{
 			string u =
-				GetLS ("IDS_PROGRAM_UPDATE_URL");
+				ProductDescription.HelpUrl;
 
 			if (NetUtils.OpenUrlInBrowser (u) != 0)
 				Log.Error (
