@@ -103,8 +103,12 @@ namespace FreeAllDownload
                         // is expected to carry a DliItemInfo as UserData.
                         DliItemInfo info = item.UserData as DliItemInfo;
                         info.OutputFolder = outputFolder;
-                        info.OutputFileNameAfterConversion = outputFolder;
-                        info.OutputFileNameAfterDownloading = outputFolder;
+                        info.OutputFileNameAfterConversion = string.IsNullOrEmpty(info.OutputFileNameAfterConversion)
+                            ? info.OutputFileNameAfterConversion
+                            : Path.Combine(outputFolder, Path.GetFileName(info.OutputFileNameAfterConversion));
+                        info.OutputFileNameAfterDownloading = string.IsNullOrEmpty(info.OutputFileNameAfterDownloading)
+                            ? info.OutputFileNameAfterDownloading
+                            : Path.Combine(outputFolder, Path.GetFileName(info.OutputFileNameAfterDownloading));
                     }
                 }
 
