@@ -132,6 +132,7 @@ namespace FreeAllDownload {
             } catch (Exception ex) {
               downloadView.Refresh();
               MessageBox.Show(ex.Message);
+              continue;
             }
 
             // The builder's capacity matches bufSize, so the native call gets the size of the real
@@ -187,7 +188,8 @@ namespace FreeAllDownload {
               // call already holds syncLock, which works because Monitor locks are re-entrant on
               // the same thread.
               AddUrls(embeddedUrls, true, false, true, false, true);
-              return;
+              nothingAdded = false;
+              continue;
             }
 
             item.Url = resolvedUrl;
