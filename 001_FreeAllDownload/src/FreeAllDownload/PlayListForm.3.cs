@@ -123,6 +123,7 @@ namespace FreeAllDownload
 		{
 			// The first preset is always added ahead of any matches, so the result is never false
 			// and the list always starts with it.
+			this.selectedPresets.Clear();
 			this.selectedPresets.Add(this.presetList[0]);
 
 			foreach (Preset i in presetList)

@@ -113,7 +113,6 @@ namespace FreeAllDownload
 			currentItem = item;
 			itemInfo = (DliItemInfo)item.UserData;
 			presetList = presets;
-			selectedPresets.Clear();
 			RefreshSelectedPresets();
 			Text = item.Title;
 
