@@ -155,7 +155,8 @@ namespace FreeAllDownload
         private void ParserThreadProc()
         {
             int nRes = 0;
-            logger.Debug("Entered parser thread");
+            if (logger != null)
+                logger.Debug("Entered parser thread");
 
             // Clears any earlier Stop, so a new worker always starts with stopping false.
             stopping = false;
@@ -164,7 +165,8 @@ namespace FreeAllDownload
             // new worker through Start.
             while (taskArray.Count > 0)
             {
-                curTask = GetNextTask();
+                PlaylistTask task = GetNextTask();
+                curTask = task;
 
                 // The task was already taken from the queue, so a stop drops it without a
                 // callback.
@@ -177,15 +179,15 @@ namespace FreeAllDownload
 
                 // Blocks the worker until the helper finishes or is stopped. The buffer capacities
                 // go along as the size limits for the info text and the link list.
-                nRes = dlhpr.parsePlaylist(curTask.url, curTask.originalUrlType, curTask.subType, sbInfo, GET_INFO_SIZE, sbPlaylistUrls, PARSER_DATA_SIZE);
+                nRes = dlhpr.parsePlaylist(task.url, task.originalUrlType, task.subType, sbInfo, GET_INFO_SIZE, sbPlaylistUrls, PARSER_DATA_SIZE);
 
                 // The helper job is removed even when parsing failed, so each taskId is cleared
                 // once it has been tried.
-                dlhpr.dlhpr_removeJob(curTask.taskId);
+                dlhpr.dlhpr_removeJob(task.taskId);
 
                 //Notify
                 if (completedEventHandler != null)
-                    completedEventHandler(curTask.taskId, nRes, Functions.Utf8ToUnicode(sbInfo.ToString()).ToString() , Functions.Utf8ToUnicode(sbPlaylistUrls.ToString()));
+                    completedEventHandler(task.taskId, nRes, Functions.Utf8ToUnicode(sbInfo.ToString()).ToString() , Functions.Utf8ToUnicode(sbPlaylistUrls.ToString()));
             }
 
             sbPlaylistUrls.Length = 0;
@@ -200,7 +202,19 @@ namespace FreeAllDownload
 
             GC.Collect();
 
-            logger.Debug("No tasks left. Exiting thread...");
+            // A task added after the last check, while this worker was still alive, is
+            // picked up by a new worker.
+            lock (syncRoot)
+            {
+                workThread = null;
+                if (taskArray.Count > 0 && !stopping)
+                {
+                    Start();
+                }
+            }
+
+            if (logger != null)
+                logger.Debug("No tasks left. Exiting thread...");
         }
 
         private class PlaylistTask
