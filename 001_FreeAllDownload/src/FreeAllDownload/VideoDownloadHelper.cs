@@ -498,8 +498,9 @@ namespace FreeAllDownload
         /// <returns></returns>
         private StringBuilder GetPropertiesBuilder()
         {
-            // An empty buffer is also replaced, not only a missing one.
-            if (m_sbProperties == null || m_sbProperties.Length == 0)
+            // Only a missing buffer is replaced; an empty one is kept so that the locked buffer
+            // stays the one in use.
+            if (m_sbProperties == null)
                 m_sbProperties = new StringBuilder(PROPERTIES_BUFFER_MAX_SIZE);
             return m_sbProperties;
         }
@@ -772,13 +773,16 @@ namespace FreeAllDownload
             // Only one detection runs at a time across all instances, since the finished event is
             // static and starts signalled. Index 0 means a stop was requested first, and detection
             // is skipped.
-            if (WaitHandle.WaitAny(waitHandles) == 0)
+            lock (m_eventDetectFinished)
             {
-                return;
+                if (WaitHandle.WaitAny(waitHandles) == 0)
+                {
+                    return;
+                }
+                // Every return path below must set this event again, or all later detections block
+                // until a stop.
+                m_eventDetectFinished.Reset();
             }
-            // Every return path below must set this event again, or all later detections block
-            // until a stop.
-            m_eventDetectFinished.Reset();
             m_Logger.Debug(StringTable.n9OjsNWTba(66686));
             DliItemInfo dliInfo = e.UserData as DliItemInfo;
             int nResult;
