@@ -58,7 +58,14 @@ namespace FreeAllDownload {
 					string fileName = (e.Item.UserData as DliItemInfo).OutputFileNameAfterConversion;
 					if(!File.Exists(fileName))
 						fileName = (e.Item.UserData as DliItemInfo).OutputFileNameAfterDownloading;
-					Process.Start(fileName);
+					try
+					{
+						Process.Start(fileName);
+					}
+					catch (Exception ex)
+					{
+						DvsMain.Log.Error(ex.Message);
+					}
 					break;
 
 				case ListItemActionType.OutputFolderButtonClicked:

@@ -109,7 +109,14 @@ public partial class PlaylistForm : LocalizableForm, IPlaylist
 				if (!File.Exists(fileName))
 					fileName = info.OutputFileNameAfterDownloading;
 
-				Process.Start(fileName);
+				try
+				{
+					Process.Start(fileName);
+				}
+				catch (Exception ex)
+				{
+					DvsMain.Log.Error(ex.Message);
+				}
 			}
 			break;
 

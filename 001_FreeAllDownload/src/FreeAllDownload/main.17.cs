@@ -276,7 +276,14 @@ namespace FreeAllDownload
           WindowStyle = ProcessWindowStyle.Maximized
         };
 
-        Process.Start(processInfo);
+        try
+        {
+          Process.Start(processInfo);
+        }
+        catch (Exception ex)
+        {
+          Log.Error(ex.Message);
+        }
       }
     }
 
