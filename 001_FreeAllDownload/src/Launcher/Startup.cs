@@ -79,7 +79,10 @@ namespace Launcher
                         ShowRetCodeForm.ShowModal(null);
                     }
                 }
-                RunApplication((object) obj);
+                if (obj != null)
+                {
+                    RunApplication((object) obj);
+                }
                 return;
             }
             IntPtr windowHandle = IntPtr.Zero;
