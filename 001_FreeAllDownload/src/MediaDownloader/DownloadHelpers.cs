@@ -1234,7 +1234,8 @@ namespace MediaDownloader
                         {
                             if (stream.VideoFormat == DVDVideoSoft.dlhpr_extern.
                                 WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO &&
-                                bestAudio.Size < stream.Size)
+                                (bestAudio.VideoFormat != DVDVideoSoft.dlhpr_extern.
+                                WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO || bestAudio.Size < stream.Size))
                             {
                                 bestAudio = stream;
                             }
