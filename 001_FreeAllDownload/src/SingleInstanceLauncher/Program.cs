@@ -23,6 +23,7 @@ namespace SingleInstanceLauncher
 		/// <summary>
 		/// The main entry point for the application.
 		/// </summary>
+		[STAThread]
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void Main()
 		{
