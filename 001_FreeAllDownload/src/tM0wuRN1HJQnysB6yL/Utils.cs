@@ -187,6 +187,10 @@ namespace tM0wuRN1HJQnysB6yL {
 				int maxLength = props.GetInt(Main.PN.MaxTitleLength.ToString()) - GetLength(extension);
 				if (maxLength > 0 && GetLength(name) > maxLength) {
 					int titlePosition = IndexOfString(name, title);
+					if (titlePosition < 0) {
+						title = string.Empty;
+						titlePosition = 0;
+					}
 					string before = (string)SubstringOf(name, 0, titlePosition);
 					string after = (string)SubstringOf(name, titlePosition + GetLength(title), GetLength(name) - (titlePosition + GetLength(title)));
 					int otherLength = GetLength(before) + GetLength(after);
@@ -547,7 +551,7 @@ namespace tM0wuRN1HJQnysB6yL {
 
 				if (selectedPresetIndex < 0 || selectedPresetIndex >= presets.Count) {
 					// With no valid preset index the first file is taken.
-					if (info.ItemFiles.Count > 0) {
+					if (info.ItemFiles != null && info.ItemFiles.Count > 0) {
 						info.SelectedItemFileId = info.ItemFiles[0].Id;
 						((DliItem)downloadItem).SelectedFormat = info.GetSelectedFormat().ToLongString();
 					}
