@@ -68,6 +68,23 @@ namespace Tests.FreeAllDownload
             Assert.Equal("done", Assert.Single(loaded.Videos).Title);
         }
 
+        // A popular list that cannot be read leaves no popular items and the history read before it.
+        [Fact]
+        public void UnreadablePopularListKeepsTheHistory()
+        {
+            var store = new DownloadListStore(new Dl2View().Items, folder);
+            store.Videos.Add(Item("first", DliItem.ItemState.Completed));
+            store.SaveItems(true);
+            var loaded = new DownloadListStore(new Dl2View().Items, folder);
+            loaded.LoadFromTempFile();
+            File.WriteAllText(Private.Field<string>(loaded, "popularListFilePath"), "<broken");
+
+            loaded.LoadPopularList();
+
+            Assert.Equal("first", Assert.Single(loaded.Videos).Title);
+            Assert.Empty(loaded.PopularItems);
+        }
+
         [Fact]
         public void PlaylistIsSavedWithItsEntriesAndTheFailedEntrysError()
         {

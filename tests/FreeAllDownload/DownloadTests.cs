@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DVDVideoSoft.AppFxApi;
@@ -114,6 +116,45 @@ namespace Tests.FreeAllDownload
 
             Assert.Equal(dir, Path.GetDirectoryName(OutputFile(item)));
             Assert.Equal(clip, File.ReadAllBytes(OutputFile(item)));
+        }
+
+        // A page link pasted before other links adds the page's media links, and the links after it are added too.
+        [Fact]
+        public void LinksPastedAfterAPageAreAddedToo()
+        {
+            var server = StartServer();
+            string embedded = server.Put("/s10644/embedded.mp4", RandomBytes(1000));
+            string page = server.Put("/s10644/page.html", Encoding.ASCII.GetBytes("<a href=\"" + embedded + "\">clip</a>"));
+            string after = server.Put("/s10644/after.mp4", RandomBytes(1000));
+            var main = NewMain();
+
+            Private.Call(main, "AddUrls", page + "\n" + after, false, false, true, false, false);
+
+            var urls = Private.Field<Dl2View>(main, "downloadView").Items.Select(item => item.Url).ToList();
+            Assert.Contains(embedded, urls);
+            Assert.Contains(after, urls);
+        }
+
+        // Remove on a selected row that is downloading stops its transfer.
+        [Fact]
+        public void RemovedDownloadingRowStopsItsTransfer()
+        {
+            var server = StartServer();
+            server.Put("/s10644/long.mp4", RandomBytes(6000000));
+            var main = NewMain(1500);
+            DliItem item = Add(main, "http://127.0.0.1:" + server.Port + "/s10644/long.mp4");
+            WaitFor(() => item.State == DliItem.ItemState.Ready);
+            Row(main, ListItemActionType.StartButtonClicked, item);
+            WaitFor(() => item.State == DliItem.ItemState.Downloading && File.Exists(OutputFile(item)));
+            string file = OutputFile(item);
+
+            Private.Field<Dl2View>(main, "downloadView").SelectItem(item);
+            Private.Call(main, "OnDeleteClicked", null, EventArgs.Empty);
+            Thread.Sleep(1000);
+            long kept = File.Exists(file) ? new FileInfo(file).Length : 0;
+            Thread.Sleep(1000);
+
+            Assert.Equal(kept, File.Exists(file) ? new FileInfo(file).Length : 0);
         }
 
         // Text dropped on the window, or a dropped file of links, goes the same way as a paste.

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DVDVideoSoft.AppFxApi;
@@ -69,6 +70,27 @@ namespace Tests.FreeAllDownload
         public void UnreadableVersionStopsTheCheck(string text)
         {
             Assert.Null(ParseVersion(text));
+        }
+
+        // The update check that the window starts ends quietly when the server's text lacks the '#' separator.
+        [Fact]
+        public void UpdateTextWithoutSeparatorEndsTheCheck()
+        {
+            string root = Environment.GetEnvironmentVariable("FREEALLDOWNLOAD_SERVER");
+            var server = new MediaServer();
+            server.Put("/update/s17938", Encoding.ASCII.GetBytes("9.9.9"));
+            Environment.SetEnvironmentVariable("FREEALLDOWNLOAD_SERVER", "http://127.0.0.1:" + server.Port + "/");
+            var main = new global::FreeAllDownload.Main();
+            try
+            {
+                Private.Call(main, "CheckForUpdates", true);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FREEALLDOWNLOAD_SERVER", root);
+                main.Dispose();
+                server.Dispose();
+            }
         }
 
         // The stored two-part version (major.minor) is passed by a higher major, or the same major and a higher minor.
