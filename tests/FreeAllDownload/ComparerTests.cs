@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DliItemComparers;
 using DVDVideoSoft.dlhpr_extern;
 using DVDVideoSoft.Utils;
-using fc0xxJ80T2W8YK9ovF;
+using StreamDefComparers;
 using FreeYTVDownloader;
 using Xunit;
 using StreamDef = DVDVideoSoft.Utils.VssHelpers.StreamDef;

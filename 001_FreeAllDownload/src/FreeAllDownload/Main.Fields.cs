@@ -9,7 +9,7 @@ using DVDVideoSoft.Presets;
 using DVDVideoSoft.SubscriptionMgr2;
 using DVDVideoSoft.Utils;
 using DownloadListPersistence;
-using fc0xxJ80T2W8YK9ovF;
+using StreamDefComparers;
 
 namespace FreeAllDownload
 {

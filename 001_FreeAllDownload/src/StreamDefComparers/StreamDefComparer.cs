@@ -4,7 +4,7 @@ using static DVDVideoSoft.Utils.VssHelpers;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace fc0xxJ80T2W8YK9ovF
+namespace StreamDefComparers
 {
     internal partial class StreamDefComparer : IComparer<StreamDef>
     {
