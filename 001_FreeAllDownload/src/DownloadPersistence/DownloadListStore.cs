@@ -710,7 +710,7 @@ namespace DownloadPersistence
     private void WriteSubItems(XmlTextWriter writer, DliItem item)
     {
       DliItemInfo info;
-      if (!tM0wuRN1HJQnysB6yL.Q0XusjsY77Tovpiada.TryGetItemInfo(item, out info))
+      if (!Utils.TryGetItemInfo(item, out info))
         return;
       if (!item.IsMultiItem || info.SubItems == null)
         return;
@@ -733,7 +733,7 @@ namespace DownloadPersistence
           writer.WriteAttributeString((string) OutputFileAttribute, string.Empty);
           writer.WriteEndElement();
         }
-        else if (tM0wuRN1HJQnysB6yL.Q0XusjsY77Tovpiada.TryGetItemInfo(subItem, out subInfo))
+        else if (Utils.TryGetItemInfo(subItem, out subInfo))
         {
           writer.WriteStartElement((string) ItemElementName);
           writer.WriteAttributeString((string) StateAttribute, subItem.State.ToString());
@@ -813,7 +813,7 @@ namespace DownloadPersistence
       }
       DliItemInfo info;
       // Returning false means no element was started, so the caller must not write an end tag.
-      if (!tM0wuRN1HJQnysB6yL.Q0XusjsY77Tovpiada.TryGetItemInfo(item, out info))
+      if (!Utils.TryGetItemInfo(item, out info))
         return false;
       // Multi-item entries become playlist elements. Their item-type value must match the one
       // ReadItem treats as a playlist, which is 1.

@@ -12,7 +12,7 @@ using DVDVideoSoft.DialogForms;
 using FreeAllDownload;
 using Texts;
 
-namespace tM0wuRN1HJQnysB6yL {
+namespace DownloadPersistence {
 	static class Utils {
 		internal static object DefaultLabel = Strings.TyZqaI2Rhr(51118);
 		internal static object LengthMarkers = new string[] { Strings.TyZqaI2Rhr(51166), Strings.TyZqaI2Rhr(51192) };

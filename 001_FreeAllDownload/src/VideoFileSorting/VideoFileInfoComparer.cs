@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using DVDVideoSoft.Utils;
 using DVDVideoSoft.Utils.YoutubeRelatedTypes;
 
-namespace zbuX1Df18IBuADTjLw
+namespace VideoFileSorting
 {
   /// <summary>
   /// Orders formats by FrameHeight; sortOrder is fixed to Descending, so the tallest frame comes

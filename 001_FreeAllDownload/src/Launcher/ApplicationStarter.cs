@@ -1,4 +1,4 @@
-namespace lXc0uWVlhVsJ5jYQEo
+namespace Launcher
 {
     /// <summary>
     /// Startup entry for the downloader: the first instance runs the main window, a later instance

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DVDVideoSoft.Utils;
 
-namespace wk62gpDOV5nOp8Z9C5
+namespace DliItemComparers
 {
   /// <summary>
   /// Compares queue items by the column in SortColumn and then applies SortOrder to the result.
