@@ -163,7 +163,7 @@ namespace DVDVideoSoft.Utils
             {
                 found.Add(match.Value);
             }
-            Write(urls, string.Join(StringTable.n9OjsNWTba(11890), found.ToArray()), size);
+            Write(urls, string.Join(StringTable.GetString(11890), found.ToArray()), size);
             return found.Count;
         }
 

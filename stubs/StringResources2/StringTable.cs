@@ -4,19 +4,9 @@ namespace StringResources2
 {
     public static class StringTable
     {
-        public static string n9OjsNWTba(int id)
-        {
-            return "s" + id;
-        }
-
         public static string GetString(int id)
         {
-            return n9OjsNWTba(id);
-        }
-
-        public static string Get(int id)
-        {
-            return n9OjsNWTba(id);
+            return "s" + id;
         }
     }
 }

@@ -14,10 +14,10 @@ namespace Tests.FreeAllDownload
     {
         public static IEnumerable<object[]> ErrorTexts => new[]
         {
-            new object[] { 12002u, StringTable.n9OjsNWTba(63718) },
+            new object[] { 12002u, StringTable.GetString(63718) },
             new object[] { 1005u, Strings.URLNotSupported },
             new object[] { 3001u, Strings.VerificationCodeShallBeEnteredInTheBrowser },
-            new object[] { 4002u, StringTable.n9OjsNWTba(64084) },
+            new object[] { 4002u, StringTable.GetString(64084) },
             new object[] { 12029u, null },
             new object[] { 1002u, null },
         };
@@ -31,7 +31,7 @@ namespace Tests.FreeAllDownload
 
         public static IEnumerable<object[]> ErrorStatuses => new[]
         {
-            new object[] { 404ul, StringTable.n9OjsNWTba(64178), false },
+            new object[] { 404ul, StringTable.GetString(64178), false },
             new object[] { 500ul, "caller text", false },
             new object[] { 12002ul, Strings.InternetConnectionError, false },
             new object[] { 12030ul, Strings.NetworkConnectionRefused, false },

@@ -80,42 +80,42 @@ namespace DownloadListPersistence
         [MethodImpl(MethodImplOptions.NoInlining)]
         static DownloadListStore()
         {
-            RootElementName = StringTable.n9OjsNWTba(74490);
-            VersionAttributeName = StringTable.n9OjsNWTba(74508);
-            ItemElementName = StringTable.n9OjsNWTba(74526);
-            VideoElementName = StringTable.n9OjsNWTba(74552);
-            PlaylistElementName = StringTable.n9OjsNWTba(74566);
-            MediaTypeAttributeName = StringTable.n9OjsNWTba(74586);
-            DownloadedFileAttributeName = StringTable.n9OjsNWTba(74612);
-            ChildCountAttributeName = StringTable.n9OjsNWTba(74642);
-            TimestampAttributeName = StringTable.n9OjsNWTba(74668);
-            DirectoryAttributeName = StringTable.n9OjsNWTba(74684);
-            ListElementName = StringTable.n9OjsNWTba(74706);
-            CheckedCountAttributeName = StringTable.n9OjsNWTba(74722);
-            VideoCountAttributeName = StringTable.n9OjsNWTba(74760);
-            EstimatedSizeAttributeName = StringTable.n9OjsNWTba(74800);
-            DefaultFormatAttributeName = StringTable.n9OjsNWTba(74830);
-            KindAttributeName = StringTable.n9OjsNWTba(74886);
-            StateAttributeName = StringTable.n9OjsNWTba(74898);
-            StatusAttributeName = StringTable.n9OjsNWTba(74912);
-            UrlAttributeName = StringTable.n9OjsNWTba(74928);
-            TitleAttributeName = StringTable.n9OjsNWTba(74938);
-            DurationAttributeName = StringTable.n9OjsNWTba(74952);
-            SelectedFormatAttributeName = StringTable.n9OjsNWTba(74972);
-            ImagePathAttributeName = StringTable.n9OjsNWTba(74988);
-            OutputFileNameAttributeName = StringTable.n9OjsNWTba(75010);
-            CheckedAttributeName = StringTable.n9OjsNWTba(75034);
-            LastErrorAttributeName = StringTable.n9OjsNWTba(75052);
-            LastErrorMessageAttributeName = StringTable.n9OjsNWTba(75074);
-            DownloadDateAttributeName = StringTable.n9OjsNWTba(75102);
-            DownloadCultureAttributeName = StringTable.n9OjsNWTba(75130);
-            GroupIdAttributeName = StringTable.n9OjsNWTba(75162);
-            ImageResourceAttributeName = StringTable.n9OjsNWTba(75180);
-            CategoryAttributeName = StringTable.n9OjsNWTba(75212);
-            StorageName = StringTable.n9OjsNWTba(75254);
-            PopularListName = StringTable.n9OjsNWTba(75272);
-            FormatVersion = StringTable.n9OjsNWTba(75290);
-            DateFormat = StringTable.n9OjsNWTba(75300);
+            RootElementName = StringTable.GetString(74490);
+            VersionAttributeName = StringTable.GetString(74508);
+            ItemElementName = StringTable.GetString(74526);
+            VideoElementName = StringTable.GetString(74552);
+            PlaylistElementName = StringTable.GetString(74566);
+            MediaTypeAttributeName = StringTable.GetString(74586);
+            DownloadedFileAttributeName = StringTable.GetString(74612);
+            ChildCountAttributeName = StringTable.GetString(74642);
+            TimestampAttributeName = StringTable.GetString(74668);
+            DirectoryAttributeName = StringTable.GetString(74684);
+            ListElementName = StringTable.GetString(74706);
+            CheckedCountAttributeName = StringTable.GetString(74722);
+            VideoCountAttributeName = StringTable.GetString(74760);
+            EstimatedSizeAttributeName = StringTable.GetString(74800);
+            DefaultFormatAttributeName = StringTable.GetString(74830);
+            KindAttributeName = StringTable.GetString(74886);
+            StateAttributeName = StringTable.GetString(74898);
+            StatusAttributeName = StringTable.GetString(74912);
+            UrlAttributeName = StringTable.GetString(74928);
+            TitleAttributeName = StringTable.GetString(74938);
+            DurationAttributeName = StringTable.GetString(74952);
+            SelectedFormatAttributeName = StringTable.GetString(74972);
+            ImagePathAttributeName = StringTable.GetString(74988);
+            OutputFileNameAttributeName = StringTable.GetString(75010);
+            CheckedAttributeName = StringTable.GetString(75034);
+            LastErrorAttributeName = StringTable.GetString(75052);
+            LastErrorMessageAttributeName = StringTable.GetString(75074);
+            DownloadDateAttributeName = StringTable.GetString(75102);
+            DownloadCultureAttributeName = StringTable.GetString(75130);
+            GroupIdAttributeName = StringTable.GetString(75162);
+            ImageResourceAttributeName = StringTable.GetString(75180);
+            CategoryAttributeName = StringTable.GetString(75212);
+            StorageName = StringTable.GetString(75254);
+            PopularListName = StringTable.GetString(75272);
+            FormatVersion = StringTable.GetString(75290);
+            DateFormat = StringTable.GetString(75300);
         }
 
         #region Properties
@@ -209,9 +209,9 @@ namespace DownloadListPersistence
             this.items = items;
             // All list files and thumbnails live in this one folder under the data folder.
             this.storageFolder = Path.Combine(dataFolder, StorageName);
-            this.listFilePath = Path.Combine(this.storageFolder, StorageName + StringTable.n9OjsNWTba(70946));
-            this.popularListFilePath = Path.Combine(this.storageFolder, PopularListName + StringTable.n9OjsNWTba(70958));
-            this.tempListFilePath = Path.Combine(this.storageFolder, StorageName + StringTable.n9OjsNWTba(70970));
+            this.listFilePath = Path.Combine(this.storageFolder, StorageName + StringTable.GetString(70946));
+            this.popularListFilePath = Path.Combine(this.storageFolder, PopularListName + StringTable.GetString(70958));
+            this.tempListFilePath = Path.Combine(this.storageFolder, StorageName + StringTable.GetString(70970));
 
             // Migration runs only when no list file exists at the new place. The whole old storage
             // folder is moved to the new storage folder, and a failure is logged rather than
@@ -221,16 +221,16 @@ namespace DownloadListPersistence
             {
                 try
                 {
-                    string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.n9OjsNWTba(70990)) + StringTable.n9OjsNWTba(71006);
+                    string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.GetString(70990)) + StringTable.GetString(71006);
                     // The ending of the data folder path is trimmed before its last segment is
                     // taken, so the old location is built from the same folder name as the new
                     // one.
-                    string folder = dataFolder.EndsWith(StringTable.n9OjsNWTba(71012))
-                        ? dataFolder.TrimEnd(StringTable.n9OjsNWTba(71018).ToCharArray())
+                    string folder = dataFolder.EndsWith(StringTable.GetString(71012))
+                        ? dataFolder.TrimEnd(StringTable.GetString(71018).ToCharArray())
                         : dataFolder;
                     string folderName = Path.GetFileName(folder);
                     string oldFolder = Path.Combine(Path.Combine(oldRoot, folderName), StorageName);
-                    string oldListFile = Path.Combine(oldFolder, StorageName + StringTable.n9OjsNWTba(71024));
+                    string oldListFile = Path.Combine(oldFolder, StorageName + StringTable.GetString(71024));
                     if (File.Exists(oldListFile))
                     {
                         Directory.Move(oldFolder, this.storageFolder);
@@ -238,7 +238,7 @@ namespace DownloadListPersistence
                 }
                 catch (Exception ex)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(71036) + ex.Message);
+                    logger.Error(StringTable.GetString(71036) + ex.Message);
                 }
             }
 
@@ -249,13 +249,13 @@ namespace DownloadListPersistence
             {
                 try
                 {
-                    string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.n9OjsNWTba(71112)) + StringTable.n9OjsNWTba(71128);
-                    string folder = dataFolder.EndsWith(StringTable.n9OjsNWTba(71134))
-                        ? dataFolder.TrimEnd(StringTable.n9OjsNWTba(71140).ToCharArray())
+                    string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.GetString(71112)) + StringTable.GetString(71128);
+                    string folder = dataFolder.EndsWith(StringTable.GetString(71134))
+                        ? dataFolder.TrimEnd(StringTable.GetString(71140).ToCharArray())
                         : dataFolder;
                     string folderName = Path.GetFileName(folder);
                     string oldFolder = Path.Combine(Path.Combine(oldRoot, folderName), StorageName);
-                    string oldListFile = Path.Combine(oldFolder, PopularListName + StringTable.n9OjsNWTba(71146));
+                    string oldListFile = Path.Combine(oldFolder, PopularListName + StringTable.GetString(71146));
                     if (File.Exists(oldListFile))
                     {
                         Directory.Move(oldFolder, this.storageFolder);
@@ -263,7 +263,7 @@ namespace DownloadListPersistence
                 }
                 catch (Exception ex)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(71158) + ex.Message);
+                    logger.Error(StringTable.GetString(71158) + ex.Message);
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace DownloadListPersistence
             {
                 if (!string.IsNullOrEmpty(result))
                 {
-                    result += StringTable.n9OjsNWTba(71234);
+                    result += StringTable.GetString(71234);
                 }
                 result += url;
             }
@@ -335,7 +335,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsInfoEnabled)
             {
-                logger.Info(StringTable.n9OjsNWTba(71240));
+                logger.Info(StringTable.GetString(71240));
             }
 
             // This empties the whole storage folder, including the list files and the saved
@@ -359,7 +359,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsDebugEnabled)
             {
-                logger.Debug(StringTable.n9OjsNWTba(71282));
+                logger.Debug(StringTable.GetString(71282));
             }
 
             // A missing temp file is not an error. The store simply stays as it is.
@@ -380,7 +380,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsWarningEnabled)
                     {
-                        logger.Warning(string.Format(StringTable.n9OjsNWTba(71334), ex.Message));
+                        logger.Warning(string.Format(StringTable.GetString(71334), ex.Message));
                     }
                 }
 
@@ -396,7 +396,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsWarningEnabled)
                     {
-                        logger.Warning(string.Format(StringTable.n9OjsNWTba(71492), xmlEx.Message));
+                        logger.Warning(string.Format(StringTable.GetString(71492), xmlEx.Message));
                     }
 
                     // A parse failure discards every video read so far, so a half-read list is
@@ -407,7 +407,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsWarningEnabled)
                     {
-                        logger.Warning(string.Format(StringTable.n9OjsNWTba(71650), ex.Message));
+                        logger.Warning(string.Format(StringTable.GetString(71650), ex.Message));
                     }
 
                     this.Videos.Clear();
@@ -424,7 +424,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsDebugEnabled)
             {
-                logger.Debug(StringTable.n9OjsNWTba(71772));
+                logger.Debug(StringTable.GetString(71772));
             }
 
             // A missing popular list leaves the current popular items untouched.
@@ -441,7 +441,7 @@ namespace DownloadListPersistence
             {
                 if (logger.IsWarningEnabled)
                 {
-                    logger.Warning(string.Format(StringTable.n9OjsNWTba(71824), ex.Message));
+                    logger.Warning(string.Format(StringTable.GetString(71824), ex.Message));
                 }
             }
 
@@ -462,7 +462,7 @@ namespace DownloadListPersistence
                         }
                         else
                         {
-                            throw new XmlException(StringTable.n9OjsNWTba(71982) + this.reader.Name);
+                            throw new XmlException(StringTable.GetString(71982) + this.reader.Name);
                         }
                     }
                 }
@@ -471,7 +471,7 @@ namespace DownloadListPersistence
             {
                 if (logger.IsWarningEnabled)
                 {
-                    logger.Warning(string.Format(StringTable.n9OjsNWTba(72036), xmlEx.Message));
+                    logger.Warning(string.Format(StringTable.GetString(72036), xmlEx.Message));
                 }
 
                 this.PopularItems.Clear();
@@ -480,7 +480,7 @@ namespace DownloadListPersistence
             {
                 if (logger.IsWarningEnabled)
                 {
-                    logger.Warning(string.Format(StringTable.n9OjsNWTba(72194), ex.Message));
+                    logger.Warning(string.Format(StringTable.GetString(72194), ex.Message));
                 }
 
                 this.PopularItems.Clear();
@@ -496,7 +496,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsDebugEnabled)
             {
-                logger.Debug(StringTable.n9OjsNWTba(72316));
+                logger.Debug(StringTable.GetString(72316));
             }
 
             lock (this.syncRoot)
@@ -509,7 +509,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsErrorEnabled)
                     {
-                        logger.Error(string.Format(StringTable.n9OjsNWTba(72368), ex.Message));
+                        logger.Error(string.Format(StringTable.GetString(72368), ex.Message));
                     }
                 }
 
@@ -534,7 +534,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsWarningEnabled)
                     {
-                        logger.Warning(string.Format(StringTable.n9OjsNWTba(72526), xmlEx.Message));
+                        logger.Warning(string.Format(StringTable.GetString(72526), xmlEx.Message));
                     }
 
                     this.Videos.Clear();
@@ -543,7 +543,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsWarningEnabled)
                     {
-                        logger.Warning(StringTable.n9OjsNWTba(72684));
+                        logger.Warning(StringTable.GetString(72684));
                     }
 
                     this.Videos.Clear();
@@ -569,7 +569,7 @@ namespace DownloadListPersistence
             this.reader.Read();
             if (this.reader.NodeType != XmlNodeType.XmlDeclaration)
             {
-                throw new XmlException(StringTable.n9OjsNWTba(72766));
+                throw new XmlException(StringTable.GetString(72766));
             }
         }
 
@@ -581,7 +581,7 @@ namespace DownloadListPersistence
             // compares its name, so a wrong or missing root throws.
             if (!this.reader.IsStartElement(name))
             {
-                throw new XmlException(StringTable.n9OjsNWTba(72828) + name);
+                throw new XmlException(StringTable.GetString(72828) + name);
             }
         }
 
@@ -602,7 +602,7 @@ namespace DownloadListPersistence
                     }
                     else if (!this.reader.Name.Equals((string)ItemElementName))
                     {
-                        throw new XmlException(StringTable.n9OjsNWTba(72898) + this.reader.Name);
+                        throw new XmlException(StringTable.GetString(72898) + this.reader.Name);
                     }
                 }
                 else if (nodeType != XmlNodeType.Comment)
@@ -618,7 +618,7 @@ namespace DownloadListPersistence
                             {
                                 if (!this.reader.Name.Equals((string)RootElementName))
                                 {
-                                    throw new XmlException(StringTable.n9OjsNWTba(72952) + this.reader.Name);
+                                    throw new XmlException(StringTable.GetString(72952) + this.reader.Name);
                                 }
                                 // Only the root end element counts as a finished file. If input
                                 // ends before it appears, the check below throws, and the caller
@@ -627,7 +627,7 @@ namespace DownloadListPersistence
                             }
                             break;
                         default:
-                            throw new XmlException(StringTable.n9OjsNWTba(73002) + this.reader.NodeType.ToString());
+                            throw new XmlException(StringTable.GetString(73002) + this.reader.NodeType.ToString());
                     }
                 }
 
@@ -639,7 +639,7 @@ namespace DownloadListPersistence
 
             if (!finished)
             {
-                throw new XmlException(StringTable.n9OjsNWTba(73048));
+                throw new XmlException(StringTable.GetString(73048));
             }
         }
 
@@ -697,7 +697,7 @@ namespace DownloadListPersistence
             string title = this.ReadAttribute(TitleAttributeName);
             // Entries whose lower-cased title contains this text are left out of the popular list
             // on load.
-            if (title.ToLower().Contains(StringTable.n9OjsNWTba(73146)))
+            if (title.ToLower().Contains(StringTable.GetString(73146)))
             {
                 return;
             }
@@ -722,7 +722,7 @@ namespace DownloadListPersistence
             // A missing date becomes the current time rather than failing the item.
             if (string.IsNullOrEmpty(text))
             {
-                logger.Debug(StringTable.n9OjsNWTba(73168));
+                logger.Debug(StringTable.GetString(73168));
                 return DateTime.Now;
             }
 
@@ -731,11 +731,11 @@ namespace DownloadListPersistence
             // Certain character sequences are replaced before parsing so that stored dates match
             // DateFormat. ParseExact uses the invariant culture no matter which UI culture wrote
             // the file.
-            text = text.Replace(StringTable.n9OjsNWTba(73272), StringTable.n9OjsNWTba(73278));
-            text = text.Replace(StringTable.n9OjsNWTba(73284), StringTable.n9OjsNWTba(73290));
-            text = text.Replace(StringTable.n9OjsNWTba(73296), StringTable.n9OjsNWTba(73302));
-            text = text.Replace(StringTable.n9OjsNWTba(73308), StringTable.n9OjsNWTba(73314));
-            text = text.Replace(StringTable.n9OjsNWTba(73320), StringTable.n9OjsNWTba(73326));
+            text = text.Replace(StringTable.GetString(73272), StringTable.GetString(73278));
+            text = text.Replace(StringTable.GetString(73284), StringTable.GetString(73290));
+            text = text.Replace(StringTable.GetString(73296), StringTable.GetString(73302));
+            text = text.Replace(StringTable.GetString(73308), StringTable.GetString(73314));
+            text = text.Replace(StringTable.GetString(73320), StringTable.GetString(73326));
 
             try
             {
@@ -745,7 +745,7 @@ namespace DownloadListPersistence
             }
             catch (Exception ex)
             {
-                logger.Debug(StringTable.n9OjsNWTba(73332) + text + StringTable.n9OjsNWTba(73394) + ex.ToString());
+                logger.Debug(StringTable.GetString(73332) + text + StringTable.GetString(73394) + ex.ToString());
             }
             return date;
         }
@@ -838,12 +838,12 @@ namespace DownloadListPersistence
                 {
                     if (!this.IsKnownElement(this.reader.Name))
                     {
-                        throw new XmlException(StringTable.n9OjsNWTba(73410) + this.reader.Name);
+                        throw new XmlException(StringTable.GetString(73410) + this.reader.Name);
                     }
 
                     // Each child's URL is read by its own attribute name here rather than through
                     // UrlAttributeName.
-                    DliItem subItem = new DliItem(this.reader.GetAttribute(StringTable.n9OjsNWTba(73400)));
+                    DliItem subItem = new DliItem(this.reader.GetAttribute(StringTable.GetString(73400)));
                     this.ReadItemAttributes(subItem, true);
                     info.AddSubItem(subItem);
                 }
@@ -862,11 +862,11 @@ namespace DownloadListPersistence
                             }
                             if (this.reader.Name != (string)VideoElementName)
                             {
-                                throw new XmlException(StringTable.n9OjsNWTba(73464) + this.reader.Name);
+                                throw new XmlException(StringTable.GetString(73464) + this.reader.Name);
                             }
                             break;
                         default:
-                            throw new XmlException(StringTable.n9OjsNWTba(73514) + this.reader.NodeType.ToString());
+                            throw new XmlException(StringTable.GetString(73514) + this.reader.NodeType.ToString());
                     }
                 }
 
@@ -956,7 +956,7 @@ namespace DownloadListPersistence
                 {
                     if (this.reader.Name != (string)VideoElementName)
                     {
-                        throw new XmlException(StringTable.n9OjsNWTba(73560) + this.reader.Name);
+                        throw new XmlException(StringTable.GetString(73560) + this.reader.Name);
                     }
                 }
                 else if (nodeType != XmlNodeType.Comment)
@@ -970,13 +970,13 @@ namespace DownloadListPersistence
                             {
                                 break;
                             }
-                            if (this.reader.Name == StringTable.n9OjsNWTba(73626))
+                            if (this.reader.Name == StringTable.GetString(73626))
                             {
                                 return;
                             }
-                            throw new XmlException(StringTable.n9OjsNWTba(73646) + this.reader.Name);
+                            throw new XmlException(StringTable.GetString(73646) + this.reader.Name);
                         default:
-                            throw new XmlException(StringTable.n9OjsNWTba(73712) + this.reader.NodeType.ToString());
+                            throw new XmlException(StringTable.GetString(73712) + this.reader.NodeType.ToString());
                     }
                 }
             }
@@ -1036,7 +1036,7 @@ namespace DownloadListPersistence
             }
             catch (Exception)
             {
-                throw new XmlException(StringTable.n9OjsNWTba(73758) + text);
+                throw new XmlException(StringTable.GetString(73758) + text);
             }
         }
         #endregion Constructor and helpers
@@ -1046,9 +1046,9 @@ namespace DownloadListPersistence
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Save()
         {
-            logger.Debug(StringTable.n9OjsNWTba(73796));
+            logger.Debug(StringTable.GetString(73796));
             this.SaveItems(false);
-            logger.Debug(StringTable.n9OjsNWTba(73852));
+            logger.Debug(StringTable.GetString(73852));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1085,7 +1085,7 @@ namespace DownloadListPersistence
             {
                 if (logger.IsErrorEnabled)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(73910) + this.tempListFilePath);
+                    logger.Error(StringTable.GetString(73910) + this.tempListFilePath);
                 }
             }
         }
@@ -1101,7 +1101,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsInfoEnabled)
             {
-                logger.Info(StringTable.n9OjsNWTba(73962));
+                logger.Info(StringTable.GetString(73962));
             }
 
             // The folder is created on demand. If that fails, the save is abandoned and no file is
@@ -1116,7 +1116,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsErrorEnabled)
                     {
-                        logger.Error(StringTable.n9OjsNWTba(74004) + this.storageFolder);
+                        logger.Error(StringTable.GetString(74004) + this.storageFolder);
                     }
                     return;
                 }
@@ -1151,13 +1151,13 @@ namespace DownloadListPersistence
             {
                 if (logger.IsErrorEnabled)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(74036) + ex.Message);
+                    logger.Error(StringTable.GetString(74036) + ex.Message);
                 }
             }
 
             if (logger.IsInfoEnabled)
             {
-                logger.Info(StringTable.n9OjsNWTba(74096));
+                logger.Info(StringTable.GetString(74096));
             }
         }
 
@@ -1166,7 +1166,7 @@ namespace DownloadListPersistence
         {
             if (logger.IsInfoEnabled)
             {
-                logger.Info(StringTable.n9OjsNWTba(74138));
+                logger.Info(StringTable.GetString(74138));
             }
 
             // This is the same folder check as in SaveToListFile. A save with no folder returns
@@ -1181,7 +1181,7 @@ namespace DownloadListPersistence
                 {
                     if (logger.IsErrorEnabled)
                     {
-                        logger.Error(StringTable.n9OjsNWTba(74158) + this.storageFolder);
+                        logger.Error(StringTable.GetString(74158) + this.storageFolder);
                     }
                     return;
                 }
@@ -1260,13 +1260,13 @@ namespace DownloadListPersistence
             {
                 if (logger.IsErrorEnabled)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(74190) + ex.Message);
+                    logger.Error(StringTable.GetString(74190) + ex.Message);
                 }
             }
 
             if (logger.IsInfoEnabled)
             {
-                logger.Info(StringTable.n9OjsNWTba(74250));
+                logger.Info(StringTable.GetString(74250));
             }
         }
 
@@ -1289,7 +1289,7 @@ namespace DownloadListPersistence
                 if (subItem.State == DliItem.ItemState.Opening)
                 {
                     writer.WriteStartElement((string)VideoElementName);
-                    WriteAttribute(writer, KindAttributeName, StringTable.n9OjsNWTba(74270));
+                    WriteAttribute(writer, KindAttributeName, StringTable.GetString(74270));
                     WriteAttribute(writer, StateAttributeName, DliItem.ItemState.Cancelled.ToString());
                     WriteAttribute(writer, UrlAttributeName, subItem.Url);
                     WriteAttribute(writer, TitleAttributeName, subItem.Title);
@@ -1298,7 +1298,7 @@ namespace DownloadListPersistence
                     WriteAttribute(writer, DurationAttributeName, string.Empty);
                     WriteAttribute(writer, SelectedFormatAttributeName, string.Empty);
                     WriteAttribute(writer, ImagePathAttributeName, string.Empty);
-                    WriteAttribute(writer, StatusAttributeName, DateTime.Now.ToString(StringTable.n9OjsNWTba(74276)));
+                    WriteAttribute(writer, StatusAttributeName, DateTime.Now.ToString(StringTable.GetString(74276)));
                     WriteAttribute(writer, OutputFileNameAttributeName, string.Empty);
                     writer.WriteEndElement();
                 }
@@ -1318,7 +1318,7 @@ namespace DownloadListPersistence
                     // the playlist, so later saves reuse the file instead of writing a new one.
                     if ((string.IsNullOrEmpty(playlist.ImagePath) || !File.Exists(playlist.ImagePath)) && playlist.Thumbnail != null)
                     {
-                        string fileName = string.Format(StringTable.n9OjsNWTba(74304), FileUtils.MakeSafeName(subItem.Title), StringTable.n9OjsNWTba(74320));
+                        string fileName = string.Format(StringTable.GetString(74304), FileUtils.MakeSafeName(subItem.Title), StringTable.GetString(74320));
                         string imagePath = Path.Combine(this.storageFolder, fileName);
                         if (File.Exists(imagePath))
                         {
@@ -1333,7 +1333,7 @@ namespace DownloadListPersistence
                         }
                         catch (Exception ex)
                         {
-                            logger.Error(StringTable.n9OjsNWTba(74332) + ex.ToString());
+                            logger.Error(StringTable.GetString(74332) + ex.ToString());
                         }
                     }
                     else
@@ -1341,7 +1341,7 @@ namespace DownloadListPersistence
                         WriteAttribute(writer, ImagePathAttributeName, playlist.ImagePath);
                     }
 
-                    WriteAttribute(writer, CheckedAttributeName, subItem.Checked ? StringTable.n9OjsNWTba(74388) : StringTable.n9OjsNWTba(74382));
+                    WriteAttribute(writer, CheckedAttributeName, subItem.Checked ? StringTable.GetString(74388) : StringTable.GetString(74382));
                     WriteAttribute(writer, StatusAttributeName, subItem.Status);
                     WriteAttribute(writer, OutputFileNameAttributeName, info.OutputFileNameAfterDownloading);
                     // Error code and message are written only for failed items, matching what
@@ -1373,7 +1373,7 @@ namespace DownloadListPersistence
             if (item.State == DliItem.ItemState.Opening)
             {
                 writer.WriteStartElement((string)VideoElementName);
-                WriteAttribute(writer, KindAttributeName, StringTable.n9OjsNWTba(74394));
+                WriteAttribute(writer, KindAttributeName, StringTable.GetString(74394));
                 WriteAttribute(writer, StateAttributeName, DliItem.ItemState.Ready.ToString());
                 WriteAttribute(writer, UrlAttributeName, item.Url);
                 WriteAttribute(writer, TitleAttributeName, item.Title);
@@ -1397,7 +1397,7 @@ namespace DownloadListPersistence
             // Multi-item entries are written as playlist elements, and everything else as video
             // elements. The kind attribute tells ReadItem which reading path to take.
             writer.WriteStartElement(item.IsMultiItem ? (string)PlaylistElementName : (string)VideoElementName);
-            WriteAttribute(writer, KindAttributeName, item.IsMultiItem ? StringTable.n9OjsNWTba(74406) : StringTable.n9OjsNWTba(74400));
+            WriteAttribute(writer, KindAttributeName, item.IsMultiItem ? StringTable.GetString(74406) : StringTable.GetString(74400));
             WriteAttribute(writer, StateAttributeName, item.State.ToString());
             WriteAttribute(writer, UrlAttributeName, item.Url);
             WriteAttribute(writer, TitleAttributeName, item.Title);
@@ -1424,7 +1424,7 @@ namespace DownloadListPersistence
             // path attribute is written, and the error is logged.
             if ((string.IsNullOrEmpty(item.ImagePath) || !File.Exists(item.ImagePath)) && item.Thumbnail != null)
             {
-                string fileName = string.Format(StringTable.n9OjsNWTba(74412), FileUtils.MakeSafeName(item.Title), StringTable.n9OjsNWTba(74428));
+                string fileName = string.Format(StringTable.GetString(74412), FileUtils.MakeSafeName(item.Title), StringTable.GetString(74428));
                 string imagePath = Path.Combine(this.storageFolder, fileName);
                 if (File.Exists(imagePath))
                 {
@@ -1439,7 +1439,7 @@ namespace DownloadListPersistence
                 }
                 catch (Exception ex)
                 {
-                    logger.Error(StringTable.n9OjsNWTba(74440) + ex.ToString());
+                    logger.Error(StringTable.GetString(74440) + ex.ToString());
                 }
             }
             else

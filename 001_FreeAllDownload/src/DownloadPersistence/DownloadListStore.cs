@@ -11,41 +11,41 @@ namespace DownloadPersistence
 {
   internal class DownloadListStore
   {
-    public static readonly object RootElementName = Texts.Strings.TyZqaI2Rhr(54962);
-    public static readonly object FormatVersionName = Texts.Strings.TyZqaI2Rhr(54980);
-    public static readonly object ItemElementName = Texts.Strings.TyZqaI2Rhr(54998);
-    public static readonly object PlaylistElementName = Texts.Strings.TyZqaI2Rhr(55012);
-    public static readonly object ItemsElementName = Texts.Strings.TyZqaI2Rhr(55032);
-    public static readonly object SettingsElementName = Texts.Strings.TyZqaI2Rhr(55058);
-    public static readonly object ListElementName = Texts.Strings.TyZqaI2Rhr(55088);
-    public static readonly object ItemInfoElementName = Texts.Strings.TyZqaI2Rhr(55114);
-    public static readonly object ItemNodeName = Texts.Strings.TyZqaI2Rhr(55130);
-    public static readonly object FallbackElementName = Texts.Strings.TyZqaI2Rhr(55152);
-    public static readonly object VideoCountAttribute = Texts.Strings.TyZqaI2Rhr(55168);
-    public static readonly object CheckedSubItemsAttribute = Texts.Strings.TyZqaI2Rhr(55206);
-    public static readonly object EstimatedSizeAttribute = Texts.Strings.TyZqaI2Rhr(55246);
-    public static readonly object DefaultFormatAttribute = Texts.Strings.TyZqaI2Rhr(55276);
-    public static readonly object ItemTypeAttribute = Texts.Strings.TyZqaI2Rhr(55332);
-    public static readonly object StateAttribute = Texts.Strings.TyZqaI2Rhr(55344);
-    public static readonly object StatusAttribute = Texts.Strings.TyZqaI2Rhr(55358);
-    public static readonly object UrlAttribute = Texts.Strings.TyZqaI2Rhr(55374);
-    public static readonly object TitleAttribute = Texts.Strings.TyZqaI2Rhr(55384);
-    public static readonly object DurationAttribute = Texts.Strings.TyZqaI2Rhr(55398);
-    public static readonly object SelectedFormatAttribute = Texts.Strings.TyZqaI2Rhr(55418);
-    public static readonly object ImagePathAttribute = Texts.Strings.TyZqaI2Rhr(55434);
-    public static readonly object OutputFileAttribute = Texts.Strings.TyZqaI2Rhr(55456);
-    public static readonly object CheckedAttribute = Texts.Strings.TyZqaI2Rhr(55480);
-    public static readonly object LastErrorCodeAttribute = Texts.Strings.TyZqaI2Rhr(55498);
-    public static readonly object LastErrorMessageAttribute = Texts.Strings.TyZqaI2Rhr(55520);
-    public static readonly object DownloadDateAttribute = Texts.Strings.TyZqaI2Rhr(55548);
-    public static readonly object CultureAttribute = Texts.Strings.TyZqaI2Rhr(55576);
+    public static readonly object RootElementName = Texts.Strings.GetString(54962);
+    public static readonly object FormatVersionName = Texts.Strings.GetString(54980);
+    public static readonly object ItemElementName = Texts.Strings.GetString(54998);
+    public static readonly object PlaylistElementName = Texts.Strings.GetString(55012);
+    public static readonly object ItemsElementName = Texts.Strings.GetString(55032);
+    public static readonly object SettingsElementName = Texts.Strings.GetString(55058);
+    public static readonly object ListElementName = Texts.Strings.GetString(55088);
+    public static readonly object ItemInfoElementName = Texts.Strings.GetString(55114);
+    public static readonly object ItemNodeName = Texts.Strings.GetString(55130);
+    public static readonly object FallbackElementName = Texts.Strings.GetString(55152);
+    public static readonly object VideoCountAttribute = Texts.Strings.GetString(55168);
+    public static readonly object CheckedSubItemsAttribute = Texts.Strings.GetString(55206);
+    public static readonly object EstimatedSizeAttribute = Texts.Strings.GetString(55246);
+    public static readonly object DefaultFormatAttribute = Texts.Strings.GetString(55276);
+    public static readonly object ItemTypeAttribute = Texts.Strings.GetString(55332);
+    public static readonly object StateAttribute = Texts.Strings.GetString(55344);
+    public static readonly object StatusAttribute = Texts.Strings.GetString(55358);
+    public static readonly object UrlAttribute = Texts.Strings.GetString(55374);
+    public static readonly object TitleAttribute = Texts.Strings.GetString(55384);
+    public static readonly object DurationAttribute = Texts.Strings.GetString(55398);
+    public static readonly object SelectedFormatAttribute = Texts.Strings.GetString(55418);
+    public static readonly object ImagePathAttribute = Texts.Strings.GetString(55434);
+    public static readonly object OutputFileAttribute = Texts.Strings.GetString(55456);
+    public static readonly object CheckedAttribute = Texts.Strings.GetString(55480);
+    public static readonly object LastErrorCodeAttribute = Texts.Strings.GetString(55498);
+    public static readonly object LastErrorMessageAttribute = Texts.Strings.GetString(55520);
+    public static readonly object DownloadDateAttribute = Texts.Strings.GetString(55548);
+    public static readonly object CultureAttribute = Texts.Strings.GetString(55576);
     public List<DliItem> Items = new List<DliItem>();
     public List<DliItem> LoadedItems = new List<DliItem>();
     private bool hasPendingChanges;
     private static ILogWriter logger;
-    private static readonly string ListName = Texts.Strings.TyZqaI2Rhr(55608);
-    private static readonly string FormatVersion = Texts.Strings.TyZqaI2Rhr(55626);
-    private static readonly string DateFormat = Texts.Strings.TyZqaI2Rhr(55636);
+    private static readonly string ListName = Texts.Strings.GetString(55608);
+    private static readonly string FormatVersion = Texts.Strings.GetString(55626);
+    private static readonly string DateFormat = Texts.Strings.GetString(55636);
     private string downloadFolder;
     private string primaryFilePath;
     private string backupFilePath;
@@ -106,21 +106,21 @@ namespace DownloadPersistence
         logger = (ILogWriter) DVDVideoSoft.AppFx.Logger.GetLogger(typeof (DownloadListStore).Name);
       viewItems = items;
       downloadFolder = Path.Combine(baseFolder, ListName);
-      primaryFilePath = Path.Combine(downloadFolder, ListName + Texts.Strings.TyZqaI2Rhr(52704));
-      backupFilePath = Path.Combine(downloadFolder, ListName + Texts.Strings.TyZqaI2Rhr(52716));
+      primaryFilePath = Path.Combine(downloadFolder, ListName + Texts.Strings.GetString(52704));
+      backupFilePath = Path.Combine(downloadFolder, ListName + Texts.Strings.GetString(52716));
       // Migration runs only when no list file exists yet in the new folder, so an existing list is
       // never overwritten by the older copy.
       if (File.Exists(primaryFilePath))
         return;
       try
       {
-        string appDataFolder = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, Texts.Strings.TyZqaI2Rhr(52736)) + Texts.Strings.TyZqaI2Rhr(52752);
+        string appDataFolder = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, Texts.Strings.GetString(52736)) + Texts.Strings.GetString(52752);
         // Strips a trailing separator so that Path.GetFileName returns the last folder name
         // instead of an empty string.
-        string trimmedBase = baseFolder.EndsWith(Texts.Strings.TyZqaI2Rhr(52758)) ? baseFolder.TrimEnd(Texts.Strings.TyZqaI2Rhr(52764).ToCharArray()) : baseFolder;
+        string trimmedBase = baseFolder.EndsWith(Texts.Strings.GetString(52758)) ? baseFolder.TrimEnd(Texts.Strings.GetString(52764).ToCharArray()) : baseFolder;
         string folderName = Path.GetFileName(trimmedBase);
         string oldFolder = Path.Combine(Path.Combine(appDataFolder, folderName), ListName);
-        string oldFile = Path.Combine(oldFolder, ListName + Texts.Strings.TyZqaI2Rhr(52770));
+        string oldFile = Path.Combine(oldFolder, ListName + Texts.Strings.GetString(52770));
         // The whole older folder is moved, not just the list file, so thumbnails saved next to it
         // come along too. A failed move is only logged, and the store then starts with no list.
         if (File.Exists(oldFile))
@@ -128,7 +128,7 @@ namespace DownloadPersistence
       }
       catch (Exception ex)
       {
-        logger.Error(Texts.Strings.TyZqaI2Rhr(52782) + ex.Message);
+        logger.Error(Texts.Strings.GetString(52782) + ex.Message);
       }
     }
 
@@ -147,7 +147,7 @@ namespace DownloadPersistence
         // The separator goes only between links. No links gives null, and one link gives that link
         // alone.
         if (!string.IsNullOrEmpty(result))
-          result = result + Texts.Strings.TyZqaI2Rhr(52858);
+          result = result + Texts.Strings.GetString(52858);
         result = result + url;
       }
       return result;
@@ -164,7 +164,7 @@ namespace DownloadPersistence
     public void ClearDownloadFolder()
     {
       if (logger.IsInfoEnabled)
-        logger.Info(Texts.Strings.TyZqaI2Rhr(52866));
+        logger.Info(Texts.Strings.GetString(52866));
       FileUtils.EmptyDirectory(downloadFolder, (IList<string>) null);
       hasPendingChanges = false;
     }
@@ -172,7 +172,7 @@ namespace DownloadPersistence
     public void LoadFromBackup()
     {
       if (logger.IsDebugEnabled)
-        logger.Debug(Texts.Strings.TyZqaI2Rhr(52908));
+        logger.Debug(Texts.Strings.GetString(52908));
       try
       {
         reader = new XmlTextReader(backupFilePath) { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
@@ -180,7 +180,7 @@ namespace DownloadPersistence
       catch (Exception ex)
       {
         if (logger.IsErrorEnabled)
-          logger.Error(string.Format(Texts.Strings.TyZqaI2Rhr(52960), ex.Message));
+          logger.Error(string.Format(Texts.Strings.GetString(52960), ex.Message));
       }
       try
       {
@@ -193,13 +193,13 @@ namespace DownloadPersistence
         catch (XmlException ex)
         {
           if (logger.IsErrorEnabled)
-            logger.Error(string.Format(Texts.Strings.TyZqaI2Rhr(53118), ex.Message));
+            logger.Error(string.Format(Texts.Strings.GetString(53118), ex.Message));
           LoadedItems.Clear();
         }
         catch
         {
           if (logger.IsErrorEnabled)
-            logger.Error(Texts.Strings.TyZqaI2Rhr(53276));
+            logger.Error(Texts.Strings.GetString(53276));
           LoadedItems.Clear();
         }
       }
@@ -212,7 +212,7 @@ namespace DownloadPersistence
     public void LoadFromPrimary()
     {
       if (logger.IsDebugEnabled)
-        logger.Debug(Texts.Strings.TyZqaI2Rhr(53358));
+        logger.Debug(Texts.Strings.GetString(53358));
       try
       {
         reader = new XmlTextReader(primaryFilePath) { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
@@ -220,7 +220,7 @@ namespace DownloadPersistence
       catch (Exception ex)
       {
         if (logger.IsErrorEnabled)
-          logger.Error(string.Format(Texts.Strings.TyZqaI2Rhr(53410), ex.Message));
+          logger.Error(string.Format(Texts.Strings.GetString(53410), ex.Message));
       }
       try
       {
@@ -241,13 +241,13 @@ namespace DownloadPersistence
         catch (XmlException ex)
         {
           if (logger.IsErrorEnabled)
-            logger.Error(string.Format(Texts.Strings.TyZqaI2Rhr(53568), ex.Message));
+            logger.Error(string.Format(Texts.Strings.GetString(53568), ex.Message));
           LoadedItems.Clear();
         }
         catch
         {
           if (logger.IsErrorEnabled)
-            logger.Error(Texts.Strings.TyZqaI2Rhr(53726));
+            logger.Error(Texts.Strings.GetString(53726));
           LoadedItems.Clear();
         }
       }
@@ -261,14 +261,14 @@ namespace DownloadPersistence
     {
       reader.Read();
       if (reader.NodeType != XmlNodeType.XmlDeclaration)
-        throw new XmlException(Texts.Strings.TyZqaI2Rhr(53808));
+        throw new XmlException(Texts.Strings.GetString(53808));
     }
 
     private void ReadStartElement(string name)
     {
       reader.Read();
       if (!reader.IsStartElement(name))
-        throw new XmlException(Texts.Strings.TyZqaI2Rhr(53870) + name);
+        throw new XmlException(Texts.Strings.GetString(53870) + name);
     }
 
     /// <summary>
@@ -284,7 +284,7 @@ namespace DownloadPersistence
         if (nodeType == XmlNodeType.Element)
         {
           if (!IsKnownElement(reader.Name))
-            throw new XmlException(Texts.Strings.TyZqaI2Rhr(53940) + reader.Name);
+            throw new XmlException(Texts.Strings.GetString(53940) + reader.Name);
           int itemType;
           // int.TryParse leaves 0 when the attribute is missing or not numeric, so an element
           // without an item type is read as a single video.
@@ -303,12 +303,12 @@ namespace DownloadPersistence
               if (!IsKnownElement(reader.Name))
               {
                 if (!reader.Name.Equals((string) RootElementName))
-                  throw new XmlException(Texts.Strings.TyZqaI2Rhr(53994) + reader.Name);
+                  throw new XmlException(Texts.Strings.GetString(53994) + reader.Name);
                 rootClosed = true;
               }
               break;
             default:
-              throw new XmlException(Texts.Strings.TyZqaI2Rhr(54044) + nodeType.ToString());
+              throw new XmlException(Texts.Strings.GetString(54044) + nodeType.ToString());
           }
         }
         // Pumps the UI message loop between nodes so a long list does not freeze the window. For
@@ -318,7 +318,7 @@ namespace DownloadPersistence
       // A file cut off before the root end tag is rejected, and the catch blocks then discard
       // whatever was read.
       if (!rootClosed)
-        throw new XmlException(Texts.Strings.TyZqaI2Rhr(54090));
+        throw new XmlException(Texts.Strings.GetString(54090));
     }
 
     /// <summary>
@@ -366,7 +366,7 @@ namespace DownloadPersistence
       }
       catch (Exception ex)
       {
-        logger.Debug(Texts.Strings.TyZqaI2Rhr(54188) + text + Texts.Strings.TyZqaI2Rhr(54250) + ex.ToString());
+        logger.Debug(Texts.Strings.GetString(54188) + text + Texts.Strings.GetString(54250) + ex.ToString());
       }
       return result;
     }
@@ -440,8 +440,8 @@ namespace DownloadPersistence
         if (nodeType == XmlNodeType.Element)
         {
           if (!IsKnownElement(reader.Name))
-            throw new XmlException(Texts.Strings.TyZqaI2Rhr(54266) + reader.Name);
-          DliItem subItem = new DliItem(reader.GetAttribute(Texts.Strings.TyZqaI2Rhr(54256)));
+            throw new XmlException(Texts.Strings.GetString(54266) + reader.Name);
+          DliItem subItem = new DliItem(reader.GetAttribute(Texts.Strings.GetString(54256)));
           ReadItemAttributes(subItem, true);
           info.AddSubItem(subItem);
         }
@@ -457,10 +457,10 @@ namespace DownloadPersistence
               if (reader.Name == (string) PlaylistElementName)
                 return;
               if (reader.Name != (string) ItemElementName)
-                throw new XmlException(Texts.Strings.TyZqaI2Rhr(54320) + reader.Name);
+                throw new XmlException(Texts.Strings.GetString(54320) + reader.Name);
               break;
             default:
-              throw new XmlException(Texts.Strings.TyZqaI2Rhr(54370) + nodeType.ToString());
+              throw new XmlException(Texts.Strings.GetString(54370) + nodeType.ToString());
           }
         }
         System.Windows.Forms.Application.DoEvents();
@@ -535,7 +535,7 @@ namespace DownloadPersistence
         if (nodeType == XmlNodeType.Element)
         {
           if (reader.Name != (string) ItemElementName)
-            throw new XmlException(Texts.Strings.TyZqaI2Rhr(54416) + reader.Name);
+            throw new XmlException(Texts.Strings.GetString(54416) + reader.Name);
         }
         else if (nodeType != XmlNodeType.Comment)
         {
@@ -546,11 +546,11 @@ namespace DownloadPersistence
             case XmlNodeType.EndElement:
               if (reader.Name == (string) ItemElementName)
                 break;
-              if (reader.Name == Texts.Strings.TyZqaI2Rhr(54482))
+              if (reader.Name == Texts.Strings.GetString(54482))
                 return;
-              throw new XmlException(Texts.Strings.TyZqaI2Rhr(54502) + reader.Name);
+              throw new XmlException(Texts.Strings.GetString(54502) + reader.Name);
             default:
-              throw new XmlException(Texts.Strings.TyZqaI2Rhr(54568) + nodeType.ToString());
+              throw new XmlException(Texts.Strings.GetString(54568) + nodeType.ToString());
           }
         }
       }
@@ -600,7 +600,7 @@ namespace DownloadPersistence
       }
       catch (Exception)
       {
-        throw new XmlException(Texts.Strings.TyZqaI2Rhr(54614) + text);
+        throw new XmlException(Texts.Strings.GetString(54614) + text);
       }
     }
 
@@ -618,7 +618,7 @@ namespace DownloadPersistence
       catch (Exception)
       {
         if (logger.IsErrorEnabled)
-          logger.Error(Texts.Strings.TyZqaI2Rhr(54652) + backupFilePath);
+          logger.Error(Texts.Strings.GetString(54652) + backupFilePath);
       }
     }
 
@@ -629,7 +629,7 @@ namespace DownloadPersistence
     public void WriteToFile(bool toBackup = false)
     {
       if (logger.IsInfoEnabled)
-        logger.Info(Texts.Strings.TyZqaI2Rhr(54704));
+        logger.Info(Texts.Strings.GetString(54704));
       if (!Directory.Exists(downloadFolder))
       {
         try
@@ -639,7 +639,7 @@ namespace DownloadPersistence
         catch (Exception)
         {
           if (logger.IsErrorEnabled)
-            logger.Error(Texts.Strings.TyZqaI2Rhr(54724) + downloadFolder);
+            logger.Error(Texts.Strings.GetString(54724) + downloadFolder);
           return;
         }
       }
@@ -701,10 +701,10 @@ namespace DownloadPersistence
       catch (Exception ex)
       {
         if (logger.IsErrorEnabled)
-          logger.Error(Texts.Strings.TyZqaI2Rhr(54756) + ex.Message);
+          logger.Error(Texts.Strings.GetString(54756) + ex.Message);
       }
       if (logger.IsInfoEnabled)
-        logger.Info(Texts.Strings.TyZqaI2Rhr(54816));
+        logger.Info(Texts.Strings.GetString(54816));
     }
 
     private void WriteSubItems(XmlTextWriter writer, DliItem item)
@@ -722,14 +722,14 @@ namespace DownloadPersistence
         if (subItem.State == DliItem.ItemState.Opening)
         {
           writer.WriteStartElement((string) ItemElementName);
-          writer.WriteAttributeString((string) ItemTypeAttribute, Texts.Strings.TyZqaI2Rhr(54836));
+          writer.WriteAttributeString((string) ItemTypeAttribute, Texts.Strings.GetString(54836));
           writer.WriteAttributeString((string) StateAttribute, DliItem.ItemState.Cancelled.ToString());
           writer.WriteAttributeString((string) UrlAttribute, subItem.Url);
           writer.WriteAttributeString((string) TitleAttribute, subItem.Title);
           writer.WriteAttributeString((string) DurationAttribute, string.Empty);
           writer.WriteAttributeString((string) SelectedFormatAttribute, string.Empty);
           writer.WriteAttributeString((string) ImagePathAttribute, string.Empty);
-          writer.WriteAttributeString((string) StatusAttribute, DateTime.Now.ToString(Texts.Strings.TyZqaI2Rhr(54842)));
+          writer.WriteAttributeString((string) StatusAttribute, DateTime.Now.ToString(Texts.Strings.GetString(54842)));
           writer.WriteAttributeString((string) OutputFileAttribute, string.Empty);
           writer.WriteEndElement();
         }
@@ -744,7 +744,7 @@ namespace DownloadPersistence
           writer.WriteAttributeString((string) EstimatedSizeAttribute, subItem.EstimatedSize);
           // Thumbnail files are named after the cleaned-up title, so two items with the same title
           // share one image file, and the later save wins.
-          string imageFileName = string.Format(Texts.Strings.TyZqaI2Rhr(54870), FileUtils.MakeSafeName(subItem.Title), Texts.Strings.TyZqaI2Rhr(54886));
+          string imageFileName = string.Format(Texts.Strings.GetString(54870), FileUtils.MakeSafeName(subItem.Title), Texts.Strings.GetString(54886));
           string imagePath = Path.Combine(downloadFolder, imageFileName);
           // Any old image is removed before saving. If the save then fails, the path is written
           // only when a file still exists there.
@@ -770,7 +770,7 @@ namespace DownloadPersistence
             else
               writer.WriteAttributeString((string) ImagePathAttribute, string.Empty);
           }
-          writer.WriteAttributeString((string) CheckedAttribute, subItem.Checked ? Texts.Strings.TyZqaI2Rhr(54904) : Texts.Strings.TyZqaI2Rhr(54898));
+          writer.WriteAttributeString((string) CheckedAttribute, subItem.Checked ? Texts.Strings.GetString(54904) : Texts.Strings.GetString(54898));
           writer.WriteAttributeString((string) StatusAttribute, subItem.Status);
           writer.WriteAttributeString((string) OutputFileAttribute, subInfo.OutputFullFileName);
           // Error details are written only for failed entries, and download date and culture only
@@ -798,7 +798,7 @@ namespace DownloadPersistence
       if (item.State == DliItem.ItemState.Opening)
       {
         writer.WriteStartElement((string) ItemElementName);
-        writer.WriteAttributeString((string) ItemTypeAttribute, Texts.Strings.TyZqaI2Rhr(54910));
+        writer.WriteAttributeString((string) ItemTypeAttribute, Texts.Strings.GetString(54910));
         writer.WriteAttributeString((string) StateAttribute, DliItem.ItemState.Ready.ToString());
         writer.WriteAttributeString((string) UrlAttribute, item.Url);
         writer.WriteAttributeString((string) TitleAttribute, item.Title);
@@ -818,7 +818,7 @@ namespace DownloadPersistence
       // Multi-item entries become playlist elements. Their item-type value must match the one
       // ReadItem treats as a playlist, which is 1.
       writer.WriteStartElement((string) (item.IsMultiItem ? PlaylistElementName : ItemElementName));
-      writer.WriteAttributeString((string) ItemTypeAttribute, item.IsMultiItem ? Texts.Strings.TyZqaI2Rhr(54922) : Texts.Strings.TyZqaI2Rhr(54916));
+      writer.WriteAttributeString((string) ItemTypeAttribute, item.IsMultiItem ? Texts.Strings.GetString(54922) : Texts.Strings.GetString(54916));
       writer.WriteAttributeString((string) StateAttribute, item.State.ToString());
       writer.WriteAttributeString((string) UrlAttribute, item.Url);
       writer.WriteAttributeString((string) TitleAttribute, item.Title);
@@ -826,7 +826,7 @@ namespace DownloadPersistence
       if (item.IsMultiItem)
       {
         writer.WriteAttributeString((string) VideoCountAttribute, item.VideoCount.ToString());
-        writer.WriteAttributeString((string) CheckedSubItemsAttribute, info.CheckedSubItems != null ? info.CheckedSubItems.Count.ToString() : Texts.Strings.TyZqaI2Rhr(54928));
+        writer.WriteAttributeString((string) CheckedSubItemsAttribute, info.CheckedSubItems != null ? info.CheckedSubItems.Count.ToString() : Texts.Strings.GetString(54928));
         writer.WriteAttributeString((string) DurationAttribute, item.Duration);
         writer.WriteAttributeString((string) DefaultFormatAttribute, info.DefaultFormatForPlaylist.ToString());
       }
@@ -835,7 +835,7 @@ namespace DownloadPersistence
         writer.WriteAttributeString((string) DurationAttribute, item.Duration);
         writer.WriteAttributeString((string) SelectedFormatAttribute, item.SelectedFormat);
       }
-      string imageFileName = string.Format(Texts.Strings.TyZqaI2Rhr(54934), FileUtils.MakeSafeName(item.Title), Texts.Strings.TyZqaI2Rhr(54950));
+      string imageFileName = string.Format(Texts.Strings.GetString(54934), FileUtils.MakeSafeName(item.Title), Texts.Strings.GetString(54950));
       string imagePath = Path.Combine(downloadFolder, imageFileName);
       if (File.Exists(imagePath))
       {

@@ -14,34 +14,34 @@ using Texts;
 
 namespace DownloadPersistence {
 	static class Utils {
-		internal static object DefaultLabel = Strings.TyZqaI2Rhr(51118);
-		internal static object LengthMarkers = new string[] { Strings.TyZqaI2Rhr(51166), Strings.TyZqaI2Rhr(51192) };
+		internal static object DefaultLabel = Strings.GetString(51118);
+		internal static object LengthMarkers = new string[] { Strings.GetString(51166), Strings.GetString(51192) };
 		internal static IList<string> KeywordList = new List<string>() {
-			Strings.TyZqaI2Rhr(51212),
-			Strings.TyZqaI2Rhr(51290),
-			Strings.TyZqaI2Rhr(51374),
-			Strings.TyZqaI2Rhr(51434),
-			Strings.TyZqaI2Rhr(51496),
-			Strings.TyZqaI2Rhr(51564),
-			Strings.TyZqaI2Rhr(51622),
-			Strings.TyZqaI2Rhr(51682),
-			Strings.TyZqaI2Rhr(51744),
-			Strings.TyZqaI2Rhr(51816),
-			Strings.TyZqaI2Rhr(51876),
-			Strings.TyZqaI2Rhr(51938),
-			Strings.TyZqaI2Rhr(52014),
-			Strings.TyZqaI2Rhr(52072),
-			Strings.TyZqaI2Rhr(52134),
-			Strings.TyZqaI2Rhr(52194),
-			Strings.TyZqaI2Rhr(52260),
-			Strings.TyZqaI2Rhr(52322),
-			Strings.TyZqaI2Rhr(52380),
-			Strings.TyZqaI2Rhr(52444),
-			Strings.TyZqaI2Rhr(52506),
-			Strings.TyZqaI2Rhr(52568)
+			Strings.GetString(51212),
+			Strings.GetString(51290),
+			Strings.GetString(51374),
+			Strings.GetString(51434),
+			Strings.GetString(51496),
+			Strings.GetString(51564),
+			Strings.GetString(51622),
+			Strings.GetString(51682),
+			Strings.GetString(51744),
+			Strings.GetString(51816),
+			Strings.GetString(51876),
+			Strings.GetString(51938),
+			Strings.GetString(52014),
+			Strings.GetString(52072),
+			Strings.GetString(52134),
+			Strings.GetString(52194),
+			Strings.GetString(52260),
+			Strings.GetString(52322),
+			Strings.GetString(52380),
+			Strings.GetString(52444),
+			Strings.GetString(52506),
+			Strings.GetString(52568)
 		};
-		internal static readonly object NameSeparator = Strings.TyZqaI2Rhr(52634);
-		static object bestQualityPresetParams = Strings.TyZqaI2Rhr(52672);
+		internal static readonly object NameSeparator = Strings.GetString(52634);
+		static object bestQualityPresetParams = Strings.GetString(52672);
 
 		/// <summary>
 		/// Returns false when too little text follows the length markers, or when the text starts
@@ -67,10 +67,10 @@ namespace DownloadPersistence {
 					DisposeObject(keywords);
 				}
 			}
-			if (IndexOfString(text, Strings.TyZqaI2Rhr(50390)) == -1) {
+			if (IndexOfString(text, Strings.GetString(50390)) == -1) {
 				return true;
 			}
-			return IndexOfString(text, Strings.TyZqaI2Rhr(50406)) == -1;
+			return IndexOfString(text, Strings.GetString(50406)) == -1;
 		}
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace DownloadPersistence {
 			}
 			string separator = OptionsForm.GetSeparatorChar(props.GetInt(DVDVideoSoft.AppFxApi.Defs.PN.SeparatorIndex.ToString()));
 			string name = props.GetString(DVDVideoSoft.AppFxApi.Defs.PN.NamePrefix.ToString());
-			string[] nameOrder = (string[])SplitByChars(props.GetString(Main.PN.NameFormatOrder.ToString()), GetChars(Strings.TyZqaI2Rhr(50436)), StringSplitOptions.RemoveEmptyEntries);
+			string[] nameOrder = (string[])SplitByChars(props.GetString(Main.PN.NameFormatOrder.ToString()), GetChars(Strings.GetString(50436)), StringSplitOptions.RemoveEmptyEntries);
 			// An empty or missing order setting falls back to all four parts in their enum order.
 			if (nameOrder.Length == 0) {
 				nameOrder = new string[] { "0", "1", "2", "3" };
@@ -112,10 +112,10 @@ namespace DownloadPersistence {
 								// Both checks apply to single digits, so 7 gets two prefixes, 42
 								// gets one and 150 none.
 								if (index < 10) {
-									number = (string)ConcatStrings(Strings.TyZqaI2Rhr(50446), number);
+									number = (string)ConcatStrings(Strings.GetString(50446), number);
 								}
 								if (index < 100) {
-									number = (string)ConcatStrings(Strings.TyZqaI2Rhr(50452), number);
+									number = (string)ConcatStrings(Strings.GetString(50452), number);
 								}
 								if (!IsEmptyString(name)) {
 									name = (string)ConcatStrings(name, separator);
@@ -209,7 +209,7 @@ namespace DownloadPersistence {
 			}
 			// MakeSafeName runs last, after the extension is joined, so it sees the full file
 			// name.
-			return FileUtils.MakeSafeName((string)FormatString(Strings.TyZqaI2Rhr(50458), name, extension));
+			return FileUtils.MakeSafeName((string)FormatString(Strings.GetString(50458), name, extension));
 		}
 
 		/// <summary>
@@ -293,22 +293,22 @@ namespace DownloadPersistence {
 			if (errorCode >= DownloadErrorCodes.WinInetErrorCodeBase) {
 				switch (errorCode) {
 					case 12002:
-						return Strings.TyZqaI2Rhr(50474);
+						return Strings.GetString(50474);
 					case 12007:
-						return Strings.TyZqaI2Rhr(50522);
+						return Strings.GetString(50522);
 					case 12015:
-						return Strings.TyZqaI2Rhr(50590);
+						return Strings.GetString(50590);
 					case 12029:
-						return Strings.TyZqaI2Rhr(50650);
+						return Strings.GetString(50650);
 					case 12030:
-						return Strings.TyZqaI2Rhr(50712);
+						return Strings.GetString(50712);
 				}
 			}
 			switch (errorCode) {
 				case 1111:
 				case 1112:
 				case 1113:
-					return (string)FormatString(Strings.TyZqaI2Rhr(50840), FreeAllDownload.StringResources.CantDetectVideo, FreeAllDownload.StringResources.SendThisLinkToSupport);
+					return (string)FormatString(Strings.GetString(50840), FreeAllDownload.StringResources.CantDetectVideo, FreeAllDownload.StringResources.SendThisLinkToSupport);
 				case 1119:
 					return FreeAllDownload.StringResources.URLNotSupported;
 				case 1120:
@@ -321,15 +321,15 @@ namespace DownloadPersistence {
 				case 1901:
 					return FreeAllDownload.StringResources.RTMPNotSupported;
 				case 5021:
-					return (string)FormatString(Strings.TyZqaI2Rhr(50858), FreeAllDownload.StringResources.VideoRequiresVerification, FreeAllDownload.StringResources.SignInTouTubeAndPasteLinkAgain);
+					return (string)FormatString(Strings.GetString(50858), FreeAllDownload.StringResources.VideoRequiresVerification, FreeAllDownload.StringResources.SignInTouTubeAndPasteLinkAgain);
 				case 5024:
-					return (string)FormatString(Strings.TyZqaI2Rhr(50876), FreeAllDownload.StringResources.TryProxyFromOtherCountries, FreeAllDownload.StringResources.ConfigureProxyServer);
+					return (string)FormatString(Strings.GetString(50876), FreeAllDownload.StringResources.TryProxyFromOtherCountries, FreeAllDownload.StringResources.ConfigureProxyServer);
 				case 5025:
 					return FreeAllDownload.StringResources.PleaseLoginToYouTube;
 				case 5127:
 					return FreeAllDownload.StringResources.VerificationCodeShallBeEnteredInTheBrowser;
 				case 5128:
-					return (string)ReplaceText(FreeAllDownload.StringResources.VerifyAgeAndRedownloadLink, Strings.TyZqaI2Rhr(50894), Strings.TyZqaI2Rhr(50902));
+					return (string)ReplaceText(FreeAllDownload.StringResources.VerifyAgeAndRedownloadLink, Strings.GetString(50894), Strings.GetString(50902));
 			}
 			return null;
 		}
@@ -346,7 +346,7 @@ namespace DownloadPersistence {
 			// status and are not marked fatal.
 			if (errorCode >= DownloadErrorCodes.HttpErrorCodeBase && errorCode < DownloadErrorCodes.DvsErrorCodeBase) {
 				if (errorCode == 404) {
-					status = Strings.TyZqaI2Rhr(50908);
+					status = Strings.GetString(50908);
 				}
 			} else if (errorCode >= DownloadErrorCodes.WinInetErrorCodeBase) {
 				switch (errorCode) {
@@ -415,9 +415,9 @@ namespace DownloadPersistence {
 			bool isGb = gb >= 1d;
 			// The second argument is the number of decimals: 0 when the MB value is whole, else 1.
 			// The progress prefix is used only when requested and the size is nonzero.
-			string sizeMask = (string)FormatString(Strings.TyZqaI2Rhr(50984), showProgress && size > 0 ? Strings.TyZqaI2Rhr(51026) : "", mb - (int)mb == 0d ? 0 : 1);
+			string sizeMask = (string)FormatString(Strings.GetString(50984), showProgress && size > 0 ? Strings.GetString(51026) : "", mb - (int)mb == 0d ? 0 : 1);
 			return (string)FormatString(sizeMask, isGb ? gb : mb,	/*Value*/
-				isGb ? Strings.TyZqaI2Rhr(51042) : Strings.TyZqaI2Rhr(51034));	/*Unit of measurement*/
+				isGb ? Strings.GetString(51042) : Strings.GetString(51034));	/*Unit of measurement*/
 		}
 
 		/// <summary>
@@ -439,20 +439,20 @@ namespace DownloadPersistence {
 		}
 
 		internal static void OpenUrlFromSegments(object path) {
-			string url = (string)ConcatThree(DvsUrls.CompanyRootUrl, DvsUrls.ForumsUrlPart, Strings.TyZqaI2Rhr(51050));
+			string url = (string)ConcatThree(DvsUrls.CompanyRootUrl, DvsUrls.ForumsUrlPart, Strings.GetString(51050));
 			List<string> segments = SplitSegments(path);
 			foreach (string segment in segments) {
 				url = (string)ConcatStrings(url, segment);
 				// The separator goes between segments, not after the last one.
 				if (segments.IndexOf(segment) < GetCount(segments) - 1) {
-					url = (string)ConcatStrings(url, Strings.TyZqaI2Rhr(51080));
+					url = (string)ConcatStrings(url, Strings.GetString(51080));
 				}
 			}
 			NetUtils.OpenUrlInBrowser(url);
 		}
 
 		private static List<string> SplitSegments(object path) {
-			string separators = Strings.TyZqaI2Rhr(51086);
+			string separators = Strings.GetString(51086);
 			// Empty segments from repeated separators are dropped.
 			List<string> segments = new List<string>(((string)path).Split(separators.ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
 			return segments;

@@ -64,35 +64,35 @@ namespace DownloadQueue
         /// </summary>
         static DownloadListStore()
         {
-            RootElementName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44714);
-            VersionAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44732);
-            ItemElementName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44750);
-            PlaylistElementName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44764);
-            KnownNameSecond = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44784);
-            KnownNameThird = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44810);
-            KnownNameFourth = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44840);
-            KnownNameFifth = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44866);
-            KnownNameSixth = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44882);
-            ReservedName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44904);
-            VideoCountAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44920);
-            CheckedCountAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44958);
-            EstimatedSizeAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44998);
-            DefaultFormatAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45028);
-            KindAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45084);
-            StateAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45096);
-            StatusAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45110);
-            UrlAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45126);
-            TitleAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45136);
-            DurationAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45150);
-            SelectedFormatAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45170);
-            ImageFileAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45186);
-            OutputFileAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45208);
-            CheckedAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45232);
-            LastErrorAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45250);
-            LastErrorMessageAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45272);
-            DownloadDateAttributeName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45300);
-            TempFolderName = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45328);
-            FileVersion = StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(45346);
+            RootElementName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44714);
+            VersionAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44732);
+            ItemElementName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44750);
+            PlaylistElementName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44764);
+            KnownNameSecond = StringTable.qqnPNjXqTysZuHOxIR.GetString(44784);
+            KnownNameThird = StringTable.qqnPNjXqTysZuHOxIR.GetString(44810);
+            KnownNameFourth = StringTable.qqnPNjXqTysZuHOxIR.GetString(44840);
+            KnownNameFifth = StringTable.qqnPNjXqTysZuHOxIR.GetString(44866);
+            KnownNameSixth = StringTable.qqnPNjXqTysZuHOxIR.GetString(44882);
+            ReservedName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44904);
+            VideoCountAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44920);
+            CheckedCountAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44958);
+            EstimatedSizeAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(44998);
+            DefaultFormatAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45028);
+            KindAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45084);
+            StateAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45096);
+            StatusAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45110);
+            UrlAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45126);
+            TitleAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45136);
+            DurationAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45150);
+            SelectedFormatAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45170);
+            ImageFileAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45186);
+            OutputFileAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45208);
+            CheckedAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45232);
+            LastErrorAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45250);
+            LastErrorMessageAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45272);
+            DownloadDateAttributeName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45300);
+            TempFolderName = StringTable.qqnPNjXqTysZuHOxIR.GetString(45328);
+            FileVersion = StringTable.qqnPNjXqTysZuHOxIR.GetString(45346);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace DownloadQueue
 
             m_itemCollection = itemCollection;
             m_tempFolder = Path.Combine(baseFolder, TempFolderName);
-            m_dataFilePath = Path.Combine(m_tempFolder, TempFolderName + StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43066));
+            m_dataFilePath = Path.Combine(m_tempFolder, TempFolderName + StringTable.qqnPNjXqTysZuHOxIR.GetString(43066));
 
             // An existing data file at the current location always wins, and the older location is
             // never looked at.
@@ -124,15 +124,15 @@ namespace DownloadQueue
             // still succeeds with no data file.
             try
             {
-                string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43078)) + StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43094);
+                string oldRoot = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, StringTable.qqnPNjXqTysZuHOxIR.GetString(43078)) + StringTable.qqnPNjXqTysZuHOxIR.GetString(43094);
                 // The ending is trimmed first so that Path.GetFileName yields the last folder name
                 // of baseFolder. That name picks the matching folder under the old root.
-                string folder = baseFolder.EndsWith(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43100))
-                    ? baseFolder.TrimEnd(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43106).ToCharArray())
+                string folder = baseFolder.EndsWith(StringTable.qqnPNjXqTysZuHOxIR.GetString(43100))
+                    ? baseFolder.TrimEnd(StringTable.qqnPNjXqTysZuHOxIR.GetString(43106).ToCharArray())
                     : baseFolder;
                 string folderName = Path.GetFileName(folder);
                 string oldTempFolder = Path.Combine(Path.Combine(oldRoot, folderName), TempFolderName);
-                string oldDataFile = Path.Combine(oldTempFolder, TempFolderName + StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43112));
+                string oldDataFile = Path.Combine(oldTempFolder, TempFolderName + StringTable.qqnPNjXqTysZuHOxIR.GetString(43112));
                 // The check is on the old data file, not the folder, so an old folder without a
                 // data file stays where it is.
                 if (File.Exists(oldDataFile))
@@ -144,7 +144,7 @@ namespace DownloadQueue
             }
             catch (Exception ex)
             {
-                s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43124) + ex.Message);
+                s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.GetString(43124) + ex.Message);
             }
         }
 
@@ -179,7 +179,7 @@ namespace DownloadQueue
             {
                 if (!string.IsNullOrEmpty(result))
                 {
-                    result = result + StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43200);
+                    result = result + StringTable.qqnPNjXqTysZuHOxIR.GetString(43200);
                 }
                 result = result + url;
             }
@@ -202,7 +202,7 @@ namespace DownloadQueue
         {
             if (s_logger.IsInfoEnabled)
             {
-                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43208));
+                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.GetString(43208));
             }
             FileUtils.EmptyDirectory(m_tempFolder, (IList<string>)null);
         }
@@ -211,12 +211,12 @@ namespace DownloadQueue
         {
             if (s_logger.IsDebugEnabled)
             {
-                s_logger.Debug(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43250));
+                s_logger.Debug(StringTable.qqnPNjXqTysZuHOxIR.GetString(43250));
             }
             LoadFromFile();
             if (s_logger.IsDebugEnabled)
             {
-                s_logger.Debug(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43268));
+                s_logger.Debug(StringTable.qqnPNjXqTysZuHOxIR.GetString(43268));
             }
         }
 
@@ -238,7 +238,7 @@ namespace DownloadQueue
             {
                 if (s_logger.IsErrorEnabled)
                 {
-                    s_logger.Error(string.Format(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43286), e.Message));
+                    s_logger.Error(string.Format(StringTable.qqnPNjXqTysZuHOxIR.GetString(43286), e.Message));
                 }
             }
             try
@@ -257,7 +257,7 @@ namespace DownloadQueue
             {
                 if (s_logger.IsErrorEnabled)
                 {
-                    s_logger.Error(string.Format(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43444), m.Message));
+                    s_logger.Error(string.Format(StringTable.qqnPNjXqTysZuHOxIR.GetString(43444), m.Message));
                 }
                 Items.Clear();
             }
@@ -265,7 +265,7 @@ namespace DownloadQueue
             {
                 if (s_logger.IsErrorEnabled)
                 {
-                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43602));
+                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.GetString(43602));
                 }
                 Items.Clear();
             }
@@ -284,7 +284,7 @@ namespace DownloadQueue
             m_reader.Read();
             if (m_reader.NodeType != XmlNodeType.XmlDeclaration)
             {
-                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43684));
+                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43684));
             }
         }
 
@@ -293,7 +293,7 @@ namespace DownloadQueue
             m_reader.Read();
             if (!m_reader.IsStartElement(name))
             {
-                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43746) + name);
+                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43746) + name);
             }
         }
 
@@ -312,7 +312,7 @@ namespace DownloadQueue
                 {
                     if (!IsKnownElement(m_reader.Name))
                     {
-                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43816) + m_reader.Name);
+                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43816) + m_reader.Name);
                     }
                     int kind;
                     // int.TryParse sets the value to 0 when it fails, so a missing or bad kind
@@ -331,7 +331,7 @@ namespace DownloadQueue
                             {
                                 if (!m_reader.Name.Equals((string)RootElementName))
                                 {
-                                    throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43870) + m_reader.Name);
+                                    throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43870) + m_reader.Name);
                                 }
                                 // Reaching the root's end element is the only way to mark the file
                                 // complete. A file cut off before it fails the whole load.
@@ -339,7 +339,7 @@ namespace DownloadQueue
                             }
                             break;
                         default:
-                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43920) + nodeType.ToString());
+                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43920) + nodeType.ToString());
                     }
                 }
                 // Lets the UI handle its messages between nodes so a long file does not freeze the
@@ -349,7 +349,7 @@ namespace DownloadQueue
 
             if (!rootClosed)
             {
-                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(43966));
+                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(43966));
             }
         }
 
@@ -497,9 +497,9 @@ namespace DownloadQueue
                 {
                     if (!IsKnownElement(m_reader.Name))
                     {
-                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44074) + m_reader.Name);
+                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44074) + m_reader.Name);
                     }
-                    DliItem subItem = new DliItem(m_reader.GetAttribute(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44064)));
+                    DliItem subItem = new DliItem(m_reader.GetAttribute(StringTable.qqnPNjXqTysZuHOxIR.GetString(44064)));
                     ReadItemDetails(subItem, true);
                     info.AddSubItem(subItem);
                 }
@@ -518,11 +518,11 @@ namespace DownloadQueue
                             // element allowed here is the playlist's own.
                             if (m_reader.Name != (string)ItemElementName)
                             {
-                                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44128) + m_reader.Name);
+                                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44128) + m_reader.Name);
                             }
                             break;
                         default:
-                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44178) + nodeType.ToString());
+                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44178) + nodeType.ToString());
                     }
                 }
                 System.Windows.Forms.Application.DoEvents();
@@ -616,7 +616,7 @@ namespace DownloadQueue
                 {
                     if (m_reader.Name != (string)ItemElementName)
                     {
-                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44224) + m_reader.Name);
+                        throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44224) + m_reader.Name);
                     }
                 }
                 else if (nodeType != XmlNodeType.Comment)
@@ -628,15 +628,15 @@ namespace DownloadQueue
                         case XmlNodeType.EndElement:
                             if (m_reader.Name != (string)ItemElementName)
                             {
-                                if (m_reader.Name != StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44290))
+                                if (m_reader.Name != StringTable.qqnPNjXqTysZuHOxIR.GetString(44290))
                                 {
-                                    throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44310) + m_reader.Name);
+                                    throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44310) + m_reader.Name);
                                 }
                                 return;
                             }
                             break;
                         default:
-                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44376) + nodeType.ToString());
+                            throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44376) + nodeType.ToString());
                     }
                 }
             }
@@ -697,7 +697,7 @@ namespace DownloadQueue
             }
             catch (Exception)
             {
-                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44422) + text);
+                throw new XmlException(StringTable.qqnPNjXqTysZuHOxIR.GetString(44422) + text);
             }
         }
 
@@ -709,7 +709,7 @@ namespace DownloadQueue
         {
             if (s_logger.IsInfoEnabled)
             {
-                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44460));
+                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.GetString(44460));
             }
             // The folder is emptied first so old thumbnails do not pile up. From here until the
             // new file is written, no data file exists on disk.
@@ -723,7 +723,7 @@ namespace DownloadQueue
             {
                 if (s_logger.IsErrorEnabled)
                 {
-                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44478) + m_tempFolder);
+                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.GetString(44478) + m_tempFolder);
                 }
                 return;
             }
@@ -778,13 +778,13 @@ namespace DownloadQueue
             {
                 if (s_logger.IsErrorEnabled)
                 {
-                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44510) + ex.Message);
+                    s_logger.Error(StringTable.qqnPNjXqTysZuHOxIR.GetString(44510) + ex.Message);
                 }
             }
 
             if (s_logger.IsInfoEnabled)
             {
-                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44570));
+                s_logger.Info(StringTable.qqnPNjXqTysZuHOxIR.GetString(44570));
             }
         }
 
@@ -812,14 +812,14 @@ namespace DownloadQueue
                 if (subItem.State == DliItem.ItemState.Opening)
                 {
                     writer.WriteStartElement((string)ItemElementName);
-                    writer.WriteAttributeString((string)KindAttributeName, StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44588));
+                    writer.WriteAttributeString((string)KindAttributeName, StringTable.qqnPNjXqTysZuHOxIR.GetString(44588));
                     writer.WriteAttributeString((string)StateAttributeName, DliItem.ItemState.Cancelled.ToString());
                     writer.WriteAttributeString((string)UrlAttributeName, subItem.Url);
                     writer.WriteAttributeString((string)TitleAttributeName, subItem.Title);
                     writer.WriteAttributeString((string)DurationAttributeName, string.Empty);
                     writer.WriteAttributeString((string)SelectedFormatAttributeName, string.Empty);
                     writer.WriteAttributeString((string)ImageFileAttributeName, string.Empty);
-                    writer.WriteAttributeString((string)StatusAttributeName, DateTime.Now.ToString(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44594)));
+                    writer.WriteAttributeString((string)StatusAttributeName, DateTime.Now.ToString(StringTable.qqnPNjXqTysZuHOxIR.GetString(44594)));
                     writer.WriteAttributeString((string)OutputFileAttributeName, string.Empty);
                     writer.WriteEndElement();
                 }
@@ -833,7 +833,7 @@ namespace DownloadQueue
                     writer.WriteAttributeString((string)SelectedFormatAttributeName, subItem.SelectedFormat);
                     writer.WriteAttributeString((string)EstimatedSizeAttributeName, subItem.EstimatedSize);
 
-                    string fileName = string.Format(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44622), FileUtils.MakeSafeName(subItem.Title), StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44638));
+                    string fileName = string.Format(StringTable.qqnPNjXqTysZuHOxIR.GetString(44622), FileUtils.MakeSafeName(subItem.Title), StringTable.qqnPNjXqTysZuHOxIR.GetString(44638));
                     string path = Path.Combine(m_tempFolder, fileName);
                     string uniquePath = FileUtils.AppendIndexToFileName(path);
                     // If the image cannot be saved, for example because there is none, an empty
@@ -848,7 +848,7 @@ namespace DownloadQueue
                         writer.WriteAttributeString((string)ImageFileAttributeName, string.Empty);
                     }
 
-                    writer.WriteAttributeString((string)CheckedAttributeName, subItem.Checked ? StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44656) : StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44650));
+                    writer.WriteAttributeString((string)CheckedAttributeName, subItem.Checked ? StringTable.qqnPNjXqTysZuHOxIR.GetString(44656) : StringTable.qqnPNjXqTysZuHOxIR.GetString(44650));
                     writer.WriteAttributeString((string)StatusAttributeName, subItem.Status);
                     writer.WriteAttributeString((string)OutputFileAttributeName, subInfo.OutputFullFileName);
                     // Error fields are written only for failed entries and the date only for
@@ -878,7 +878,7 @@ namespace DownloadQueue
             if (item.State == DliItem.ItemState.Opening)
             {
                 writer.WriteStartElement((string)ItemElementName);
-                writer.WriteAttributeString((string)KindAttributeName, StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44662));
+                writer.WriteAttributeString((string)KindAttributeName, StringTable.qqnPNjXqTysZuHOxIR.GetString(44662));
                 writer.WriteAttributeString((string)StateAttributeName, DliItem.ItemState.Ready.ToString());
                 writer.WriteAttributeString((string)UrlAttributeName, item.Url);
                 writer.WriteAttributeString((string)TitleAttributeName, item.Title);
@@ -899,7 +899,7 @@ namespace DownloadQueue
             // Multi-items are written with the playlist element name and the other kind value, so
             // the reader sends them to ReadPlaylist.
             writer.WriteStartElement(item.IsMultiItem ? (string)PlaylistElementName : (string)ItemElementName);
-            writer.WriteAttributeString((string)KindAttributeName, item.IsMultiItem ? StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44674) : StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44668));
+            writer.WriteAttributeString((string)KindAttributeName, item.IsMultiItem ? StringTable.qqnPNjXqTysZuHOxIR.GetString(44674) : StringTable.qqnPNjXqTysZuHOxIR.GetString(44668));
             writer.WriteAttributeString((string)StateAttributeName, item.State.ToString());
             writer.WriteAttributeString((string)UrlAttributeName, item.Url);
             writer.WriteAttributeString((string)TitleAttributeName, item.Title);
@@ -910,7 +910,7 @@ namespace DownloadQueue
                 writer.WriteAttributeString((string)VideoCountAttributeName, item.VideoCount.ToString());
                 string checkedCount = info.CheckedSubItems != null
                     ? info.CheckedSubItems.Count.ToString()
-                    : StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44680);
+                    : StringTable.qqnPNjXqTysZuHOxIR.GetString(44680);
                 writer.WriteAttributeString((string)CheckedCountAttributeName, checkedCount);
                 writer.WriteAttributeString((string)DurationAttributeName, item.Duration);
                 writer.WriteAttributeString((string)DefaultFormatAttributeName, info.DefaultFormatForPlaylist.ToString());
@@ -923,7 +923,7 @@ namespace DownloadQueue
 
             try
             {
-                string fileName = string.Format(StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44686), FileUtils.MakeSafeName(item.Title), StringTable.qqnPNjXqTysZuHOxIR.JI1CGX3ky0(44702));
+                string fileName = string.Format(StringTable.qqnPNjXqTysZuHOxIR.GetString(44686), FileUtils.MakeSafeName(item.Title), StringTable.qqnPNjXqTysZuHOxIR.GetString(44702));
                 string path = Path.Combine(m_tempFolder, fileName);
                 string uniquePath = FileUtils.AppendIndexToFileName(path);
                 item.Image.Save(uniquePath);

@@ -10,18 +10,18 @@ namespace Downloads
         static DownloadHelpers()
         {
             InitializeRuntime();
-            DefaultLabel = StringTable.m4HnPcC0Pb(66732);
-            AltLabel = StringTable.m4HnPcC0Pb(66780);
-            SecondaryLabel = StringTable.m4HnPcC0Pb(66836);
+            DefaultLabel = StringTable.GetString(66732);
+            AltLabel = StringTable.GetString(66780);
+            SecondaryLabel = StringTable.GetString(66836);
             System.Collections.Generic.List<string> suffixes = new System.Collections.Generic.List<string>();
-            suffixes.Add(StringTable.m4HnPcC0Pb(66906));
-            suffixes.Add(StringTable.m4HnPcC0Pb(66976));
-            suffixes.Add(StringTable.m4HnPcC0Pb(67030));
-            suffixes.Add(StringTable.m4HnPcC0Pb(67078));
-            suffixes.Add(StringTable.m4HnPcC0Pb(67126));
+            suffixes.Add(StringTable.GetString(66906));
+            suffixes.Add(StringTable.GetString(66976));
+            suffixes.Add(StringTable.GetString(67030));
+            suffixes.Add(StringTable.GetString(67078));
+            suffixes.Add(StringTable.GetString(67126));
             KnownSuffixes = suffixes;
-            SuffixSeparator = StringTable.m4HnPcC0Pb(67178);
-            BestQualityParams = StringTable.m4HnPcC0Pb(67216);
+            SuffixSeparator = StringTable.GetString(67178);
+            BestQualityParams = StringTable.GetString(67216);
         }
 
         public DownloadHelpers()
@@ -170,7 +170,7 @@ namespace Downloads
             for (int i = 0; i < files.Length; i++)
             {
                 string file = files[i];
-                if (StringContains(GetFileExtension(file), StringTable.m4HnPcC0Pb(65238)))
+                if (StringContains(GetFileExtension(file), StringTable.GetString(65238)))
                 {
                     try
                     {
@@ -301,7 +301,7 @@ namespace Downloads
             }
             else
             {
-                extensionValue = StringTable.m4HnPcC0Pb(65248);
+                extensionValue = StringTable.GetString(65248);
             }
 
             string extension = (string)extensionValue;
@@ -309,7 +309,7 @@ namespace Downloads
             string name = properties.getString(AlnoZa.AppFxApi.Defs.PN.NamePrefix.ToString());
             // The order setting holds NamePart numbers as text. Empty entries are dropped, so a
             // blank setting gives an empty array and the default order below is used.
-            string[] order = (string[])SplitWithOptions(properties.getString(FreeAllDownload.Main.PN.NameFormatOrder.ToString()), ToCharArray2(StringTable.m4HnPcC0Pb(65260)), System.StringSplitOptions.RemoveEmptyEntries);
+            string[] order = (string[])SplitWithOptions(properties.getString(FreeAllDownload.Main.PN.NameFormatOrder.ToString()), ToCharArray2(StringTable.GetString(65260)), System.StringSplitOptions.RemoveEmptyEntries);
             if (order.Length == 0)
             {
                 order = new string[] { "0", "1", "2", "3" };
@@ -342,12 +342,12 @@ namespace Downloads
                                 string numberText = number.ToString();
                                 if (number < 10)
                                 {
-                                    numberText = (string)ConcatStrings(StringTable.m4HnPcC0Pb(65270), numberText);
+                                    numberText = (string)ConcatStrings(StringTable.GetString(65270), numberText);
                                 }
 
                                 if (number < 100)
                                 {
-                                    numberText = (string)ConcatStrings(StringTable.m4HnPcC0Pb(65276), numberText);
+                                    numberText = (string)ConcatStrings(StringTable.GetString(65276), numberText);
                                 }
 
                                 if (!IsNullOrEmptyText(name))
@@ -445,28 +445,28 @@ namespace Downloads
 
                                 // Each fixed substring is removed from the whole name built so
                                 // far, not just from the date, so the order of parts matters here.
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65282), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65312), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65340), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65382), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65422), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65452), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65478), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65504), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65540), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65568), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65598), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65626), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65656), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65684), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65726), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65764), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65810), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65842), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65882), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65912), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65926), "");
-                                name = (string)ReplaceText(name, StringTable.m4HnPcC0Pb(65940), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65282), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65312), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65340), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65382), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65422), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65452), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65478), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65504), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65540), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65568), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65598), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65626), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65656), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65684), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65726), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65764), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65810), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65842), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65882), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65912), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65926), "");
+                                name = (string)ReplaceText(name, StringTable.GetString(65940), "");
                             }
 
                             break;
@@ -495,7 +495,7 @@ namespace Downloads
             }
 
             // Only one trailing character is removed, and only if it matches.
-            if (EndsWithText(name, StringTable.m4HnPcC0Pb(65952)))
+            if (EndsWithText(name, StringTable.GetString(65952)))
             {
                 name = (string)RemoveCharsFrom(name, GetLength(name) - 1);
             }
@@ -550,12 +550,12 @@ namespace Downloads
 
             // The extension may come with or without its leading dot, and this makes the form the
             // same before the name and extension are joined.
-            if (!StartsWithText(extension, StringTable.m4HnPcC0Pb(65958)))
+            if (!StartsWithText(extension, StringTable.GetString(65958)))
             {
-                extension = (string)ConcatStrings(StringTable.m4HnPcC0Pb(65964), extension);
+                extension = (string)ConcatStrings(StringTable.GetString(65964), extension);
             }
 
-            return AlnoZa.Utils.FileUtils.MakeSafeName((string)FormatText(StringTable.m4HnPcC0Pb(65970), name, extension));
+            return AlnoZa.Utils.FileUtils.MakeSafeName((string)FormatText(StringTable.GetString(65970), name, extension));
         }
 
         /// <summary>
@@ -715,27 +715,27 @@ namespace Downloads
             {
                 if (errorCode == 12002u)
                 {
-                    return StringTable.m4HnPcC0Pb(65986);
+                    return StringTable.GetString(65986);
                 }
 
                 if (errorCode == 103006u)
                 {
-                    return StringTable.m4HnPcC0Pb(66034);
+                    return StringTable.GetString(66034);
                 }
 
                 if (errorCode == 103007u)
                 {
-                    return StringTable.m4HnPcC0Pb(66102);
+                    return StringTable.GetString(66102);
                 }
 
                 if (errorCode == 12015u)
                 {
-                    return StringTable.m4HnPcC0Pb(66164);
+                    return StringTable.GetString(66164);
                 }
 
                 if (errorCode == 12030u)
                 {
-                    return StringTable.m4HnPcC0Pb(66224);
+                    return StringTable.GetString(66224);
                 }
             }
 
@@ -748,11 +748,11 @@ namespace Downloads
                     case 3001u:
                         return (string)GetVerificationCodeText();
                     case 3000u:
-                        return (string)ReplaceText(GetVerifyAgeText(), StringTable.m4HnPcC0Pb(66432), StringTable.m4HnPcC0Pb(66440));
+                        return (string)ReplaceText(GetVerifyAgeText(), StringTable.GetString(66432), StringTable.GetString(66440));
                     case 4001u:
                         return (string)GetRtmpPremiumText();
                     case 5000u:
-                        return StringTable.m4HnPcC0Pb(66352);
+                        return StringTable.GetString(66352);
                 }
 
                 return null;
@@ -761,11 +761,11 @@ namespace Downloads
             switch (errorCode)
             {
                 case 1001u:
-                    return (string)FormatText(StringTable.m4HnPcC0Pb(66396), GetVerificationRequiredText(), GetSignInAgainText());
+                    return (string)FormatText(StringTable.GetString(66396), GetVerificationRequiredText(), GetSignInAgainText());
                 case 1005u:
                     return (string)GetUrlNotSupportedText();
                 case 1006u:
-                    return (string)FormatText(StringTable.m4HnPcC0Pb(66414), GetProxyFromOtherCountriesText(), GetConfigureProxyText());
+                    return (string)FormatText(StringTable.GetString(66414), GetProxyFromOtherCountriesText(), GetConfigureProxyText());
                 case 1008u:
                     return (string)GetVideoPrivateText();
             }
@@ -790,7 +790,7 @@ namespace Downloads
                 // default status and is not fatal.
                 if (errorCode == 404ul)
                 {
-                    status = StringTable.m4HnPcC0Pb(66446);
+                    status = StringTable.GetString(66446);
                 }
             }
             else if (errorCode >= FreeAllDownload.VssErrCodes.WinInetErrorCodeBase)
@@ -847,7 +847,7 @@ namespace Downloads
                         status = (string)GetRtmpPremiumText();
                         break;
                     case 5000ul:
-                        status = StringTable.m4HnPcC0Pb(66522);
+                        status = StringTable.GetString(66522);
                         break;
                     default:
                         dliItem.IsFailedFatally = true;
@@ -909,8 +909,8 @@ namespace Downloads
             // The first format builds a second format string. Its decimal count is 0 when the MiB
             // value is whole and 1 otherwise, and that choice is based on MiB even when GiB is
             // shown. The estimate marker is added only for a non-zero estimated size.
-            string format = (string)FormatText(StringTable.m4HnPcC0Pb(66566), isEstimate && bytes > 0ul ? StringTable.m4HnPcC0Pb(66608) : "", (object)(megabytes - (int)megabytes == 0d ? 0 : 1));
-            return (string)FormatText(format, (object)(useGigabytes ? gigabytes : megabytes), useGigabytes ? StringTable.m4HnPcC0Pb(66624) : StringTable.m4HnPcC0Pb(66616));
+            string format = (string)FormatText(StringTable.GetString(66566), isEstimate && bytes > 0ul ? StringTable.GetString(66608) : "", (object)(megabytes - (int)megabytes == 0d ? 0 : 1));
+            return (string)FormatText(format, (object)(useGigabytes ? gigabytes : megabytes), useGigabytes ? StringTable.GetString(66624) : StringTable.GetString(66616));
         }
 
         internal static void UpdateEstimatedSize(object item, bool skipUnknownSize = false)
@@ -943,14 +943,14 @@ namespace Downloads
         /// </summary>
         internal static void OpenForumUrl(object path)
         {
-            string url = (string)ConcatThree(AlnoZa.Utils.BrareniaUrls.CompanyRootUrl, AlnoZa.Utils.BrareniaUrls.ForumsUrlPart, StringTable.m4HnPcC0Pb(66632));
+            string url = (string)ConcatThree(AlnoZa.Utils.BrareniaUrls.CompanyRootUrl, AlnoZa.Utils.BrareniaUrls.ForumsUrlPart, StringTable.GetString(66632));
             System.Collections.Generic.List<string> parts = SplitForumPath(path);
             foreach (string part in parts)
             {
                 url = (string)ConcatStrings(url, part);
                 if (parts.IndexOf(part) < GetListCount(parts) - 1)
                 {
-                    url = (string)ConcatStrings(url, StringTable.m4HnPcC0Pb(66662));
+                    url = (string)ConcatStrings(url, StringTable.GetString(66662));
                 }
             }
 
@@ -959,7 +959,7 @@ namespace Downloads
 
         private static System.Collections.Generic.List<string> SplitForumPath(object path)
         {
-            string separators = StringTable.m4HnPcC0Pb(66668);
+            string separators = StringTable.GetString(66668);
             System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>(((string)path).Split(separators.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries));
             return parts;
         }
@@ -1035,7 +1035,7 @@ namespace Downloads
             // The category is compared in lower case, so the substrings it is checked against must
             // be lower case to match.
             object category = ToLowerText(preset.Category);
-            if (StringContains(category, StringTable.m4HnPcC0Pb(66700)))
+            if (StringContains(category, StringTable.GetString(66700)))
             {
                 int height = preset.VideoHeight;
                 if (height > 720)
@@ -1066,7 +1066,7 @@ namespace Downloads
                 return 43;
             }
 
-            if (StringContains(category, StringTable.m4HnPcC0Pb(66710)))
+            if (StringContains(category, StringTable.GetString(66710)))
             {
                 int height = preset.VideoHeight;
                 if (height == 240)
@@ -1082,7 +1082,7 @@ namespace Downloads
                 return 43;
             }
 
-            if (StringContains(category, StringTable.m4HnPcC0Pb(66720)))
+            if (StringContains(category, StringTable.GetString(66720)))
             {
                 int height = preset.VideoHeight;
                 if (height == 720)

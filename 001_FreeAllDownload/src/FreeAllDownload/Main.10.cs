@@ -17,10 +17,10 @@ namespace FreeAllDownload
             // Any of these four separators ends a part, and RemoveEmptyEntries drops the empty
             // pieces between adjacent separators.
             string[] Parts = _text.Split(new string[] {
-                StringResources2.StringTable.n9OjsNWTba(10698),
-                StringResources2.StringTable.n9OjsNWTba(10722),
-                StringResources2.StringTable.n9OjsNWTba(10736),
-                StringResources2.StringTable.n9OjsNWTba(10748) }, StringSplitOptions.RemoveEmptyEntries);
+                StringResources2.StringTable.GetString(10698),
+                StringResources2.StringTable.GetString(10722),
+                StringResources2.StringTable.GetString(10736),
+                StringResources2.StringTable.GetString(10748) }, StringSplitOptions.RemoveEmptyEntries);
 
             // False only when the split leaves nothing. Parts that are only whitespace still give
             // true, with an empty list.
@@ -62,7 +62,7 @@ namespace FreeAllDownload
             if (_obj == null)
                 return;
 
-            WriteExtraDebugLogDBG(StringResources2.StringTable.n9OjsNWTba(10754), ItemToDetect);
+            WriteExtraDebugLogDBG(StringResources2.StringTable.GetString(10754), ItemToDetect);
 
             DVDVideoSoft.Utils.DliItemInfo info = (ItemToDetect.UserData as DVDVideoSoft.Utils.DliItemInfo);
 
@@ -243,7 +243,7 @@ namespace FreeAllDownload
                     float ConversionProgress = ItemInfo.GetOverallProgress(GetProvider().getBool(Main.PreferenceKeys.ConversionNeeded.ToString()));
 
                     ItemInfo.Progress = ConversionProgress;
-                    ItemInfo.Status = String.Format(StringResources2.StringTable.n9OjsNWTba(10790), ConversionProgress);
+                    ItemInfo.Status = String.Format(StringResources2.StringTable.GetString(10790), ConversionProgress);
                     ItemInfo.State = DVDVideoSoft.Utils.DliItem.ItemState.Processing;
                 }
             }

@@ -17,11 +17,11 @@ namespace FreeAllDownload
 
             if (DVDVideoSoft.AppFx.DvsMain.Log.IsDebugEnabled)
             {
-                DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(11804) + e);
+                DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(11804) + e);
             }
 
-            var text = (string)StringResources2.StringTable.n9OjsNWTba(11842);
-            var suffix = text + StringResources2.StringTable.n9OjsNWTba(11884);
+            var text = (string)StringResources2.StringTable.GetString(11842);
+            var suffix = text + StringResources2.StringTable.GetString(11884);
             var num = e.IndexOf(suffix);
             // A link ending in this suffix, with at most 3 characters after it, is swapped for a
             // fixed key before parsing.
@@ -46,11 +46,11 @@ namespace FreeAllDownload
             var list = new global::System.Collections.Generic.List<string>();
             if (string.IsNullOrEmpty(result) == false)
             {
-                var throwaway = new global::System.Collections.Generic.List<string> { StringResources2.StringTable.n9OjsNWTba(11890) };
+                var throwaway = new global::System.Collections.Generic.List<string> { StringResources2.StringTable.GetString(11890) };
                 list = new global::System.Collections.Generic.List<string>(result.Split(throwaway.ToArray(), global::System.StringSplitOptions.RemoveEmptyEntries));
             }
 
-            DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(11896) + e.Length);
+            DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(11896) + e.Length);
             var num3 = e.IndexOf(text);
             // A link ending in the playlist marker, with at most 3 characters after it, is capped
             // at its first 10 parsed links.
@@ -81,7 +81,7 @@ namespace FreeAllDownload
         {
             if (DVDVideoSoft.AppFx.DvsMain.Log.IsDebugEnabled)
             {
-                DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(11970));
+                DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(11970));
             }
 
             var result = new DVDVideoSoft.Utils.DliItem(e);
@@ -137,11 +137,11 @@ namespace FreeAllDownload
             // order differs between them.
             if (string.IsNullOrEmpty(m))
             {
-                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12010), GetVideoAlreadyInListText(), e, GetReDownloadUrlText(), GetRePasteLinkText());
+                text = string.Format(StringResources2.StringTable.GetString(12010), GetVideoAlreadyInListText(), e, GetReDownloadUrlText(), GetRePasteLinkText());
             }
             else
             {
-                text = string.Format(StringResources2.StringTable.n9OjsNWTba(12048), GetVideoAlreadyInListText(), m, e, GetReDownloadUrlText(), GetRePasteLinkText());
+                text = string.Format(StringResources2.StringTable.GetString(12048), GetVideoAlreadyInListText(), m, e, GetReDownloadUrlText(), GetRePasteLinkText());
             }
 
             RestoreAndActivate();
@@ -167,7 +167,7 @@ namespace FreeAllDownload
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ProcessDownloadItem(DVDVideoSoft.Utils.DliItem e)
         {
-            DVDVideoSoft.AppFx.DvsMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(12094));
+            DVDVideoSoft.AppFx.DvsMain.Log.Info(StringResources2.StringTable.GetString(12094));
             // When proxy authentication is required, a failed check stops the whole run before
             // anything is numbered or queued.
             if (bAuthRequired)
@@ -180,7 +180,7 @@ namespace FreeAllDownload
                 UpdateProxySettings();
             }
 
-            LogItemMessage(StringResources2.StringTable.n9OjsNWTba(12132), e);
+            LogItemMessage(StringResources2.StringTable.GetString(12132), e);
             LogCurrentPreset();
             var itemsToQueue = new global::System.Collections.Generic.List<DVDVideoSoft.Utils.DliItem>();
             // Indices are assigned before any item is queued so every file name has its number
@@ -240,7 +240,7 @@ namespace FreeAllDownload
                     // download helper.
                     if (!HasEnoughDiskSpace(null, out requiredSpace))
                     {
-                        ShowMessageBox(FormatThreeArgs(VersionNumber.ReplaceText(GetNotEnoughSpaceText(), StringResources2.StringTable.n9OjsNWTba(12152), StringResources2.StringTable.n9OjsNWTba(12160)), FormatByteSize(requiredSpace, false), GetDirectoryRootPath(getOutputFolder())), GetWarningText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        ShowMessageBox(FormatThreeArgs(VersionNumber.ReplaceText(GetNotEnoughSpaceText(), StringResources2.StringTable.GetString(12152), StringResources2.StringTable.GetString(12160)), FormatByteSize(requiredSpace, false), GetDirectoryRootPath(getOutputFolder())), GetWarningText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         DeleteItem(null);
                         return;
                     }
@@ -276,13 +276,13 @@ namespace FreeAllDownload
             if (!v0OPplyaiG)
             {
                 var num = DVDVideoSoft.Utils.SysUtils.DeactivateSystemSleep();
-                DVDVideoSoft.AppFx.DvsMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(12166), num));
+                DVDVideoSoft.AppFx.DvsMain.Log.Debug(string.Format(StringResources2.StringTable.GetString(12166), num));
             }
 
             v0OPplyaiG = true;
             UpdateButtonStates();
             UpdateMenuItems();
-            DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(12234));
+            DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(12234));
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

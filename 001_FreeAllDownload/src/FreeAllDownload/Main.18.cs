@@ -33,7 +33,7 @@ namespace FreeAllDownload
 			// reverse view order. Each URL goes through the same format string.
 			for (var i = itemsCount - 1; i >= 0; --i)
 			{
-				resultString.Append(string.Format(StringResources2.StringTable.n9OjsNWTba(13600), downloadView.Items[i].Url));
+				resultString.Append(string.Format(StringResources2.StringTable.GetString(13600), downloadView.Items[i].Url));
 			}
 
 			// The writer is disposed when the method returns, so the file is flushed and closed.
@@ -152,8 +152,8 @@ namespace FreeAllDownload
 				var messageBox = new CheckedMessageBox(this);
 				messageBox.Show(Resources.Resources.STR_DVSF_DONT_WARN_3RD_PARTY_APP,
 					Resources.Resources.STR_DVSF_3RD_PARTY_APP_RUNNING.Replace(
-						StringResources2.StringTable.n9OjsNWTba(13614), 
-						StringResources2.StringTable.n9OjsNWTba(13622)), 
+						StringResources2.StringTable.GetString(13614), 
+						StringResources2.StringTable.GetString(13622)), 
 					Resources.Resources.STR_DVSF_DONT_WARN_3RD_PARTY_APP_CAPTION, 
 					ref cbxMsgRes, CheckedMessageBox.BtnsMode.SingleBtn);
 
@@ -183,7 +183,7 @@ namespace FreeAllDownload
 				}
 
 				((IPropsSaveToHelper)GetProvider()).addStorableValue(PreferenceKeys.HistoryFormLocation.ToString(),
-					string.Format(StringResources2.StringTable.n9OjsNWTba(13628), 
+					string.Format(StringResources2.StringTable.GetString(13628), 
 						Left + 50, Top + 120));
             }
 			catch
@@ -202,7 +202,7 @@ namespace FreeAllDownload
 		{
 			if (DvsMain.Log.IsTraceEnabled)
 			{
-				DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(13716));
+				DvsMain.Log.Trace(StringResources2.StringTable.GetString(13716));
 			}
 
 			CloseSplash();
@@ -263,7 +263,7 @@ namespace FreeAllDownload
 
 			if (isNicoVideo)
 			{
-				companyLinkLabel.Text = StringResources2.StringTable.n9OjsNWTba(13646);
+				companyLinkLabel.Text = StringResources2.StringTable.GetString(13646);
 			}
 
 			companyLinkLabel.Visible = !isDefault && !isInstagram && !isCoub;
@@ -279,16 +279,16 @@ namespace FreeAllDownload
             }
 
             // This culture-specific text substitution applies only to the Instagram build.
-            if (isInstagram && locMgr.CurrentCulture == StringResources2.StringTable.n9OjsNWTba(13680))
+            if (isInstagram && locMgr.CurrentCulture == StringResources2.StringTable.GetString(13680))
             {
-                statusLabel2.Text = statusLabel2.Text.Replace(StringResources2.StringTable.n9OjsNWTba(13694),
-	                StringResources2.StringTable.n9OjsNWTba(13704));
+                statusLabel2.Text = statusLabel2.Text.Replace(StringResources2.StringTable.GetString(13694),
+	                StringResources2.StringTable.GetString(13704));
             }
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CheckBrowserCookies()
 		{
-			var message = StringResources2.StringTable.n9OjsNWTba(13778);
+			var message = StringResources2.StringTable.GetString(13778);
 			var cookiesDisabled = false;
 
 			if (browserType == BrowserType.Firefox)

@@ -24,7 +24,7 @@ namespace FreeAllDownload
         {
             if (Log.IsDebugEnabled)
             {
-                Log.Debug(StringResources2.StringTable.n9OjsNWTba(15608));
+                Log.Debug(StringResources2.StringTable.GetString(15608));
             }
 
             // The dummy extender stands for no extender being present; only a real one gets the
@@ -41,7 +41,7 @@ namespace FreeAllDownload
             // The reused button takes the primary action button's place, so the two sit at the
             // same spot and only one is expected to be visible at a time.
             actionButton3.Location = actionButton.Location;
-            new ResourceManager(StringResources2.StringTable.n9OjsNWTba(15640), typeof(CommonData).Assembly);
+            new ResourceManager(StringResources2.StringTable.GetString(15640), typeof(CommonData).Assembly);
 
             // Lays out the top-right strip from the right edge leftward: promo link 17 px from the
             // edge, then the third icon 17 px left of it, then the first and second icons 6 px
@@ -63,7 +63,7 @@ namespace FreeAllDownload
 
         private void OnCompanyLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string sPath = StringResources2.StringTable.n9OjsNWTba(15710);
+            string sPath = StringResources2.StringTable.GetString(15710);
             // The culture-specific page path is appended only for cultures the site supports;
             // otherwise the plain path is used.
             if (LocaleUtils.CulturesSupportedOnSite.Contains(locMgr.CurrentCulture))
@@ -71,7 +71,7 @@ namespace FreeAllDownload
                 // The executable name, lower-cased and without extension, identifies the program's
                 // page.
                 string appName = Path.GetFileNameWithoutExtension(Application.ExecutablePath).ToLower();
-                sPath = sPath + LocaleUtils.FormatDvsStringWithCultureID(StringResources2.StringTable.n9OjsNWTba(15716), appName, false, 0, false);
+                sPath = sPath + LocaleUtils.FormatDvsStringWithCultureID(StringResources2.StringTable.GetString(15716), appName, false, 0, false);
             }
 
             string url = DvsUrls.CompanyWwwRoot + sPath + DvsUrls.FromDvsAppPart;
@@ -79,7 +79,7 @@ namespace FreeAllDownload
             // and the user sees nothing.
             if (NetUtils.OpenUrlInBrowser(url) != 0)
             {
-                Log.Error(StringResources2.StringTable.n9OjsNWTba(15728) + url + StringResources2.StringTable.n9OjsNWTba(15770));
+                Log.Error(StringResources2.StringTable.GetString(15728) + url + StringResources2.StringTable.GetString(15770));
             }
         }
 
@@ -120,7 +120,7 @@ namespace FreeAllDownload
                 return true;
             }
 
-            string msg = string.Format(StringResources2.StringTable.n9OjsNWTba(15798), Environment.NewLine, Environment.NewLine);
+            string msg = string.Format(StringResources2.StringTable.GetString(15798), Environment.NewLine, Environment.NewLine);
             DialogResult res = MessageBoxEx.Show(this, msg, Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             if (res != DialogResult.Yes)
             {
@@ -151,10 +151,10 @@ namespace FreeAllDownload
 
             versionLbl.AutoSize = true;
             versionLbl.Location = new Point(12, 15);
-            versionLbl.Name = StringResources2.StringTable.n9OjsNWTba(15818);
+            versionLbl.Name = StringResources2.StringTable.GetString(15818);
             versionLbl.Size = new Size(353, 17);
             versionLbl.UseCompatibleTextRendering = true;
-            versionLbl.Text = StringResources2.StringTable.n9OjsNWTba(15854) + Application.ProductVersion;
+            versionLbl.Text = StringResources2.StringTable.GetString(15854) + Application.ProductVersion;
             listDialogControls.Add(versionLbl);
             // Each label's text is measured so the dialog can be made as wide as the widest line.
             textSize = this.CreateGraphics().MeasureString(versionLbl.Text, versionLbl.Font);
@@ -162,10 +162,10 @@ namespace FreeAllDownload
 
             osLbl.AutoSize = true;
             osLbl.Location = new Point(12, 41);
-            osLbl.Name = StringResources2.StringTable.n9OjsNWTba(15864);
+            osLbl.Name = StringResources2.StringTable.GetString(15864);
             osLbl.Size = new Size(389, 17);
             osLbl.UseCompatibleTextRendering = true;
-            osLbl.Text = StringResources2.StringTable.n9OjsNWTba(15902) + Environment.OSVersion;
+            osLbl.Text = StringResources2.StringTable.GetString(15902) + Environment.OSVersion;
             textSize = this.CreateGraphics().MeasureString(osLbl.Text, osLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
@@ -176,9 +176,9 @@ namespace FreeAllDownload
 
             frameworkLbl.AutoSize = true;
             frameworkLbl.Location = new Point(12, 67);
-            frameworkLbl.Name = StringResources2.StringTable.n9OjsNWTba(15912);
+            frameworkLbl.Name = StringResources2.StringTable.GetString(15912);
             frameworkLbl.Size = new Size(388, 13);
-            frameworkLbl.Text = StringResources2.StringTable.n9OjsNWTba(15950) + Environment.Version;
+            frameworkLbl.Text = StringResources2.StringTable.GetString(15950) + Environment.Version;
             textSize = this.CreateGraphics().MeasureString(frameworkLbl.Text, frameworkLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
@@ -190,10 +190,10 @@ namespace FreeAllDownload
 
             cultureLbl.AutoSize = true;
             cultureLbl.Location = new Point(12, 93);
-            cultureLbl.Name = StringResources2.StringTable.n9OjsNWTba(15960);
+            cultureLbl.Name = StringResources2.StringTable.GetString(15960);
             cultureLbl.Size = new Size(420, 17);
             cultureLbl.UseCompatibleTextRendering = true;
-            cultureLbl.Text = StringResources2.StringTable.n9OjsNWTba(15992) + Application.CurrentCulture;
+            cultureLbl.Text = StringResources2.StringTable.GetString(15992) + Application.CurrentCulture;
             textSize = this.CreateGraphics().MeasureString(cultureLbl.Text, cultureLbl.Font);
             lblWidth = textSize.Width;
             if (lblWidth > maxWidth)
@@ -204,7 +204,7 @@ namespace FreeAllDownload
 
             pathLbl.AutoSize = true;
             pathLbl.Location = new Point(12, 125);
-            pathLbl.Name = StringResources2.StringTable.n9OjsNWTba(16002);
+            pathLbl.Name = StringResources2.StringTable.GetString(16002);
             pathLbl.Size = new Size(420, 17);
             pathLbl.UseCompatibleTextRendering = true;
             pathLbl.Text = Application.ExecutablePath;
@@ -247,7 +247,7 @@ namespace FreeAllDownload
             string url = DvsUrls.SupportUrl;
             if (NetUtils.OpenUrlInBrowser(url) != 0)
             {
-                Log.Error(StringResources2.StringTable.n9OjsNWTba(16036) + url + StringResources2.StringTable.n9OjsNWTba(16078));
+                Log.Error(StringResources2.StringTable.GetString(16036) + url + StringResources2.StringTable.GetString(16078));
             }
         }
 
@@ -269,13 +269,13 @@ namespace FreeAllDownload
             string url = e.Link.LinkData as string;
             if (NetUtils.OpenUrlInBrowser(url) != 0)
             {
-                Log.Error(StringResources2.StringTable.n9OjsNWTba(16106) + url + StringResources2.StringTable.n9OjsNWTba(16148));
+                Log.Error(StringResources2.StringTable.GetString(16106) + url + StringResources2.StringTable.GetString(16148));
             }
         }
 
         private void OnOpenFolderLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string path = FileUtils.GetDvsPath(FileUtils.DvsFolderType.CommonBin, StringResources2.StringTable.n9OjsNWTba(16176));
+            string path = FileUtils.GetDvsPath(FileUtils.DvsFolderType.CommonBin, StringResources2.StringTable.GetString(16176));
             // The helper program is started only if it exists in the common binaries folder;
             // otherwise the click does nothing.
             if (File.Exists(path))

@@ -229,13 +229,13 @@ namespace FreeAllDownload
 					this.Invoke(mdh66);
 				}
 
-				Log.Error(StringResources2.StringTable.n9OjsNWTba(17856) + ex.ToString());
+				Log.Error(StringResources2.StringTable.GetString(17856) + ex.ToString());
 
 				return 2;
 			}
 			catch (Exception ex)
 			{
-				Log.Error(StringResources2.StringTable.n9OjsNWTba(17898) + ex.ToString());
+				Log.Error(StringResources2.StringTable.GetString(17898) + ex.ToString());
 
 				return 3;
 			}
@@ -256,7 +256,7 @@ namespace FreeAllDownload
 					{
 						wc.Proxy = myProxy;
 					}
-					sVersion = wc.DownloadString(DvsUrls.UpdateDirectoryUrl + StringResources2.StringTable.n9OjsNWTba(17938));
+					sVersion = wc.DownloadString(DvsUrls.UpdateDirectoryUrl + StringResources2.StringTable.GetString(17938));
 				}
 				finally
 				{
@@ -270,7 +270,7 @@ namespace FreeAllDownload
 			{
 				if (Log != null)
 				{
-					Log.Error(StringResources2.StringTable.n9OjsNWTba(17958) + ex.ToString());
+					Log.Error(StringResources2.StringTable.GetString(17958) + ex.ToString());
 				}
 				sVersion = null;
 			}

@@ -25,7 +25,7 @@ using DVDVideoSoft.YouTubeResources.Model;
 using DVDVideoSoft.YouTubeResources.Utils;
 using System.Linq;
 
-using AppConst = StringResources2.StringTable;
+using StringResources2;
 using SN = DVDVideoSoft.AppFxApi.Resources.RockIdIds;
 using DVDVideoSoft.YouTubeResources.Screenforlicense;
 
@@ -38,7 +38,7 @@ namespace FreeAllDownload
 		{
 			if (Log != null)
 			{
-				Log.Debug(AppConst.n9OjsNWTba(18012));
+				Log.Debug(StringTable.GetString(18012));
 			}
 			bool silent = (bool)state;
 
@@ -56,7 +56,7 @@ namespace FreeAllDownload
 				string storedMarker = null;
 				try
 				{
-					storedMarker = Regedit.ReadString(false, AppConst.n9OjsNWTba(18048), AppConst.n9OjsNWTba(18110), null);
+					storedMarker = Regedit.ReadString(false, StringTable.GetString(18048), StringTable.GetString(18110), null);
 				}
 				catch { }
 				string marker = updateInfo.Substring(separatorIndex + 1);
@@ -64,7 +64,7 @@ namespace FreeAllDownload
 				{
 					lock (syncLock)
 					{
-						Regedit.WriteValue(false, AppConst.n9OjsNWTba(18128), AppConst.n9OjsNWTba(18190), marker);
+						Regedit.WriteValue(false, StringTable.GetString(18128), StringTable.GetString(18190), marker);
 						BeginInvoke(new MethodInvoker(() => { OW2PFoEwif.Set(); }));
 					}
 				}
@@ -74,7 +74,7 @@ namespace FreeAllDownload
 			{
 				return;
 			}
-			separatorIndex = versionInfo.IndexOf(AppConst.n9OjsNWTba(18208));
+			separatorIndex = versionInfo.IndexOf(StringTable.GetString(18208));
 			string appVersionText = null;
 			string updaterVersionText = null;
 			if (separatorIndex != -1)
@@ -100,12 +100,12 @@ namespace FreeAllDownload
 			bool appUpdateAvailable = currentVersion.CompareTo(availableVersion) < 0;
 			if (Log != null)
 			{
-				Log.Debug(AppConst.n9OjsNWTba(18214) + installedVersionText);
-				Log.Debug(AppConst.n9OjsNWTba(18256) + appVersionText);
+				Log.Debug(StringTable.GetString(18214) + installedVersionText);
+				Log.Debug(StringTable.GetString(18256) + appVersionText);
 			}
 
 			string sharedDir = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
-			string updaterPath = sharedDir + AppConst.n9OjsNWTba(18286);
+			string updaterPath = sharedDir + StringTable.GetString(18286);
 			string installedUpdaterVersionText = null;
 			try
 			{
@@ -114,7 +114,7 @@ namespace FreeAllDownload
 			}
 			catch (Exception ex)
 			{
-				Log.Error(AppConst.n9OjsNWTba(18316) + ex.ToString());
+				Log.Error(StringTable.GetString(18316) + ex.ToString());
 			}
 			currentVersion = ParseVersion(installedUpdaterVersionText);
 			if (currentVersion == null)
@@ -129,8 +129,8 @@ namespace FreeAllDownload
 			bool updaterUpdateAvailable = currentVersion.CompareTo(availableVersion) < 0;
 			if (Log != null)
 			{
-				Log.Debug(AppConst.n9OjsNWTba(18386) + installedUpdaterVersionText);
-				Log.Debug(AppConst.n9OjsNWTba(18434) + updaterVersionText);
+				Log.Debug(StringTable.GetString(18386) + installedUpdaterVersionText);
+				Log.Debug(StringTable.GetString(18434) + updaterVersionText);
 			}
 
 			if (appUpdateAvailable)
@@ -158,12 +158,12 @@ namespace FreeAllDownload
 					{
 						client.Proxy = proxy;
 					}
-					client.DownloadFile(DvsUrls.UpdateDirectoryUrl + AppConst.n9OjsNWTba(18466), downloadedUpdaterPath);
+					client.DownloadFile(DvsUrls.UpdateDirectoryUrl + StringTable.GetString(18466), downloadedUpdaterPath);
 				}
 			}
 			catch (Exception ex)
 			{
-				Log.Error(AppConst.n9OjsNWTba(18488) + ex.ToString());
+				Log.Error(StringTable.GetString(18488) + ex.ToString());
 				return;
 			}
 
@@ -210,7 +210,7 @@ namespace FreeAllDownload
 		{
 			if (Log.IsTraceEnabled)
 			{
-				Log.Trace(AppConst.n9OjsNWTba(18552));
+				Log.Trace(StringTable.GetString(18552));
 			}
 
 			IList<Preset> presets = new List<Preset>();
@@ -269,7 +269,7 @@ namespace FreeAllDownload
 				if (!string.IsNullOrEmpty(CommandLineHelper.OutputDir))
 				{
 					GetProvider().set(PN.OutputFolder.ToString(), CommandLineHelper.OutputDir);
-					Log.Debug(AppConst.n9OjsNWTba(18604) + CommandLineHelper.OutputDir);
+					Log.Debug(StringTable.GetString(18604) + CommandLineHelper.OutputDir);
 				}
 			}
 

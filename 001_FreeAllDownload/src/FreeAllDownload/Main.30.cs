@@ -36,21 +36,21 @@ namespace FreeAllDownload
         {
             // Only this action and the two top lists pass true as the fourth AddUrls flag. The
             // trend and category actions pass every flag as false.
-            AddUrls(StringResources2.StringTable.Get(22090), false, false, true, false, false);
+            AddUrls(StringResources2.StringTable.GetString(22090), false, false, true, false, false);
         }
         private void OpenYouTubeWeeklyTopList(object sender, EventArgs e)
         {
             // The url is a resource prefix followed by the date string for the list type. The
             // weekly trend uses the same WeeklyTop type, but a different prefix and flags.
             AddUrls
-                (   string.Concat(StringResources2.StringTable.Get(22176), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.WeeklyTop)),
+                (   string.Concat(StringResources2.StringTable.GetString(22176), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.WeeklyTop)),
                     false, false, true, false, false
                 );
         }
         private void OpenYouTubeBillboardList(object sender, EventArgs e)
         {
             AddUrls
-                (   string.Concat(StringResources2.StringTable.Get(22264), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.Billboard20)),
+                (   string.Concat(StringResources2.StringTable.GetString(22264), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.Billboard20)),
                     false, false, true, false, false
                 );
         }
@@ -74,20 +74,20 @@ namespace FreeAllDownload
             // Three UI languages are replaced by one substitute before the template is filled.
             // Every other two-letter name is used as it stands.
             string language = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
-            if (language == StringResources2.StringTable.Get(22346)
-                || language == StringResources2.StringTable.Get(22360)
-                || language == StringResources2.StringTable.Get(22374))
-                language = StringResources2.StringTable.Get(22388);
+            if (language == StringResources2.StringTable.GetString(22346)
+                || language == StringResources2.StringTable.GetString(22360)
+                || language == StringResources2.StringTable.GetString(22374))
+                language = StringResources2.StringTable.GetString(22388);
             string url = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.CompanyWwwRootUrlLangTemplate, language, false, 0);
             // The suffix is added only when the url does not already end with the checked string,
             // so it is never added twice before the page part is joined.
-            if (!url.EndsWith(StringResources2.StringTable.Get(22402)))
-                url = string.Concat(url, StringResources2.StringTable.Get(22408));
-            string pageUrl = string.Concat(url, StringResources2.StringTable.Get(22414));
+            if (!url.EndsWith(StringResources2.StringTable.GetString(22402)))
+                url = string.Concat(url, StringResources2.StringTable.GetString(22408));
+            string pageUrl = string.Concat(url, StringResources2.StringTable.GetString(22414));
             // Any nonzero result counts as a failure. It is only logged, and the user gets no
             // message.
             if (NetUtils.OpenUrlInBrowser(pageUrl) != 0)
-                Log.Error(string.Concat(StringResources2.StringTable.Get(22432), pageUrl, StringResources2.StringTable.Get(22474)));
+                Log.Error(string.Concat(StringResources2.StringTable.GetString(22432), pageUrl, StringResources2.StringTable.GetString(22474)));
         }
         /// <summary>
         /// This follows OpenCompanyWebsite step for step, using its own resource entries. A change
@@ -96,16 +96,16 @@ namespace FreeAllDownload
         private void mnuVideoGuide_Click(object sender, EventArgs e)
         {
             string language = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
-            if (language == StringResources2.StringTable.Get(22502)
-                || language == StringResources2.StringTable.Get(22516)
-                || language == StringResources2.StringTable.Get(22530))
-                language = StringResources2.StringTable.Get(22544);
+            if (language == StringResources2.StringTable.GetString(22502)
+                || language == StringResources2.StringTable.GetString(22516)
+                || language == StringResources2.StringTable.GetString(22530))
+                language = StringResources2.StringTable.GetString(22544);
             string url = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.CompanyWwwRootUrlLangTemplate, language, false, 0);
-            if (!url.EndsWith(StringResources2.StringTable.Get(22558)))
-                url = string.Concat(url, StringResources2.StringTable.Get(22564));
-            string pageUrl = string.Concat(url, StringResources2.StringTable.Get(22570));
+            if (!url.EndsWith(StringResources2.StringTable.GetString(22558)))
+                url = string.Concat(url, StringResources2.StringTable.GetString(22564));
+            string pageUrl = string.Concat(url, StringResources2.StringTable.GetString(22570));
             if (NetUtils.OpenUrlInBrowser(pageUrl) != 0)
-                Log.Error(string.Concat(StringResources2.StringTable.Get(22646), pageUrl, StringResources2.StringTable.Get(22688)));
+                Log.Error(string.Concat(StringResources2.StringTable.GetString(22646), pageUrl, StringResources2.StringTable.GetString(22688)));
         }
         private void EditSelectedTitle(object sender, EventArgs e)
         {
@@ -116,137 +116,137 @@ namespace FreeAllDownload
         private void OpenVideoCategory(object sender, EventArgs e)
         {
             // Each category handler differs only in its resource id, and every flag is false.
-            AddUrls(StringResources2.StringTable.Get(22716), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(22716), false, false, false, false, false);
         }
         private void OpenYouTubeWeeklyTopTrend(object sender, EventArgs e)
         {
             AddUrls
-                (   string.Concat(StringResources2.StringTable.Get(22802), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.WeeklyTop)),
+                (   string.Concat(StringResources2.StringTable.GetString(22802), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.WeeklyTop)),
                     false, false, false, false, false
                 );
         }
         private void OpenYouTubeBillboardTrend(object sender, EventArgs e)
         {
             AddUrls
-                (   string.Concat(StringResources2.StringTable.Get(22890), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.Billboard20)),
+                (   string.Concat(StringResources2.StringTable.GetString(22890), YouTubeHelper.GetYouTubeTopListsDateString(YouTubeHelper.YoutubeTopListType.Billboard20)),
                     false, false, false, false, false
                 );
         }
         private void OpenMusicCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(22972), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(22972), false, false, false, false, false);
         }
         private void OpenFilmCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23034), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23034), false, false, false, false, false);
         }
         private void OpenTvCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23140), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23140), false, false, false, false, false);
         }
         private void OpenNewsCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23234), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23234), false, false, false, false, false);
         }
         private void OpenSportsCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23316), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23316), false, false, false, false, false);
         }
         private void OpenGamesCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23412), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23412), false, false, false, false, false);
         }
         private void OpenComedyCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23518), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23518), false, false, false, false, false);
         }
         private void OpenEducationCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23612), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23612), false, false, false, false, false);
         }
         private void OpenScienceCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23708), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23708), false, false, false, false, false);
         }
         private void OpenTravelCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23816), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23816), false, false, false, false, false);
         }
         private void OpenCookingCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(23914), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(23914), false, false, false, false, false);
         }
         private void OpenHealthCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24008), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24008), false, false, false, false, false);
         }
         private void OpenAutosCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24106), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24106), false, false, false, false, false);
         }
         private void OpenPetsCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24194), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24194), false, false, false, false, false);
         }
         private void OpenFashionCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24292), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24292), false, false, false, false, false);
         }
         private void OpenKidsCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24400), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24400), false, false, false, false, false);
         }
         private void OpenNatureCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24490), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24490), false, false, false, false, false);
         }
         private void OpenArtCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24572), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24572), false, false, false, false, false);
         }
         private void OpenHistoryCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24664), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24664), false, false, false, false, false);
         }
         private void OpenBusinessCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24754), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24754), false, false, false, false, false);
         }
         private void OpenFinanceCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24848), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24848), false, false, false, false, false);
         }
         private void OpenReligionCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(24952), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(24952), false, false, false, false, false);
         }
         private void OpenPoliticsCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25098), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25098), false, false, false, false, false);
         }
         private void OpenLanguageCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25146), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25146), false, false, false, false, false);
         }
         private void OpenHomeCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25206), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25206), false, false, false, false, false);
         }
         private void OpenGardenCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25268), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25268), false, false, false, false, false);
         }
         private void OpenHobbyCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25326), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25326), false, false, false, false, false);
         }
         private void OpenSoftwareCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25388), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25388), false, false, false, false, false);
         }
         private void OpenOtherCategory(object sender, EventArgs e)
         {
-            AddUrls(StringResources2.StringTable.Get(25450), false, false, false, false, false);
+            AddUrls(StringResources2.StringTable.GetString(25450), false, false, false, false, false);
         }
     }
 }

@@ -96,12 +96,12 @@ namespace FreeAllDownload
 			{
 				case 12002u:
 				case 103007u:
-					info = string.Concat(GetInternetConnectionErrorText(), StringResources2.StringTable.n9OjsNWTba(42790));
+					info = string.Concat(GetInternetConnectionErrorText(), StringResources2.StringTable.GetString(42790));
 					break;
 				case 12015u:
 				case 12030u:
 				case 103006u:
-					info = string.Concat(GetNetworkConnectionRefusedText(), StringResources2.StringTable.n9OjsNWTba(42796));
+					info = string.Concat(GetNetworkConnectionRefusedText(), StringResources2.StringTable.GetString(42796));
 					break;
 			}
 
@@ -125,7 +125,7 @@ namespace FreeAllDownload
 
 			lblCode.AutoSize = true;
 			lblCode.Location = new System.Drawing.Point(12, 15);
-			lblCode.Name = StringResources2.StringTable.n9OjsNWTba(42802);
+			lblCode.Name = StringResources2.StringTable.GetString(42802);
 			lblCode.Size = new Size(126, 13);
 			lblCode.TabIndex = 0;
 			lblCode.Text = info;
@@ -133,15 +133,15 @@ namespace FreeAllDownload
 
 			lblInfo.AutoSize = true;
 			lblInfo.Location = new System.Drawing.Point(12, 41);
-			lblInfo.Name = StringResources2.StringTable.n9OjsNWTba(42822);
+			lblInfo.Name = StringResources2.StringTable.GetString(42822);
 			lblInfo.Size = new Size(278, 13);
 			lblInfo.TabIndex = 1;
-			lblInfo.Text = string.Concat(GetDescriptionText(), StringResources2.StringTable.n9OjsNWTba(42854), info1);
+			lblInfo.Text = string.Concat(GetDescriptionText(), StringResources2.StringTable.GetString(42854), info1);
 			ctrls.Add(lblInfo);
 
 			lblMessage.AutoSize = true;
 			lblMessage.Location = new System.Drawing.Point(12, 80);
-			lblMessage.Name = StringResources2.StringTable.n9OjsNWTba(42860);
+			lblMessage.Name = StringResources2.StringTable.GetString(42860);
 			lblMessage.Size = new Size(60, 13);
 			lblMessage.TabIndex = 2;
 			lblMessage.Text = (string)GetResolutionText();
@@ -153,12 +153,12 @@ namespace FreeAllDownload
 			// words.
 			linkInfo.LinkArea = new LinkArea(3, ((string)GetTryYTDownloaderLiteText()).Length);
 			linkInfo.Location = new System.Drawing.Point(12, 96);
-			linkInfo.Name = StringResources2.StringTable.n9OjsNWTba(42890);
+			linkInfo.Name = StringResources2.StringTable.GetString(42890);
 			linkInfo.Size = new Size(353, 17);
 			linkInfo.TabIndex = 3;
 			linkInfo.TabStop = true;
-			linkInfo.Text = string.Concat(StringResources2.StringTable.n9OjsNWTba(42946), GetTryYTDownloaderLiteText(),
-			                              StringResources2.StringTable.n9OjsNWTba(42956), GetToDownloadSingleLinkText());
+			linkInfo.Text = string.Concat(StringResources2.StringTable.GetString(42946), GetTryYTDownloaderLiteText(),
+			                              StringResources2.StringTable.GetString(42956), GetToDownloadSingleLinkText());
 			linkInfo.UseCompatibleTextRendering = true;
 			// The click on this link goes to OnOpenFolderLinkClicked, even though its text offers
 			// the lite downloader.
@@ -170,11 +170,11 @@ namespace FreeAllDownload
 
 			linkMessage.AutoSize = true;
 			linkMessage.Location = new System.Drawing.Point(12, 122);
-			linkMessage.Name = StringResources2.StringTable.n9OjsNWTba(42962);
+			linkMessage.Name = StringResources2.StringTable.GetString(42962);
 			linkMessage.Size = new Size(389, 17);
 			linkMessage.TabIndex = 4;
 			linkMessage.TabStop = true;
-			linkMessage.Text = String.Concat(new string[]{StringResources2.StringTable.n9OjsNWTba(43022), (string)GetMakeSureYouCanSuccessfullyText(), StringResources2.StringTable.n9OjsNWTba(43032), (string)GetAccessVideoWithBrowserText(), StringResources2.StringTable.n9OjsNWTba(43038)});
+			linkMessage.Text = String.Concat(new string[]{StringResources2.StringTable.GetString(43022), (string)GetMakeSureYouCanSuccessfullyText(), StringResources2.StringTable.GetString(43032), (string)GetAccessVideoWithBrowserText(), StringResources2.StringTable.GetString(43038)});
 			linkMessage.UseCompatibleTextRendering = true;
 			// The clickable part starts after the 4-character prefix plus the "make sure" text. If
 			// either one changes, this offset is wrong. The link carries m as its LinkData, so
@@ -194,10 +194,10 @@ namespace FreeAllDownload
 
 			lblWiki.AutoSize = true;
 			lblWiki.Location = new System.Drawing.Point(12, 148);
-			lblWiki.Name = StringResources2.StringTable.n9OjsNWTba(43048);
+			lblWiki.Name = StringResources2.StringTable.GetString(43048);
 			lblWiki.Size = new Size(388, 13);
 			lblWiki.TabIndex = 5;
-			lblWiki.Text = string.Concat(StringResources2.StringTable.n9OjsNWTba(43088), GetTemporarilyDisableSoftwareText());
+			lblWiki.Text = string.Concat(StringResources2.StringTable.GetString(43088), GetTemporarilyDisableSoftwareText());
 
 			sizeW = CreateGraphics().MeasureString(lblWiki.Text, lblWiki.Font);
 			
@@ -211,11 +211,11 @@ namespace FreeAllDownload
 			// must also lie inside Text once Text is assigned below.
 			linkWiki.LinkArea = new LinkArea(4 + ((string)GetIfNetworkBehindProxyText()).Length, ((string)GetConfigureOurSoftwareText()).Length);
 			linkWiki.Location = new System.Drawing.Point(12, 174);
-			linkWiki.Name = StringResources2.StringTable.n9OjsNWTba(43098);
+			linkWiki.Name = StringResources2.StringTable.GetString(43098);
 			linkWiki.Size = new Size(420, 17);
 			linkWiki.TabIndex = 6;
 			linkWiki.TabStop = true;
-			linkWiki.Text = String.Concat(new string[]{StringResources2.StringTable.n9OjsNWTba(43150), (string)GetIfNetworkBehindProxyText(), StringResources2.StringTable.n9OjsNWTba(43160), (string)GetConfigureOurSoftwareText(), StringResources2.StringTable.n9OjsNWTba(43166), (string)GetToUseProxyText()});
+			linkWiki.Text = String.Concat(new string[]{StringResources2.StringTable.GetString(43150), (string)GetIfNetworkBehindProxyText(), StringResources2.StringTable.GetString(43160), (string)GetConfigureOurSoftwareText(), StringResources2.StringTable.GetString(43166), (string)GetToUseProxyText()});
 
 			// Measuring happens before UseCompatibleTextRendering is set, but MeasureString uses
 			// GDI+ either way, so the result matches how the text will be drawn.
@@ -231,20 +231,20 @@ namespace FreeAllDownload
 			linkVector.AutoSize = true;
 			linkVector.LinkArea = new LinkArea(0, ((string)GetContactSupportTeamText()).Length);
 			linkVector.Location = new System.Drawing.Point(12, 200);
-			linkVector.Name = StringResources2.StringTable.n9OjsNWTba(43172);
+			linkVector.Name = StringResources2.StringTable.GetString(43172);
 			linkVector.Size = new Size(265, 17);
 			// TabIndex 8 is placed before lblVector's 7, so focus order and vertical order are not
 			// the same here.
 			linkVector.TabIndex = 8;
 			linkVector.TabStop = true;
-			linkVector.Text = string.Concat(GetContactSupportTeamText(), StringResources2.StringTable.n9OjsNWTba(43218), GetDescribeProblemText());
+			linkVector.Text = string.Concat(GetContactSupportTeamText(), StringResources2.StringTable.GetString(43218), GetDescribeProblemText());
 			linkVector.UseCompatibleTextRendering = true;
 			linkVector.LinkClicked += new LinkLabelLinkClickedEventHandler(OnSupportLinkClicked);
 			
 			ctrls.Add(linkVector);
 
 			lblVector.Location = new System.Drawing.Point(12, 226);
-			lblVector.Name = StringResources2.StringTable.n9OjsNWTba(43224);
+			lblVector.Name = StringResources2.StringTable.GetString(43224);
 			// The provider hint has AutoSize off, so it wraps inside the widest measured line and
 			// two text rows of height.
 			lblVector.Size = new Size((int)max_width, 28);
@@ -267,15 +267,15 @@ namespace FreeAllDownload
 		{
 			// The item list is cleared before the help page opens.
 			RemoveItems(null);
-			ShowMessageBoxWithOwner(this, StringResources2.StringTable.n9OjsNWTba(43280),
-			                    StringResources2.StringTable.n9OjsNWTba(43502));
+			ShowMessageBoxWithOwner(this, StringResources2.StringTable.GetString(43280),
+			                    StringResources2.StringTable.GetString(43502));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void OpenWebsiteLink()
 		{
-			ShowMessageBoxWithOwner(this, StringResources2.StringTable.n9OjsNWTba(43536),
-			                    StringResources2.StringTable.n9OjsNWTba(43774));
+			ShowMessageBoxWithOwner(this, StringResources2.StringTable.GetString(43536),
+			                    StringResources2.StringTable.GetString(43774));
 		}
 		#endregion
 	}

@@ -18,22 +18,22 @@ namespace FreeAllDownload
             string ci = locMgr.CurrentCulture;
 			if(null != ci)
             {
-                if (ci == StringResources2.StringTable.n9OjsNWTba(6764))
+                if (ci == StringResources2.StringTable.GetString(6764))
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(6792);
+                    strResult = StringResources2.StringTable.GetString(6792);
                 }
-                else if (ci == StringResources2.StringTable.n9OjsNWTba(6778))
+                else if (ci == StringResources2.StringTable.GetString(6778))
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(6904);
+                    strResult = StringResources2.StringTable.GetString(6904);
                 }
                 else
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(7044);
+                    strResult = StringResources2.StringTable.GetString(7044);
                 }
             }
             else
             {
-                strResult = StringResources2.StringTable.n9OjsNWTba(7044);
+                strResult = StringResources2.StringTable.GetString(7044);
             }
             return strResult;
         }
@@ -44,22 +44,22 @@ namespace FreeAllDownload
             string ci = locMgr.CurrentCulture;
             if (null != ci)
             {
-                if (ci == StringResources2.StringTable.n9OjsNWTba(7180))
+                if (ci == StringResources2.StringTable.GetString(7180))
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(7208);
+                    strResult = StringResources2.StringTable.GetString(7208);
                 }
-                else if (ci == StringResources2.StringTable.n9OjsNWTba(7194))
+                else if (ci == StringResources2.StringTable.GetString(7194))
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(7506);
+                    strResult = StringResources2.StringTable.GetString(7506);
                 }
                 else
                 {
-                    strResult = StringResources2.StringTable.n9OjsNWTba(7904);
+                    strResult = StringResources2.StringTable.GetString(7904);
                 }
             }
             else
             {
-                strResult = StringResources2.StringTable.n9OjsNWTba(7904);
+                strResult = StringResources2.StringTable.GetString(7904);
             }
             return strResult;
 		}
@@ -73,7 +73,7 @@ namespace FreeAllDownload
             {
                 return false;
             }
-            if (0 != DVDVideoSoft.Utils.NetUtils.OpenUrlInBrowser(StringResources2.StringTable.n9OjsNWTba(8214)))
+            if (0 != DVDVideoSoft.Utils.NetUtils.OpenUrlInBrowser(StringResources2.StringTable.GetString(8214)))
             {
                 DvsMain.Log.Error("DATN_ACTIVATED_CANCELING_WINDOW_OPENED");
             }
@@ -109,7 +109,7 @@ namespace FreeAllDownload
             }
             if (10 < my_val - segmentCounts[key])
             {
-                LogTransferDetail("debug_richloading " + stm2 + " = " + k.ToString() + " = ", StringResources2.StringTable.n9OjsNWTba(8470), "", (float)myratio);
+                LogTransferDetail("debug_richloading " + stm2 + " = " + k.ToString() + " = ", StringResources2.StringTable.GetString(8470), "", (float)myratio);
                 segmentCounts[key] = my_val;
             }
             segmentCounts[key] = 0;
@@ -117,14 +117,14 @@ namespace FreeAllDownload
 
         private string GetThumbnailPath(DliItem info_item)
         {
-            DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(8486));
+            DvsMain.Log.Debug(StringResources2.StringTable.GetString(8486));
             string output_folder = (info_item.UserData as DliItemInfo).OutputFolder;
             // Items with no output folder put the thumbnail in the user's temp folder.
             if(string.IsNullOrEmpty(output_folder))
             {
                 output_folder = Path.GetTempPath();
             }
-            string ctpth = FileUtils.GetTempFileName(info_item.Title, output_folder, "Thumbnail_" + info_item.Title) + StringResources2.StringTable.n9OjsNWTba(8544);
+            string ctpth = FileUtils.GetTempFileName(info_item.Title, output_folder, "Thumbnail_" + info_item.Title) + StringResources2.StringTable.GetString(8544);
             try
             {
                 NetUtils.DownLoadData(info_item.ThumbnailUrl, ctpth);
@@ -217,19 +217,19 @@ namespace FreeAllDownload
                 return;
             }
             StringBuilder sb = new StringBuilder(t1);
-            sb.AppendFormat(StringResources2.StringTable.n9OjsNWTba(8694), t1_stm);
+            sb.AppendFormat(StringResources2.StringTable.GetString(8694), t1_stm);
             if (string.IsNullOrEmpty(t1_note))
             {
-                sb.Append(StringResources2.StringTable.n9OjsNWTba(8722));
+                sb.Append(StringResources2.StringTable.GetString(8722));
             }
             else
             {
-                sb.AppendFormat(StringResources2.StringTable.n9OjsNWTba(8708), t1_note);
+                sb.AppendFormat(StringResources2.StringTable.GetString(8708), t1_note);
             }
             // A status of zero or below is left out of the line.
             if(status > 0f)
             {
-                sb.AppendFormat(StringResources2.StringTable.n9OjsNWTba(8728), status);
+                sb.AppendFormat(StringResources2.StringTable.GetString(8728), status);
             }
             DvsMain.Log.Debug(sb.ToString());
             sb.Length = 0;
@@ -256,13 +256,13 @@ namespace FreeAllDownload
             DvsMain.Log.Debug("CopySettingsFromSetting");
             string e_ = GetProvider().getString(Main.PreferenceKeys.NicoVideoLogin.ToString());
             // A missing login is sent as an empty string, so the engine never receives null here.
-            dlhpr.setProperty(StringResources2.StringTable.n9OjsNWTba(8796), e_ ?? "");
-            dlhpr.setProperty(StringResources2.StringTable.n9OjsNWTba(8812), ecdc.make(GetProvider().getString(Main.PreferenceKeys.NicoVideoPasswd.ToString()), Main.PreferenceKeys.NicoVideoPasswd.ToString(), false) ?? "");
+            dlhpr.setProperty(StringResources2.StringTable.GetString(8796), e_ ?? "");
+            dlhpr.setProperty(StringResources2.StringTable.GetString(8812), ecdc.make(GetProvider().getString(Main.PreferenceKeys.NicoVideoPasswd.ToString()), Main.PreferenceKeys.NicoVideoPasswd.ToString(), false) ?? "");
         }
 
         protected override void UpdateProxySettings()
         {
-            DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(8828));
+            DvsMain.Log.Debug(StringResources2.StringTable.GetString(8828));
             try
             {
                 NetUtils.ProxyConfiguration conf = (NetUtils.ProxyConfiguration)GetProvider().get<int>(DVDVideoSoft.AppFxApi.Defs.CommonPN.UseProxy.ToString());

@@ -15,7 +15,7 @@ namespace FreeAllDownload {
 
     private void ApplyMediaPresets() {
       if (DvsMain.Log.IsTraceEnabled) {
-        DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(9680));
+        DvsMain.Log.Trace(StringResources2.StringTable.GetString(9680));
       }
       // With no preset selected, the converter settings are left unchanged.
       if (SelectedPreset() == null) {
@@ -26,14 +26,14 @@ namespace FreeAllDownload {
       MediaConverter.setVideoPreset(SelectedPreset().VideoCodec, SelectedPreset().Container,
         SelectedPreset().VideoFrameRate, SelectedPreset().VideoBitrate,
         SelectedPreset().VideoWidth, SelectedPreset().VideoHeight, true);
-      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9728),
+      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.GetString(9728),
         SelectedPreset().AudioFormat, SelectedPreset().AudioBitrate,
         SelectedPreset().AudioSampleRate, SelectedPreset().AudioChannels));
-      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.n9OjsNWTba(9926),
+      DvsMain.Log.Debug(string.Format(StringResources2.StringTable.GetString(9926),
         SelectedPreset().VideoCodec, SelectedPreset().Container,
         SelectedPreset().VideoFrameRate, SelectedPreset().VideoBitrate));
       if (DvsMain.Log.IsTraceEnabled) {
-        DvsMain.Log.Trace(StringResources2.StringTable.n9OjsNWTba(10112));
+        DvsMain.Log.Trace(StringResources2.StringTable.GetString(10112));
       }
     }
 
@@ -69,7 +69,7 @@ namespace FreeAllDownload {
     /// </summary>
     private void AddUrls(string text, bool silent, bool asVideo = false, bool checkDuplicates = true, bool addToFinished = false, bool append = false) {
       if (DvsMain.Log.IsDebugEnabled) {
-        DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10160));
+        DvsMain.Log.Debug(StringResources2.StringTable.GetString(10160));
       }
       if (string.IsNullOrEmpty(text)) {
         return;
@@ -87,8 +87,8 @@ namespace FreeAllDownload {
 
       bool show3DFormats = GetProvider().Get(PreferenceKeys.Show3DFormats.ToString(), false);
       dlhpr.setProperty(dlhpr.s_pszConfig_optionsShow3DFormats, show3DFormats
-        ? StringResources2.StringTable.n9OjsNWTba(10196)
-        : StringResources2.StringTable.n9OjsNWTba(10190));
+        ? StringResources2.StringTable.GetString(10196)
+        : StringResources2.StringTable.GetString(10190));
 
       IList<string> urls = ExtractPlaylistUrls(text);
       if (urls == null) {
@@ -109,9 +109,9 @@ namespace FreeAllDownload {
             // plus a suffix.
             string shortUrl = url.Substring(0, Math.Min(url.Length, 70));
             if (shortUrl.Length != url.Length) {
-              shortUrl = shortUrl + StringResources2.StringTable.n9OjsNWTba(10202);
+              shortUrl = shortUrl + StringResources2.StringTable.GetString(10202);
             }
-            MessageBox.Show(string.Format(StringResources2.StringTable.n9OjsNWTba(10212),
+            MessageBox.Show(string.Format(StringResources2.StringTable.GetString(10212),
               shortUrl, GetTooManyVideosMessage(), GetChooseSpecificVideosMessage()),
               (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           } else if (!IsSupportedUrl(url)) {
@@ -145,21 +145,21 @@ namespace FreeAllDownload {
             uint id = 0;
             int result = dlhpr.addJob_raw(item.Url, candidate, bufSize, ref urlType, ref urlSubtype, ref id);
             if (result != 0) {
-              DvsMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10242) + urlType +
-                StringResources2.StringTable.n9OjsNWTba(10316) + urlSubtype);
+              DvsMain.Log.Info(StringResources2.StringTable.GetString(10242) + urlType +
+                StringResources2.StringTable.GetString(10316) + urlSubtype);
               // Only this one result code gets a single retry with the same arguments. Any other
               // nonzero result goes straight to the failure path below.
               int retryCode = 100014;
               if (result == retryCode) {
                 result = dlhpr.addJob_raw(item.Url, candidate, bufSize, ref urlType, ref urlSubtype, ref id);
                 if (result != 0) {
-                  DvsMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10342) + result);
+                  DvsMain.Log.Error(StringResources2.StringTable.GetString(10342) + result);
                 }
               }
               // A job that still fails is marked Failed, and the whole method returns, so no later
               // URL in this batch is processed.
               if (DvsMain.Log != null && result != 0) {
-                DvsMain.Log.Error(StringResources2.StringTable.n9OjsNWTba(10400) + result);
+                DvsMain.Log.Error(StringResources2.StringTable.GetString(10400) + result);
                 itemInfo.LastError = (uint)result;
                 itemInfo.DownloadSpeed = 0d;
                 InvokeWithPayload(item, itemInfo.LastError, GetDownloadingErrorMessage());
@@ -211,7 +211,7 @@ namespace FreeAllDownload {
                 break;
               }
               DialogResult answer = MessageBox.Show(((string)GetUseCookiesMessage()).Replace(
-                StringResources2.StringTable.n9OjsNWTba(10456), StringResources2.StringTable.n9OjsNWTba(10464)),
+                StringResources2.StringTable.GetString(10456), StringResources2.StringTable.GetString(10464)),
                 (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
               if (answer != DialogResult.Yes) {
                 break;
@@ -226,7 +226,7 @@ namespace FreeAllDownload {
             itemInfo.Id = id;
             if (!string.IsNullOrEmpty(resolvedUrl) && resolvedUrl != item.Url) {
               item.Url = resolvedUrl;
-              DvsMain.Log.Info(StringResources2.StringTable.n9OjsNWTba(10470) + item.Url);
+              DvsMain.Log.Info(StringResources2.StringTable.GetString(10470) + item.Url);
             }
 
             // These three types fail with LastError 1000. A message already set on the item is
@@ -251,7 +251,7 @@ namespace FreeAllDownload {
                 // as a single video.
                 if (isPlaylist && urlSubtype == 1u) {
                   bool askToPaste = GetProvider().getBool(PreferenceKeys.AskToPastePlaylist.ToString());
-                  DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10520) + askToPaste);
+                  DvsMain.Log.Debug(StringResources2.StringTable.GetString(10520) + askToPaste);
                   if (GetProvider().getBool(PreferenceKeys.AskToPastePlaylist.ToString())) {
                     ConfirmPasteAsPlaylist(item.Url);
                   }
@@ -320,7 +320,7 @@ namespace FreeAllDownload {
           downloadView.Refresh(true);
         }
         if (DvsMain.Log != null) {
-          DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10566));
+          DvsMain.Log.Debug(StringResources2.StringTable.GetString(10566));
         }
       }
     }
@@ -328,7 +328,7 @@ namespace FreeAllDownload {
     private string GetFileNameFromUrl(string url) {
       // Takes the text after the last '/'. With no slash, LastIndexOf gives -1, so the whole URL
       // is used. For example, "a/b/c.mp4" gives "c.mp4".
-      return string.Format(StringResources2.StringTable.n9OjsNWTba(10596), url.Substring(url.LastIndexOf('/') + 1));
+      return string.Format(StringResources2.StringTable.GetString(10596), url.Substring(url.LastIndexOf('/') + 1));
     }
 
     private bool IsSupportedUrl(string url) {
@@ -338,7 +338,7 @@ namespace FreeAllDownload {
       // A URL passes when it has at least 5 characters, the marker starts at index 3 or later, and
       // at least 2 characters remain from the marker on. For example, length 10 with the marker at
       // 3 leaves 7.
-      int index = url.IndexOf(StringResources2.StringTable.n9OjsNWTba(10644));
+      int index = url.IndexOf(StringResources2.StringTable.GetString(10644));
       if (index < 3) {
         return false;
       }
@@ -347,7 +347,7 @@ namespace FreeAllDownload {
 
     private bool CheckDuplicateItems(string url) {
       if (DvsMain.Log.IsDebugEnabled) {
-        DvsMain.Log.Debug(StringResources2.StringTable.n9OjsNWTba(10650));
+        DvsMain.Log.Debug(StringResources2.StringTable.GetString(10650));
       }
       // Entries held in downloadQueue.Playlists are skipped. Only the first other match is
       // reported, and the PasteAddedUrls preference decides whether it is added again.

@@ -83,7 +83,7 @@ namespace FreeAllDownload
 
             bool boAlwaysForbidItunes = false;
             {
-                String s0 = StringResources2.StringTable.n9OjsNWTba(1770) + DVDVideoSoft.AppFxApi.Defs.PN.ForbidITunesOption.ToString();
+                String s0 = StringResources2.StringTable.GetString(1770) + DVDVideoSoft.AppFxApi.Defs.PN.ForbidITunesOption.ToString();
                 // Each of these flags is true only when its prefixed key exists and holds a true
                 // value; a missing key leaves it false.
                 if (propman.ContainsKey(s0) && DVDVideoSoft.Utils.FormattingFunctions.IsTrueValue(propman[s0]))
@@ -97,7 +97,7 @@ namespace FreeAllDownload
 
             bool boNeedAccount = false;
             {
-                String s15 = StringResources2.StringTable.n9OjsNWTba(1782) + PreferenceKeys.NeedAccount.ToString();
+                String s15 = StringResources2.StringTable.GetString(1782) + PreferenceKeys.NeedAccount.ToString();
                 if (propman.ContainsKey(s15) && DVDVideoSoft.Utils.FormattingFunctions.IsTrueValue(propman[s15]))
                 {
                     boNeedAccount = true;
@@ -111,7 +111,7 @@ namespace FreeAllDownload
 
             bool boM3uPlaylistEnabled = false;
             {
-                String s10 = StringResources2.StringTable.n9OjsNWTba(1794) + DVDVideoSoft.AppFxApi.Defs.PN.EnableM3UOption.ToString();
+                String s10 = StringResources2.StringTable.GetString(1794) + DVDVideoSoft.AppFxApi.Defs.PN.EnableM3UOption.ToString();
                 if (propman.ContainsKey(s10) && DVDVideoSoft.Utils.FormattingFunctions.IsTrueValue(propman[s10]))
                 {
                     boM3uPlaylistEnabled = true;
@@ -124,7 +124,7 @@ namespace FreeAllDownload
 
             bool boTagsEditingEnabled = false;
             {
-                String s6 = StringResources2.StringTable.n9OjsNWTba(1806) + DVDVideoSoft.AppFxApi.Defs.PN.TagsEditingEnabled.ToString();
+                String s6 = StringResources2.StringTable.GetString(1806) + DVDVideoSoft.AppFxApi.Defs.PN.TagsEditingEnabled.ToString();
                 if (propman.ContainsKey(s6) && DVDVideoSoft.Utils.FormattingFunctions.IsTrueValue(propman[s6]))
                 {
                     boTagsEditingEnabled = true;
@@ -167,7 +167,7 @@ namespace FreeAllDownload
             psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.SeparatorIndex.ToString(), 0);
             // Saves the current window size as a string with a prefix, so it reflects the form at
             // the time of this call.
-            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.FormSize.ToString(), StringResources2.StringTable.n9OjsNWTba(1818) + Size.ToString());
+            psh.addStorableValue(DVDVideoSoft.AppFxApi.Defs.PN.FormSize.ToString(), StringResources2.StringTable.GetString(1818) + Size.ToString());
             psh.addStorableValue(PreferenceKeys.HistoryFormHeight.ToString(), -1);
             // The default for this key is the current IsPaused value, not a fixed constant.
             psh.addStorableValue(PreferenceKeys.CollectStatisticsExtMethod.ToString(), IsPaused);
@@ -179,14 +179,14 @@ namespace FreeAllDownload
         {
             {
                 object oSlots = propman.GetObject(
-                    StringResources2.StringTable.n9OjsNWTba(1826) + PreferenceKeys.SlotsForInfoDownload.ToString()
+                    StringResources2.StringTable.GetString(1826) + PreferenceKeys.SlotsForInfoDownload.ToString()
                 );
                 // The "as" cast turns a non-string stored value into null rather than throwing.
                 slotsForInfoDownload = FormattingFunctions.safeConvertToInt(oSlots as string);
             }
             {
                 object /* nullable */ oSlots = propman.GetObject(
-                    StringResources2.StringTable.n9OjsNWTba(1848) + PreferenceKeys.SlotsForConversion.ToString()
+                    StringResources2.StringTable.GetString(1848) + PreferenceKeys.SlotsForConversion.ToString()
                 );
                 // A direct cast throws if the stored object is not a string; a null passes through
                 // to safeConvertToInt.
@@ -197,7 +197,7 @@ namespace FreeAllDownload
             if( m_bActivated ) {
                 defaultThreadCount = FormattingFunctions.safeConvertToInt(
                     (string)propman.GetObject(
-                        StringResources2.StringTable.n9OjsNWTba(1870) + PreferenceKeys.SlotsForContentDownload.ToString()
+                        StringResources2.StringTable.GetString(1870) + PreferenceKeys.SlotsForContentDownload.ToString()
                     )
                 );
             }
@@ -208,7 +208,7 @@ namespace FreeAllDownload
             // true.
             GetProvider().set(PreferenceKeys.AudioOnlyOptimizedDetection.ToString(), false);
             {
-                String sDetection = StringResources2.StringTable.n9OjsNWTba(1892) + PreferenceKeys.AudioOnlyOptimizedDetection.ToString();
+                String sDetection = StringResources2.StringTable.GetString(1892) + PreferenceKeys.AudioOnlyOptimizedDetection.ToString();
                 if (propman.ContainsKey(sDetection))
                 {
                     GetProvider().set(
@@ -225,7 +225,7 @@ namespace FreeAllDownload
             if( m_bActivated ) {
                 defaultConnections = FormattingFunctions.safeConvertToInt(
                     (string)propman.GetObject(
-                        StringResources2.StringTable.n9OjsNWTba(1914) + PreferenceKeys.NumberOfConnections.ToString()
+                        StringResources2.StringTable.GetString(1914) + PreferenceKeys.NumberOfConnections.ToString()
                     )
                 );
             }
@@ -235,7 +235,7 @@ namespace FreeAllDownload
             // The stored number is cast straight to SessionInfo without a range check, so any
             // integer is accepted as a member.
             sessionInfo = (SessionInfo)FormattingFunctions.safeConvertToInt(
-                (string)propman.GetObject(StringResources2.StringTable.n9OjsNWTba(1936))
+                (string)propman.GetObject(StringResources2.StringTable.GetString(1936))
             );
         }
 

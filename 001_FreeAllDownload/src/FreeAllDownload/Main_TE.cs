@@ -174,11 +174,11 @@ namespace FreeAllDownload
         {
             Preset preset = (Preset)e;
             string name = preset.Name;
-            if (preset.Extension.ToLower() == StringResources2.StringTable.n9OjsNWTba(13332))
+            if (preset.Extension.ToLower() == StringResources2.StringTable.GetString(13332))
             {
-                name = string.Concat(name, StringResources2.StringTable.n9OjsNWTba(13342));
+                name = string.Concat(name, StringResources2.StringTable.GetString(13342));
             }
-            return string.Format(StringResources2.StringTable.n9OjsNWTba(13350), name, preset.Description);
+            return string.Format(StringResources2.StringTable.GetString(13350), name, preset.Description);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

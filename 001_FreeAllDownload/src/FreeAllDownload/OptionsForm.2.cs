@@ -45,11 +45,11 @@ namespace FreeAllDownload
 			SystemHelper.ETranscoderAvailability availability = (SystemHelper.ETranscoderAvailability)provider.get<int>(Defs.PN.TranscoderAvailability.ToString(), -1);
 			EGpuTranscoder selectedAccelerated = (EGpuTranscoder)provider.get<int>(Defs.PN.TranscoderAvailableType.ToString(), 0);
 
-			string iconName = StringResources2.StringTable.n9OjsNWTba(49886);
+			string iconName = StringResources2.StringTable.GetString(49886);
 			if (selectedAccelerated == EGpuTranscoder.kGpu_CUDA)
-				iconName = string.Concat(iconName, StringResources2.StringTable.n9OjsNWTba(49956));
+				iconName = string.Concat(iconName, StringResources2.StringTable.GetString(49956));
 			else if (selectedAccelerated == EGpuTranscoder.kGpu_ATI)
-				iconName = string.Concat(iconName, StringResources2.StringTable.n9OjsNWTba(49980));
+				iconName = string.Concat(iconName, StringResources2.StringTable.GetString(49980));
 			else
 				iconName = null;
 
@@ -65,23 +65,23 @@ namespace FreeAllDownload
 				// Picks the unavailable-state variant of the vendor icon by appending a suffix
 				// when availability is not ETA_Available; a missing resource yields a null stream
 				// and the Bitmap constructor throws.
-				gpuIconBox.BackgroundImage = new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(string.Concat(iconName, availability == SystemHelper.ETranscoderAvailability.ETA_Available ? "" : StringResources2.StringTable.n9OjsNWTba(49998), StringResources2.StringTable.n9OjsNWTba(50012))));
+				gpuIconBox.BackgroundImage = new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(string.Concat(iconName, availability == SystemHelper.ETranscoderAvailability.ETA_Available ? "" : StringResources2.StringTable.GetString(49998), StringResources2.StringTable.GetString(50012))));
 			}
 
 			// The caption follows the same vendor choice as the icon, with a generic localized
 			// text for other values.
 			if (selectedAccelerated == EGpuTranscoder.kGpu_ATI)
-				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.n9OjsNWTba(50024));
+				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.GetString(50024));
 			else if (selectedAccelerated == EGpuTranscoder.kGpu_CUDA)
-				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.n9OjsNWTba(50034));
+				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.GetString(50034));
 			else
-				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.n9OjsNWTba(50050)).Replace(StringResources2.StringTable.n9OjsNWTba(50060), StringResources2.StringTable.n9OjsNWTba(50068));
+				accelerateEncodingCheckBox.Text = LocalizationManager.Instance.GetString(StringResources2.StringTable.GetString(50050)).Replace(StringResources2.StringTable.GetString(50060), StringResources2.StringTable.GetString(50068));
 		}
 
 		private void ShowActivationIcon(bool active)
 		{
 			activationIconBox.SizeMode = PictureBoxSizeMode.AutoSize;
-			activationIconBox.BackgroundImage = new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(string.Concat(StringResources2.StringTable.n9OjsNWTba(50074), active ? "" : StringResources2.StringTable.n9OjsNWTba(50186), StringResources2.StringTable.n9OjsNWTba(50200))));
+			activationIconBox.BackgroundImage = new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(string.Concat(StringResources2.StringTable.GetString(50074), active ? "" : StringResources2.StringTable.GetString(50186), StringResources2.StringTable.GetString(50200))));
 		}
 	}
 }

@@ -60,8 +60,8 @@ namespace FreeAllDownload
             // The disk serial of the volume holding the system folder is printed as an unsigned
             // number, so it never carries a minus sign.
             string cid = ((ulong)SysUtils.GetDiskSerialNumber(Environment.GetFolderPath(System.Environment.SpecialFolder.System))).ToString();
-            productID = StringResources2.StringTable.n9OjsNWTba(50842);
-            keyType = StringResources2.StringTable.n9OjsNWTba(50850);
+            productID = StringResources2.StringTable.GetString(50842);
+            keyType = StringResources2.StringTable.GetString(50850);
 
             activationData = new ActivationData(key, cid, downloadID, productID, keyType, "", ""); ;
 
@@ -81,7 +81,7 @@ namespace FreeAllDownload
                 return;
             }
 
-            logWriter.Debug(StringResources2.StringTable.n9OjsNWTba(50858));
+            logWriter.Debug(StringResources2.StringTable.GetString(50858));
 
             activationData = data as ActivationData;
 
@@ -124,7 +124,7 @@ namespace FreeAllDownload
                 AfterPerformRegistration(result);
             }
 
-            logWriter.Debug(StringResources2.StringTable.n9OjsNWTba(51134));
+            logWriter.Debug(StringResources2.StringTable.GetString(51134));
         }
 
         private void ResetOutputFolder(object sender, EventArgs e)
@@ -308,11 +308,11 @@ namespace FreeAllDownload
             // chosen.
             switch (format)
             {
-                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_3GP: item = StringResources2.StringTable.n9OjsNWTba(51380); break;
-                default: item = StringResources2.StringTable.n9OjsNWTba(51390); break;
-                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_MP4: item = StringResources2.StringTable.n9OjsNWTba(51348); break;
-                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_WEBM: item = StringResources2.StringTable.n9OjsNWTba(51358); break;
-                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_FLV: item = StringResources2.StringTable.n9OjsNWTba(51370); break;
+                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_3GP: item = StringResources2.StringTable.GetString(51380); break;
+                default: item = StringResources2.StringTable.GetString(51390); break;
+                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_MP4: item = StringResources2.StringTable.GetString(51348); break;
+                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_WEBM: item = StringResources2.StringTable.GetString(51358); break;
+                case DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_FLV: item = StringResources2.StringTable.GetString(51370); break;
             }
 
             formatCheckBox.Text = Properties.Resources.ResourceManager.GetString(item);

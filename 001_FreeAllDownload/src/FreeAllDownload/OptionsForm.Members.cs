@@ -442,7 +442,7 @@ namespace FreeAllDownload
             listTextBox2.Text = provider.@get<string>(Defs.PN.NamePostfix.ToString(), "");
 
             List<NamePart> parts = new List<NamePart>();
-            foreach (string namePart in provider.@get<string>(Main.PreferenceKeys.NameFormatOrder.ToString(), "").Split(StringResources2.StringTable.n9OjsNWTba(62992).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+            foreach (string namePart in provider.@get<string>(Main.PreferenceKeys.NameFormatOrder.ToString(), "").Split(StringResources2.StringTable.GetString(62992).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
             {
                 int nPart;
                 if (int.TryParse(namePart, out nPart) && Enum.IsDefined(typeof(NamePart), nPart) && !parts.Contains((NamePart)nPart))
@@ -531,7 +531,7 @@ namespace FreeAllDownload
                 order.Add(item.Name);
                 provider.@set(GetIncludeKey((NamePart)item.Tag), item.Checked);
             }
-            provider.@set(Main.PreferenceKeys.NameFormatOrder.ToString(), string.Join(StringResources2.StringTable.n9OjsNWTba(62992), order.ToArray()));
+            provider.@set(Main.PreferenceKeys.NameFormatOrder.ToString(), string.Join(StringResources2.StringTable.GetString(62992), order.ToArray()));
         }
 
         private void UpdateControlValues()

@@ -21,11 +21,11 @@ namespace FreeAllDownload
             // duplicate keys.
             separatorLabels.Clear();
 
-            separatorLabels.Add(StringResources2.StringTable.n9OjsNWTba(48362), StringResources.Underline);
-            separatorLabels.Add(StringResources2.StringTable.n9OjsNWTba(48368), StringResources.Dot);
-            separatorLabels.Add(StringResources2.StringTable.n9OjsNWTba(48374), StringResources.Comma);
-            separatorLabels.Add(StringResources2.StringTable.n9OjsNWTba(48380), StringResources.Dash);
-            separatorLabels.Add(StringResources2.StringTable.n9OjsNWTba(48386), StringResources.Space);
+            separatorLabels.Add(StringResources2.StringTable.GetString(48362), StringResources.Underline);
+            separatorLabels.Add(StringResources2.StringTable.GetString(48368), StringResources.Dot);
+            separatorLabels.Add(StringResources2.StringTable.GetString(48374), StringResources.Comma);
+            separatorLabels.Add(StringResources2.StringTable.GetString(48380), StringResources.Dash);
+            separatorLabels.Add(StringResources2.StringTable.GetString(48386), StringResources.Space);
             separatorLabels.Add("", StringResources.None);
         }
 
@@ -91,12 +91,12 @@ namespace FreeAllDownload
                 nIdx = MapCookiePolicy(provider.@get<int>(Defs.CommonPN.CookiePolicy.ToString(), 0));
 
             cookiePolicyCombo.Items.Clear();
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48392));
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48426));
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48468));
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48486));
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48502));
-            cookiePolicyCombo.Items.Add(StringResources2.StringTable.n9OjsNWTba(48510));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48392));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48426));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48468));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48486));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48502));
+            cookiePolicyCombo.Items.Add(StringResources2.StringTable.GetString(48510));
 
             cookiePolicyCombo.SelectedIndex = nIdx >= 0 && nIdx < cookiePolicyCombo.Items.Count ? nIdx : 0;
         }
@@ -155,9 +155,9 @@ namespace FreeAllDownload
                     e.Result = excResult;
 
                     logWriter.Debug(string.Concat(new object[] {
-                        StringResources2.StringTable.n9OjsNWTba(48524), ex.SystemError, 
-                        StringResources2.StringTable.n9OjsNWTba(48606), ex.CustomError, 
-                        StringResources2.StringTable.n9OjsNWTba(48648), ex.ToString()
+                        StringResources2.StringTable.GetString(48524), ex.SystemError, 
+                        StringResources2.StringTable.GetString(48606), ex.CustomError, 
+                        StringResources2.StringTable.GetString(48648), ex.ToString()
                     }));
                 }
                 catch (Exception ex)
@@ -170,7 +170,7 @@ namespace FreeAllDownload
                     excResult.ExtendedErrorCode = 100001;
                     e.Result = excResult;
 
-                    logWriter.Debug(string.Concat(StringResources2.StringTable.n9OjsNWTba(48654), ex.ToString()));
+                    logWriter.Debug(string.Concat(StringResources2.StringTable.GetString(48654), ex.ToString()));
                 }
             }
         }
@@ -189,7 +189,7 @@ namespace FreeAllDownload
             }
 
             UpdateControlValues();
-            logWriter.Debug(string.Concat(StringResources2.StringTable.n9OjsNWTba(48730), res.WebServerActivationInfo));
+            logWriter.Debug(string.Concat(StringResources2.StringTable.GetString(48730), res.WebServerActivationInfo));
 
             int nErrorCode = res.ErrorCode;
 

@@ -106,7 +106,7 @@ namespace FreeAllDownload
                     // appended with no separator before it.
                     if (!string.IsNullOrEmpty(text))
                     {
-                        text += StringResources2.StringTable.n9OjsNWTba(44344);
+                        text += StringResources2.StringTable.GetString(44344);
                     }
                     text += item.Title;
                 }
@@ -133,7 +133,7 @@ namespace FreeAllDownload
                 {
                     if (!string.IsNullOrEmpty(text))
                     {
-                        text += StringResources2.StringTable.n9OjsNWTba(44352);
+                        text += StringResources2.StringTable.GetString(44352);
                     }
                     text += item.Url;
                 }
@@ -165,7 +165,7 @@ namespace FreeAllDownload
                 // the next item.
                 if (NetUtils.OpenUrlInBrowser(url) != 0)
                 {
-                    Logger.Error(string.Concat(StringResources2.StringTable.n9OjsNWTba(44360), url, StringResources2.StringTable.n9OjsNWTba(44402)));
+                    Logger.Error(string.Concat(StringResources2.StringTable.GetString(44360), url, StringResources2.StringTable.GetString(44402)));
                 }
             }
         }
@@ -183,7 +183,7 @@ namespace FreeAllDownload
             StringBuilder builder = new StringBuilder();
             for (int i = 0; i < itemInfo.SubItems.Count; i++)
             {
-                builder.AppendFormat(StringResources2.StringTable.n9OjsNWTba(44430), itemInfo.SubItems[i].Url);
+                builder.AppendFormat(StringResources2.StringTable.GetString(44430), itemInfo.SubItems[i].Url);
             }
             // An IO exception here propagates to the caller, and the writer is not closed on that
             // path.

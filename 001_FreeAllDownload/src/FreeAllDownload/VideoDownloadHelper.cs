@@ -155,7 +155,7 @@ namespace FreeAllDownload
         /// <param name="e">DLI object that represents removed task</param>
         private void RemoveThreadProc(object e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(65096));
+            m_Logger.Debug(StringTable.GetString(65096));
             DliItem removedItem = e as DliItem;
             if (removedItem != null)
             {
@@ -178,7 +178,7 @@ namespace FreeAllDownload
                     m_bFinished = true;
                 }
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(65216));
+            m_Logger.Debug(StringTable.GetString(65216));
         }
 
         /// <summary>
@@ -335,7 +335,7 @@ namespace FreeAllDownload
             {
                 m_RtmpDownloadMgr.uninitialize();
                 m_RtmpDownloadMgr = null;
-                m_Logger.Debug(StringTable.n9OjsNWTba(65338));
+                m_Logger.Debug(StringTable.GetString(65338));
             }
             if (m_ProcessingThread != null && m_ProcessingThread.IsAlive)
             {
@@ -388,14 +388,14 @@ namespace FreeAllDownload
             // This releases a blocked RTMP wait in DownloadVideo. The event is static, so a stop
             // also wakes waits from other instances.
             m_eventAsynDownloadFinished.Set();
-            m_Logger.Debug(StringTable.n9OjsNWTba(65388) + m_bForceStop);
+            m_Logger.Debug(StringTable.GetString(65388) + m_bForceStop);
             return true;
         }
 
         #region PauseDdlhPrResume
         private void PauseThreadProc(object e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(65468));
+            m_Logger.Debug(StringTable.GetString(65468));
             DliItem pausedItem = e as DliItem;
             if (pausedItem != null)
             {
@@ -418,7 +418,7 @@ namespace FreeAllDownload
                     }
                 }
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(65578));
+            m_Logger.Debug(StringTable.GetString(65578));
         }
         #endregion
 
@@ -453,7 +453,7 @@ namespace FreeAllDownload
             }
             else
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(65690) + downloadId + StringTable.n9OjsNWTba(65748) + nResult);
+                m_Logger.Debug(StringTable.GetString(65690) + downloadId + StringTable.GetString(65748) + nResult);
             }
             return nResult;
         }
@@ -515,7 +515,7 @@ namespace FreeAllDownload
             if (m_RtmpDownloadMgr == null)
             {
                 m_RtmpDownloadMgr = new RtmpDownloadDotNet.RtmpDownloadMgr();
-                m_Logger.Debug(StringTable.n9OjsNWTba(65772));
+                m_Logger.Debug(StringTable.GetString(65772));
                 m_RtmpDownloadMgr.DownloadProgressEvent = OnRtmpDownloadProgress;
                 m_RtmpDownloadMgr.DownloadStartedEvent = OnRtmpDownloadStarted;
                 m_RtmpDownloadMgr.DownloadFailedEvent = OnRtmpDownloadFailed;
@@ -525,11 +525,11 @@ namespace FreeAllDownload
                 try
                 {
                     m_RtmpDownloadMgr.initialize(installPath);
-                    m_Logger.Debug(StringTable.n9OjsNWTba(65822) + installPath);
+                    m_Logger.Debug(StringTable.GetString(65822) + installPath);
                 }
                 catch (Exception exception)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(65870) + exception.ToString());
+                    m_Logger.Error(StringTable.GetString(65870) + exception.ToString());
                 }
             }
             return m_RtmpDownloadMgr;
@@ -557,7 +557,7 @@ namespace FreeAllDownload
             {
                 return;
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(65918) + reason + StringTable.n9OjsNWTba(65966) + errorCode);
+            m_Logger.Debug(StringTable.GetString(65918) + reason + StringTable.GetString(65966) + errorCode);
             if (!m_bForceStop && errorEventHandler != null)
             {
                 errorEventHandler(m_VideoTaskId, m_VideoChildId, errorCode);
@@ -603,7 +603,7 @@ namespace FreeAllDownload
 
             if (m_Logger != null)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(65972) + e.Url);
+                m_Logger.Debug(StringTable.GetString(65972) + e.Url);
             }
             m_sbUrls.Length = 0;
             lock (m_lockManager)
@@ -625,14 +625,14 @@ namespace FreeAllDownload
             }
             else
             {
-                m_Logger.Error(StringTable.n9OjsNWTba(65998) + nResult);
+                m_Logger.Error(StringTable.GetString(65998) + nResult);
             }
             return nResult;
         }
 
         private void ProcessTasks()
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(66104));
+            m_Logger.Debug(StringTable.GetString(66104));
             m_bFinished = false;
             // The count is read without the lock. GetNextTask checks it again under the lock, and
             // null ends the loop.
@@ -640,7 +640,7 @@ namespace FreeAllDownload
             {
                 if (m_bForceStop)
                 {
-                    m_Logger.Debug(StringTable.n9OjsNWTba(66188));
+                    m_Logger.Debug(StringTable.GetString(66188));
                     break;
                 }
                 m_Task = GetNextTask();
@@ -671,7 +671,7 @@ namespace FreeAllDownload
                         {
                             if (m_bForceStop)
                             {
-                                m_Logger.Debug(StringTable.n9OjsNWTba(66248));
+                                m_Logger.Debug(StringTable.GetString(66248));
                                 // Returns without setting the finished flag or clearing the task,
                                 // so Stop's view of the current task stays the same.
                                 return;
@@ -706,11 +706,11 @@ namespace FreeAllDownload
                 }
                 if (!IsDetectTask())
                 {
-                    m_Logger.Debug(StringTable.n9OjsNWTba(66336) + dliInfo.OutputFolder);
+                    m_Logger.Debug(StringTable.GetString(66336) + dliInfo.OutputFolder);
                     // Temp files are cleaned up per task, after downloads only.
                     if (DownloadHelpers.DeleteTempFiles(dliInfo.OutputFolder, true) != 0)
                     {
-                        m_Logger.Debug(StringTable.n9OjsNWTba(66412));
+                        m_Logger.Debug(StringTable.GetString(66412));
                     }
                 }
             }
@@ -720,7 +720,7 @@ namespace FreeAllDownload
                 fullCompleteEventHandler();
             }
             m_Task = null;
-            m_Logger.Debug(StringTable.n9OjsNWTba(66472));
+            m_Logger.Debug(StringTable.GetString(66472));
         }
 
         private bool IsDetectTask()
@@ -734,7 +734,7 @@ namespace FreeAllDownload
             {
                 return;
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(66558));
+            m_Logger.Debug(StringTable.GetString(66558));
             // Resume goes straight to the native resume, with no new detection.
             if (m_Task.RequestMode == Mode.Resume)
             {
@@ -751,7 +751,7 @@ namespace FreeAllDownload
             }
             if (state != State.DetectionSucceeded)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(66592) + e.Url);
+                m_Logger.Debug(StringTable.GetString(66592) + e.Url);
             }
         }
 
@@ -783,7 +783,7 @@ namespace FreeAllDownload
                 // until a stop.
                 m_eventDetectFinished.Reset();
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(66686));
+            m_Logger.Debug(StringTable.GetString(66686));
             DliItemInfo dliInfo = e.UserData as DliItemInfo;
             int nResult;
             // The shared properties buffer is locked for the whole detection. The release timer is
@@ -802,14 +802,14 @@ namespace FreeAllDownload
                         // A re-detect always uses the -10 mode, whatever the detection preferences
                         // say.
                         int nDetectionMode = -10;
-                        dlhpr.setProperty(StringTable.n9OjsNWTba(66716), nDetectionMode.ToString());
+                        dlhpr.setProperty(StringTable.GetString(66716), nDetectionMode.ToString());
                     }
                     else
                     {
                         int nDetectionMode = m_PropsProvider.getBool(Main.PreferenceKeys.FullDetection.ToString()) ?
                             -10 : m_PropsProvider.getBool(Main.PreferenceKeys.AudioOnlyOptimizedDetection.ToString()) ?
                             -2 : -3;
-                        dlhpr.setProperty(StringTable.n9OjsNWTba(66764), nDetectionMode.ToString());
+                        dlhpr.setProperty(StringTable.GetString(66764), nDetectionMode.ToString());
                     }
 
                     // A native job id is needed before media info can be asked for. Re-detect
@@ -819,7 +819,7 @@ namespace FreeAllDownload
                         nResult = AddJob(e);
                         if (nResult != 0)
                         {
-                            m_Logger.Error(StringTable.n9OjsNWTba(66812) + nResult);
+                            m_Logger.Error(StringTable.GetString(66812) + nResult);
                             OnDetectionError((int)dliInfo.LastError);
                             m_eventDetectFinished.Set();
                             return;
@@ -827,26 +827,26 @@ namespace FreeAllDownload
                     }
                     m_propsReadTmr.Change(Timeout.Infinite, Timeout.Infinite);
                     DliItem item = new DliItem(e.Url);
-                    string sBeginOutput = StringTable.n9OjsNWTba(66854);
+                    string sBeginOutput = StringTable.GetString(66854);
                     try
                     {
-                        Main.WriteExtraDebugLogDBG(StringTable.n9OjsNWTba(66880), e);
+                        Main.WriteExtraDebugLogDBG(StringTable.GetString(66880), e);
                         lock (m_lockManager)
                         {
-                            m_Logger.Debug(StringTable.n9OjsNWTba(66938) + dliInfo.Id + StringTable.n9OjsNWTba(66976) + m_Task.RequestMode);
+                            m_Logger.Debug(StringTable.GetString(66938) + dliInfo.Id + StringTable.GetString(66976) + m_Task.RequestMode);
                             nResult = dlhpr.getMediaUrlInfo_raw(dliInfo.Id, GetPropertiesBuilder(), (uint)PROPERTIES_BUFFER_MAX_SIZE);
                         }
                         Main.WriteExtraDebugLogDBG("", e);
                         dliInfo.LastError = VssErrCodes.ComponentErrorToInternalError((uint)nResult);
                         if (nResult != 0)
                         {
-                            m_Logger.Error(StringTable.n9OjsNWTba(67002) + nResult);
+                            m_Logger.Error(StringTable.GetString(67002) + nResult);
                             // The native call can write a message with this prefix into the buffer
                             // on failure. The prefix and suffix are trimmed as character sets, not
                             // as exact substrings.
                             if (GetPropertiesBuilder().ToString().Contains(sBeginOutput))
                             {
-                                string sOutput = GetPropertiesBuilder().ToString().TrimStart(sBeginOutput.ToCharArray()).TrimEnd(StringTable.n9OjsNWTba(67070).ToCharArray());
+                                string sOutput = GetPropertiesBuilder().ToString().TrimStart(sBeginOutput.ToCharArray()).TrimEnd(StringTable.GetString(67070).ToCharArray());
                                 sOutput = sOutput.TrimStart('"').TrimEnd('"');
                                 dliInfo.LastErrorMessage = Functions.Utf8ToUnicode(sOutput);
                             }
@@ -857,7 +857,7 @@ namespace FreeAllDownload
                     }
                     catch (Exception exception)
                     {
-                        m_Logger.Error(StringTable.n9OjsNWTba(67078) + exception.ToString());
+                        m_Logger.Error(StringTable.GetString(67078) + exception.ToString());
                         OnDetectionError(100);
                         m_eventDetectFinished.Set();
                         return;
@@ -869,7 +869,7 @@ namespace FreeAllDownload
                         int nRet = dlhpr.getCcUrls(dliInfo.Id, sbMediaUrls, nMaxUrlsCount);
                         if (nRet == 0)
                         {
-                            dliInfo.CcUrls = sbMediaUrls.ToString().Split(StringTable.n9OjsNWTba(67136).ToCharArray(),
+                            dliInfo.CcUrls = sbMediaUrls.ToString().Split(StringTable.GetString(67136).ToCharArray(),
                                 StringSplitOptions.RemoveEmptyEntries);
                         }
                     }
@@ -877,7 +877,7 @@ namespace FreeAllDownload
                     // treated as a detection failure.
                     if (GetPropertiesBuilder().ToString().Contains(sBeginOutput))
                     {
-                        string sOutput = GetPropertiesBuilder().ToString().TrimStart(sBeginOutput.ToCharArray()).TrimEnd(StringTable.n9OjsNWTba(67142).ToCharArray());
+                        string sOutput = GetPropertiesBuilder().ToString().TrimStart(sBeginOutput.ToCharArray()).TrimEnd(StringTable.GetString(67142).ToCharArray());
                         sOutput = sOutput.TrimStart('"').TrimEnd('"');
                         dliInfo.LastErrorMessage = sOutput;
                         OnDetectionError(101);
@@ -893,7 +893,7 @@ namespace FreeAllDownload
                     uint nErr = vid.parse(sXmlData);
                     if (nErr != 0)
                     {
-                        m_Logger.Error(StringTable.n9OjsNWTba(67150) + nErr.ToString() + StringTable.n9OjsNWTba(67206) + vid.getLastError());
+                        m_Logger.Error(StringTable.GetString(67150) + nErr.ToString() + StringTable.GetString(67206) + vid.getLastError());
                         OnDetectionError(103);
                         m_eventDetectFinished.Set();
                         return;
@@ -907,39 +907,39 @@ namespace FreeAllDownload
                     string sUploadDateStr = "";
                     bool bIsVevoVideo = false;
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67214)))
+                    if (propsProvider.containsKey(StringTable.GetString(67214)))
                     {
-                        nDur = propsProvider.@get<int>(StringTable.n9OjsNWTba(67234), 0);
+                        nDur = propsProvider.@get<int>(StringTable.GetString(67234), 0);
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67254)))
+                    if (propsProvider.containsKey(StringTable.GetString(67254)))
                     {
-                        sThUrl = propsProvider.@get<string>(StringTable.n9OjsNWTba(67268), "");
+                        sThUrl = propsProvider.@get<string>(StringTable.GetString(67268), "");
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67282)))
+                    if (propsProvider.containsKey(StringTable.GetString(67282)))
                     {
-                        sTitle = propsProvider.@get<string>(StringTable.n9OjsNWTba(67296), "");
+                        sTitle = propsProvider.@get<string>(StringTable.GetString(67296), "");
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67310)))
+                    if (propsProvider.containsKey(StringTable.GetString(67310)))
                     {
-                        sCookies = propsProvider.@get<string>(StringTable.n9OjsNWTba(67328), "");
+                        sCookies = propsProvider.@get<string>(StringTable.GetString(67328), "");
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67346)))
+                    if (propsProvider.containsKey(StringTable.GetString(67346)))
                     {
-                        sUser = propsProvider.@get<string>(StringTable.n9OjsNWTba(67358), "");
+                        sUser = propsProvider.@get<string>(StringTable.GetString(67358), "");
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67370)))
+                    if (propsProvider.containsKey(StringTable.GetString(67370)))
                     {
-                        sUploadDateStr = propsProvider.@get<string>(StringTable.n9OjsNWTba(67402), "");
+                        sUploadDateStr = propsProvider.@get<string>(StringTable.GetString(67402), "");
                     }
 
-                    if (propsProvider.containsKey(StringTable.n9OjsNWTba(67434)))
+                    if (propsProvider.containsKey(StringTable.GetString(67434)))
                     {
-                        bIsVevoVideo = propsProvider.@get<int>(StringTable.n9OjsNWTba(67450), 0) == 1;
+                        bIsVevoVideo = propsProvider.@get<int>(StringTable.GetString(67450), 0) == 1;
                     }
 
                     // This kind of link can only be fetched through the RTMP manager's plugin, and
@@ -955,7 +955,7 @@ namespace FreeAllDownload
                         }
                         catch (Exception exception)
                         {
-                            m_Logger.Error(StringTable.n9OjsNWTba(67466) + exception.ToString());
+                            m_Logger.Error(StringTable.GetString(67466) + exception.ToString());
                             OnDetectionError(1);
                             m_eventDetectFinished.Set();
                             return;
@@ -966,8 +966,8 @@ namespace FreeAllDownload
                         if (!bActivated || !bJsengine)
                         {
                             string sWarning = !bActivated ?
-                                StringTable.n9OjsNWTba(67572) :
-                                StringTable.n9OjsNWTba(67528);
+                                StringTable.GetString(67572) :
+                                StringTable.GetString(67528);
 
                             m_Logger.Error(sWarning);
 
@@ -983,10 +983,10 @@ namespace FreeAllDownload
                     }
                     else
                     {
-                        sUploadDateStr = sUploadDateStr.Replace(StringTable.n9OjsNWTba(67688), "");
-                        sUploadDateStr = sUploadDateStr.Replace(StringTable.n9OjsNWTba(67694), "");
-                        sUploadDateStr = sUploadDateStr.Replace(StringTable.n9OjsNWTba(67700), StringTable.n9OjsNWTba(67706));
-                        sUploadDateStr = sUploadDateStr.Replace(StringTable.n9OjsNWTba(67712), StringTable.n9OjsNWTba(67718));
+                        sUploadDateStr = sUploadDateStr.Replace(StringTable.GetString(67688), "");
+                        sUploadDateStr = sUploadDateStr.Replace(StringTable.GetString(67694), "");
+                        sUploadDateStr = sUploadDateStr.Replace(StringTable.GetString(67700), StringTable.GetString(67706));
+                        sUploadDateStr = sUploadDateStr.Replace(StringTable.GetString(67712), StringTable.GetString(67718));
                         dliInfo.UploadDateStr = sUploadDateStr;
                     }
                     dliInfo.Cookies = sCookies;
@@ -995,7 +995,7 @@ namespace FreeAllDownload
                     // there is nothing to download.
                     if (vid.m_vStreams.Count == 0)
                     {
-                        m_Logger.Error(StringTable.n9OjsNWTba(67724));
+                        m_Logger.Error(StringTable.GetString(67724));
                         OnDetectionError(103);
                         m_eventDetectFinished.Set();
                         return;
@@ -1020,8 +1020,8 @@ namespace FreeAllDownload
                     }
                     try
                     {
-                        Main.WriteExtraDebugLogDBG(StringTable.n9OjsNWTba(67784), e);
-                        m_Logger.Debug(StringTable.n9OjsNWTba(67834) + dliInfo.Id + StringTable.n9OjsNWTba(67862) + m_Task.RequestMode);
+                        Main.WriteExtraDebugLogDBG(StringTable.GetString(67784), e);
+                        m_Logger.Debug(StringTable.GetString(67834) + dliInfo.Id + StringTable.GetString(67862) + m_Task.RequestMode);
                         // The detection job is removed once its data has been copied; the download
                         // uses new ids.
                         dlhpr.dlhpr_removeJob(dliInfo.Id);
@@ -1029,7 +1029,7 @@ namespace FreeAllDownload
                     }
                     catch (Exception exception)
                     {
-                        m_Logger.Error(StringTable.n9OjsNWTba(67890) + exception.ToString());
+                        m_Logger.Error(StringTable.GetString(67890) + exception.ToString());
                     }
                     if (!m_bForceStop && e.Thumbnail == null)
                     {
@@ -1047,17 +1047,17 @@ namespace FreeAllDownload
             // items that were already detected.
             state = State.DetectionSucceeded;
             m_eventDetectFinished.Set();
-            m_Logger.Debug(StringTable.n9OjsNWTba(67948));
+            m_Logger.Debug(StringTable.GetString(67948));
         }
         #endregion
 
         private void CalcSpeedThreadProc(object e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(67978));
+            m_Logger.Debug(StringTable.GetString(67978));
             DliItem item = e as DliItem;
             if (item == null)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(68226));
+                m_Logger.Debug(StringTable.GetString(68226));
                 return;
             }
             m_dPreviousProgressValue = 0f;
@@ -1065,7 +1065,7 @@ namespace FreeAllDownload
             {
                 if (m_bForceStop)
                 {
-                    m_Logger.Debug(StringTable.n9OjsNWTba(68100));
+                    m_Logger.Debug(StringTable.GetString(68100));
                     return;
                 }
                 if (item.Progress >= 100f)
@@ -1105,7 +1105,7 @@ namespace FreeAllDownload
 
                 Thread.Sleep(m_dJobsCheckInterval);
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(68226));
+            m_Logger.Debug(StringTable.GetString(68226));
         }
 
         #region Downloading
@@ -1118,7 +1118,7 @@ namespace FreeAllDownload
             nResult = dlhpr.resumeDownload(downloadId);
             if (nResult != 0)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(68350) + downloadId + StringTable.n9OjsNWTba(68416) + nResult);
+                m_Logger.Debug(StringTable.GetString(68350) + downloadId + StringTable.GetString(68416) + nResult);
                 if (!m_bForceStop && errorEventHandler != null)
                 {
                     errorEventHandler(m_VideoTaskId, m_VideoChildId, nResult);
@@ -1126,7 +1126,7 @@ namespace FreeAllDownload
                 return;
             }
             dliInfo.StartDownloadTime = DateTime.Now;
-            m_Logger.Debug(StringTable.n9OjsNWTba(68440));
+            m_Logger.Debug(StringTable.GetString(68440));
             MonitorProgress(e);
             // A resumed audio job means the video stage already finished, so conversion and
             // merging are only tried when the video is resumed.
@@ -1190,7 +1190,7 @@ namespace FreeAllDownload
             }
             // The artwork path is stored before the download, so DownloadVideo will not try again
             // even if the file fails.
-            string artworkPath = FileUtils.GetTempFileName(e.Title, folder, StringTable.n9OjsNWTba(68508) + e.Title) + StringTable.n9OjsNWTba(68532);
+            string artworkPath = FileUtils.GetTempFileName(e.Title, folder, StringTable.GetString(68508) + e.Title) + StringTable.GetString(68532);
             try
             {
                 e.YTArtworkPath = artworkPath;
@@ -1198,13 +1198,13 @@ namespace FreeAllDownload
             }
             catch (Exception exception)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(68544) + exception.ToString());
+                m_Logger.Debug(StringTable.GetString(68544) + exception.ToString());
             }
         }
 
         private void DownloadVideo(DliItem e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(68596));
+            m_Logger.Debug(StringTable.GetString(68596));
             if (string.IsNullOrEmpty(e.YTArtworkPath))
             {
                 DownloadArtwork(e);
@@ -1218,14 +1218,14 @@ namespace FreeAllDownload
             {
                 if (GetRtmpDownloadMgr().isInitialized())
                 {
-                    dliInfo.DownloadVideoId = (uint)GetRtmpDownloadMgr().startDownload(StringTable.n9OjsNWTba(68634), e.Url, e.Title, dliInfo.OutputFileNameAfterDownloading, sd.FormatId);
+                    dliInfo.DownloadVideoId = (uint)GetRtmpDownloadMgr().startDownload(StringTable.GetString(68634), e.Url, e.Title, dliInfo.OutputFileNameAfterDownloading, sd.FormatId);
                     dliInfo.StartDownloadTime = DateTime.Now;
                     m_eventAsynDownloadFinished.WaitOne();
                     m_eventAsynDownloadFinished.Reset();
                 }
                 else
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(68650));
+                    m_Logger.Error(StringTable.GetString(68650));
                     state = State.DownloadVideoFailed;
                     if (!m_bForceStop && errorEventHandler != null)
                     {
@@ -1238,15 +1238,15 @@ namespace FreeAllDownload
                 // The native download expects the output path as a byte array, not as a string.
                 dliInfo.DownloadVideoId = dlhpr.download(sUrl, Functions.UnicodeToByteArray(dliInfo.OutputFileNameAfterDownloading), dliInfo.Cookies);
                 dliInfo.StartDownloadTime = DateTime.Now;
-                m_Logger.Debug(StringTable.n9OjsNWTba(68718));
+                m_Logger.Debug(StringTable.GetString(68718));
                 MonitorProgress(e);
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(68786));
+            m_Logger.Debug(StringTable.GetString(68786));
         }
 
         private int UniteStreams(DliItem e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(68824));
+            m_Logger.Debug(StringTable.GetString(68824));
             int nResult = 0;
             DliItemInfo dliInfo = e.UserData as DliItemInfo;
             string audioFile = "";
@@ -1254,12 +1254,12 @@ namespace FreeAllDownload
             {
                 // The temp audio and video names use the same title and folder, so they differ
                 // only by extension.
-                audioFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.n9OjsNWTba(68862));
-                m_Logger.Debug(StringTable.n9OjsNWTba(68874) + audioFile);
+                audioFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.GetString(68862));
+                m_Logger.Debug(StringTable.GetString(68874) + audioFile);
             }
             catch (Exception exception)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(68900) + exception.ToString());
+                m_Logger.Debug(StringTable.GetString(68900) + exception.ToString());
             }
             List<VssHelpers.StreamDef> audioStreams = dliInfo.GetAudioStreams();
             if (audioStreams.Count <= 0)
@@ -1270,7 +1270,7 @@ namespace FreeAllDownload
             string audioDownloadUrl = audioStreamDef.StreamUrl;
             // continue downloading audio stream
             dliInfo.DownloadAudioId = dlhpr.download(audioDownloadUrl, Functions.UnicodeToByteArray(audioFile), dliInfo.Cookies);
-            m_Logger.Debug(StringTable.n9OjsNWTba(68952));
+            m_Logger.Debug(StringTable.GetString(68952));
             MonitorProgress(e);
             // A failed or stopped audio download leaves the video in place unmerged, and the
             // result stays 0.
@@ -1278,7 +1278,7 @@ namespace FreeAllDownload
             {
                 return nResult;
             }
-            string videoFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.n9OjsNWTba(69004));
+            string videoFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.GetString(69004));
             uint attempts = 0;
             // The downloaded video may still be held open for a short time, so the move is retried
             // every 300 ms. That allows up to 800 tries, about 4 minutes, before the merge is
@@ -1297,15 +1297,15 @@ namespace FreeAllDownload
                 {
                     if (m_Logger != null)
                     {
-                        m_Logger.Warning(StringTable.n9OjsNWTba(69014) + dliInfo.OutputFileNameAfterDownloading
-                            + StringTable.n9OjsNWTba(69106) + exception.Message);
+                        m_Logger.Warning(StringTable.GetString(69014) + dliInfo.OutputFileNameAfterDownloading
+                            + StringTable.GetString(69106) + exception.Message);
                     }
                     if (++attempts > 800)
                     {
                         if (m_Logger != null)
                         {
-                            m_Logger.Error(StringTable.n9OjsNWTba(69124) + dliInfo.OutputFileNameAfterDownloading
-                                + StringTable.n9OjsNWTba(69216) + exception.Message);
+                            m_Logger.Error(StringTable.GetString(69124) + dliInfo.OutputFileNameAfterDownloading
+                                + StringTable.GetString(69216) + exception.Message);
                         }
                         break;
                     }
@@ -1316,7 +1316,7 @@ namespace FreeAllDownload
             }
             // unite video & audio streams
             nResult = mmconv.uniteStreams(videoFile, audioFile, dliInfo.OutputFileNameAfterDownloading);
-            m_Logger.Debug(StringTable.n9OjsNWTba(69234));
+            m_Logger.Debug(StringTable.GetString(69234));
             if (nResult != 0 && !m_bForceStop && errorEventHandler != null)
             {
                 errorEventHandler(m_VideoTaskId, m_VideoChildId, nResult);
@@ -1337,7 +1337,7 @@ namespace FreeAllDownload
             {
                 if (m_Logger != null)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(69288) + exception.Message);
+                    m_Logger.Error(StringTable.GetString(69288) + exception.Message);
                 }
             }
             return nResult;
@@ -1345,17 +1345,17 @@ namespace FreeAllDownload
 
         private int ConvertAudio(DliItem e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(69342));
+            m_Logger.Debug(StringTable.GetString(69342));
             int nResult = 0;
             DliItemInfo dliInfo = e.UserData as DliItemInfo;
             string tempAudioFile = "";
             try
             {
-                tempAudioFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.n9OjsNWTba(69390));
+                tempAudioFile = Path.ChangeExtension(FileUtils.GetTempFileName(e.Title, dliInfo.OutputFolder, ""), StringTable.GetString(69390));
             }
             catch (Exception exception)
             {
-                m_Logger.Debug(StringTable.n9OjsNWTba(69400) + exception.ToString());
+                m_Logger.Debug(StringTable.GetString(69400) + exception.ToString());
             }
             try
             {
@@ -1375,17 +1375,17 @@ namespace FreeAllDownload
             {
                 if (m_Logger != null)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(69452) + exception.Message);
+                    m_Logger.Error(StringTable.GetString(69452) + exception.Message);
                 }
             }
             // do conversion
             nResult = mmconv.audioConvRaw(tempAudioFile, dliInfo.OutputFileNameAfterDownloading);
-            m_Logger.Debug(StringTable.n9OjsNWTba(69528));
+            m_Logger.Debug(StringTable.GetString(69528));
             if (nResult != 0)
             {
                 if (m_Logger != null)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(69582) + nResult);
+                    m_Logger.Error(StringTable.GetString(69582) + nResult);
                 }
                 if (!m_bForceStop && errorEventHandler != null)
                 {
@@ -1404,7 +1404,7 @@ namespace FreeAllDownload
             {
                 if (m_Logger != null)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(69636) + exception.Message);
+                    m_Logger.Error(StringTable.GetString(69636) + exception.Message);
                 }
             }
             return nResult;
@@ -1433,7 +1433,7 @@ namespace FreeAllDownload
                 }
                 catch (Exception exception)
                 {
-                    m_Logger.Debug(StringTable.n9OjsNWTba(69690) + ds.OutputFolder + StringTable.n9OjsNWTba(69758) + exception.ToString());
+                    m_Logger.Debug(StringTable.GetString(69690) + ds.OutputFolder + StringTable.GetString(69758) + exception.ToString());
                     ds.OutputFolder = m_PropsProvider.getString(Defs.PN.OutputFolder.ToString());
                 }
             }
@@ -1493,7 +1493,7 @@ namespace FreeAllDownload
 
         private void DownloadItem(DliItem e)
         {
-            m_Logger.Debug(StringTable.n9OjsNWTba(69764));
+            m_Logger.Debug(StringTable.GetString(69764));
             try
             {
                 int nConnections = m_PropsProvider.getInt(Main.PreferenceKeys.NumberOfConnections.ToString());
@@ -1544,14 +1544,14 @@ namespace FreeAllDownload
             {
                 if (m_Logger != null)
                 {
-                    m_Logger.Error(StringTable.n9OjsNWTba(69800) + exception.ToString());
+                    m_Logger.Error(StringTable.GetString(69800) + exception.ToString());
                 }
                 if (!m_bForceStop && errorEventHandler != null)
                 {
                     errorEventHandler(m_VideoTaskId, m_VideoChildId, -1);
                 }
             }
-            m_Logger.Debug(StringTable.n9OjsNWTba(69838) + m_bForceStop);
+            m_Logger.Debug(StringTable.GetString(69838) + m_bForceStop);
         }
 
         private bool IsFailedState(State e)
@@ -1650,7 +1650,7 @@ namespace FreeAllDownload
                 }
                 if (bFinished)
                 {
-                    m_Logger.Debug(StringTable.n9OjsNWTba(69914));
+                    m_Logger.Debug(StringTable.GetString(69914));
                     // For a video-only stream, 100 is not sent after the video pass, because the
                     // audio pass still has to run.
                     if (!m_bForceStop && (bVideoDownloaded || !bVideoOnly) && progressEventHandler != null)

@@ -31,7 +31,7 @@ namespace Launcher
             DVDVideoSoft.Utils.Splash splash = null;
             // The mutex name is based on the assembly short name, so a renamed executable gets a
             // separate instance lock.
-            string mutexName = (string)ConcatTwoStrings(programName, StringTable.m4HnPcC0Pb(50208));
+            string mutexName = (string)ConcatTwoStrings(programName, StringTable.GetString(50208));
             bool createdNew;
             // The mutex is created already owned and kept in a static field so it stays referenced
             // for the life of the process; createdNew is true only for the first launch under this
@@ -44,7 +44,7 @@ namespace Launcher
                 // window still opens without a splash; splash then stays null.
                 try
                 {
-                    splash = DVDVideoSoft.Utils.Splash.ShowSplash(programName, new System.Drawing.Bitmap((System.IO.Stream)GetManifestResource(GetTypeFromHandle(typeof(DVDVideoSoft.Resources.CommonData).TypeHandle).Assembly, StringTable.m4HnPcC0Pb(50222))));
+                    splash = DVDVideoSoft.Utils.Splash.ShowSplash(programName, new System.Drawing.Bitmap((System.IO.Stream)GetManifestResource(GetTypeFromHandle(typeof(DVDVideoSoft.Resources.CommonData).TypeHandle).Assembly, StringTable.GetString(50222))));
                 }
                 catch
                 {
@@ -63,7 +63,7 @@ namespace Launcher
                         // text matches at the start of the argument for both patterns; a match
                         // anywhere else returns a positive index, and no match returns -1, and
                         // either one rejects the argument.
-                        if (IndexOfText(url, StringTable.m4HnPcC0Pb(50312)) != 0 || IndexOfText(url, StringTable.m4HnPcC0Pb(50338)) != 0)
+                        if (IndexOfText(url, StringTable.GetString(50312)) != 0 || IndexOfText(url, StringTable.GetString(50338)) != 0)
                         {
                             mainForm.m_sUrlFromTheCommandLine = url;
                         }
@@ -87,7 +87,7 @@ namespace Launcher
                     {
                         CloseForm(splash);
                     }
-                    string message = (string)ConcatThreeStrings(GetSystemErrorTitle(), StringTable.m4HnPcC0Pb(50358), GetExceptionMessage(ex));
+                    string message = (string)ConcatThreeStrings(GetSystemErrorTitle(), StringTable.GetString(50358), GetExceptionMessage(ex));
                     DVDVideoSoft.DialogForms.ShowRetCodeForm errorForm = new DVDVideoSoft.DialogForms.ShowRetCodeForm(DVDVideoSoft.Utils.Programs.GetHumanName(programName), message, DVDVideoSoft.DialogForms.ShowRetCodeForm.Mode.SystemError);
                     SetFormIcon(errorForm, FreeAllDownload.Properties.Resources.main_icon);
                     errorForm.ShowModal((System.Windows.Forms.IWin32Window)null);
@@ -131,7 +131,7 @@ namespace Launcher
                     // Every argument, the executable path included, is followed by the separator,
                     // so N arguments produce N separators, for example "a.exe" and "url" give
                     // "a.exe<sep>url<sep>".
-                    commandLine = (string)ConcatThreeStrings(commandLine, args[i], StringTable.m4HnPcC0Pb(50364));
+                    commandLine = (string)ConcatThreeStrings(commandLine, args[i], StringTable.GetString(50364));
                 }
                 // The byte count uses the system default ANSI encoding, which must agree with how
                 // the COPYDATASTRUCT marshals lpData for the receiving window to read the text

@@ -31,7 +31,7 @@ namespace Launcher
             string[] args = (string[])GetCommandArgs();
 
             var exe_s = (string)GetSimpleName(GetAssemblyName(GetExecutingAssembly()));
-            var mutex_name = (string)ConcatStrings(exe_s, LocalizedText.StringTable.vx48HMXIlt(48582));
+            var mutex_name = (string)ConcatStrings(exe_s, LocalizedText.StringTable.GetString(48582));
             // Passing true asks for initial ownership; created is false when another process
             // already holds a mutex of this name, which makes this start a second copy.
             singleInstanceMutex = new System.Threading.Mutex(true, mutex_name, out created);
@@ -76,7 +76,7 @@ namespace Launcher
                     {
                         // Every argument, the last one included, is followed by the same
                         // separator, so the receiver can split on it.
-                        c += arg + LocalizedText.StringTable.vx48HMXIlt(48692);
+                        c += arg + LocalizedText.StringTable.GetString(48692);
                     }
 
                     // The byte count comes from Encoding.Default, so the receiver must read the
@@ -104,7 +104,7 @@ namespace Launcher
             // without a splash.
             try
             {
-                var curassm = (System.IO.Stream)OpenManifestResource(GetTypeFromHandle(typeof(DVDVideoSoft.Resources.CommonData).TypeHandle).Assembly, LocalizedText.StringTable.vx48HMXIlt(48596));
+                var curassm = (System.IO.Stream)OpenManifestResource(GetTypeFromHandle(typeof(DVDVideoSoft.Resources.CommonData).TypeHandle).Assembly, LocalizedText.StringTable.GetString(48596));
                 s = DVDVideoSoft.Utils.Splash.ShowSplash(exe_s, new System.Drawing.Bitmap(curassm));
             }
             catch (System.Exception)
@@ -134,7 +134,7 @@ namespace Launcher
                     CloseForm(s);
                 }
 
-                var msg = (string)ConcatThreeStrings(GetSystemErrorTitle(), LocalizedText.StringTable.vx48HMXIlt(48686), GetExceptionMessage(exc));
+                var msg = (string)ConcatThreeStrings(GetSystemErrorTitle(), LocalizedText.StringTable.GetString(48686), GetExceptionMessage(exc));
 
                 var form = new DVDVideoSoft.DialogForms.ShowRetCodeForm(DVDVideoSoft.Utils.Programs.GetHumanName(exe_s), msg,
                     DVDVideoSoft.DialogForms.ShowRetCodeForm.Mode.SystemError);

@@ -27,18 +27,18 @@ internal class DownloadHelpers
   
         static DownloadHelpers()
         {
-            FirstListKey = StringResources2.StringTable.n9OjsNWTba(64580);
-            SecondListKey = StringResources2.StringTable.n9OjsNWTba(64628);
-            FilePattern = StringResources2.StringTable.n9OjsNWTba(64684);
+            FirstListKey = StringResources2.StringTable.GetString(64580);
+            SecondListKey = StringResources2.StringTable.GetString(64628);
+            FilePattern = StringResources2.StringTable.GetString(64684);
             var list = new List<string>();
-            list.Add(StringResources2.StringTable.n9OjsNWTba(64754));
-            list.Add(StringResources2.StringTable.n9OjsNWTba(64824));
-            list.Add(StringResources2.StringTable.n9OjsNWTba(64878));
-            list.Add(StringResources2.StringTable.n9OjsNWTba(64926));
-            list.Add(StringResources2.StringTable.n9OjsNWTba(64974));
+            list.Add(StringResources2.StringTable.GetString(64754));
+            list.Add(StringResources2.StringTable.GetString(64824));
+            list.Add(StringResources2.StringTable.GetString(64878));
+            list.Add(StringResources2.StringTable.GetString(64926));
+            list.Add(StringResources2.StringTable.GetString(64974));
             PatternList = list;
-            FileNameSuffix = StringResources2.StringTable.n9OjsNWTba(65026);
-            AdditionalParamsMarker = StringResources2.StringTable.n9OjsNWTba(65064);
+            FileNameSuffix = StringResources2.StringTable.GetString(65026);
+            AdditionalParamsMarker = StringResources2.StringTable.GetString(65064);
         }
 
         /// <summary>
@@ -172,13 +172,13 @@ internal class DownloadHelpers
 
         internal static int DeleteTempFiles(object e_, bool o = false)
         {
-            var s = StringResources2.StringTable.n9OjsNWTba(62926);
+            var s = StringResources2.StringTable.GetString(62926);
             return DeleteMatchingFiles(s, e_, o);
         }
 
         internal static int DeleteCacheFiles(object e_, bool o = false)
         {
-            var s = StringResources2.StringTable.n9OjsNWTba(62952);
+            var s = StringResources2.StringTable.GetString(62952);
             return DeleteMatchingFiles(s, e_, o);
         }
 
@@ -236,10 +236,10 @@ internal class DownloadHelpers
             else if (format.FrameHeight != 0U && format.FrameWidth != 0U || format.VideoFormat == DVDVideoSoft.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_JPEG)
                 extension = DVDVideoSoft.Utils.MediaFormatHelper.fileExtensionByFormat(format.VideoFormat);
             else
-                extension = StringResources2.StringTable.n9OjsNWTba(62980);
+                extension = StringResources2.StringTable.GetString(62980);
             var s1 = FreeAllDownload.OptionsForm.GetSeparatorChar(e.getInt(DVDVideoSoft.AppFxApi.Defs.PN.SeparatorIndex.ToString()));
             var empty = e.getString(DVDVideoSoft.AppFxApi.Defs.PN.NamePrefix.ToString());
-            var part = e.getString(FreeAllDownload.Main.PreferenceKeys.NameFormatOrder.ToString()).Split(StringResources2.StringTable.n9OjsNWTba(62992).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            var part = e.getString(FreeAllDownload.Main.PreferenceKeys.NameFormatOrder.ToString()).Split(StringResources2.StringTable.GetString(62992).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             // An empty or missing order preference falls back to parts 0 to 3 in that order. Parts
             // outside that default are then never used.
             if (part.Length == 0)
@@ -263,9 +263,9 @@ internal class DownloadHelpers
                                     // against num1, so 5 passes both checks and 50 passes only the
                                     // second.
                                     if (num1 < 10)
-                                        str1 = StringResources2.StringTable.n9OjsNWTba(63002) + str1;
+                                        str1 = StringResources2.StringTable.GetString(63002) + str1;
                                     if (num1 < 100)
-                                        str1 = StringResources2.StringTable.n9OjsNWTba(63008) + str1;
+                                        str1 = StringResources2.StringTable.GetString(63008) + str1;
                                     if (!string.IsNullOrEmpty(empty))
                                         empty = empty + s1;
                                     empty = empty + str1;
@@ -346,28 +346,28 @@ internal class DownloadHelpers
                                 // These removals run on the whole name built so far, not just the
                                 // date. They run only when the upload-date part is enabled and
                                 // reached in the order.
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63014), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63044), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63072), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63114), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63154), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63184), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63210), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63236), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63272), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63300), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63330), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63358), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63388), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63416), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63458), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63496), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63542), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63574), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63614), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63644), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63658), "");
-                                empty = empty.Replace(StringResources2.StringTable.n9OjsNWTba(63672), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63014), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63044), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63072), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63114), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63154), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63184), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63210), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63236), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63272), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63300), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63330), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63358), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63388), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63416), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63458), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63496), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63542), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63574), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63614), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63644), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63658), "");
+                                empty = empty.Replace(StringResources2.StringTable.GetString(63672), "");
                                 break;
                         }
                     }
@@ -387,7 +387,7 @@ internal class DownloadHelpers
                 empty = z;
             // A single trailing character is removed, so a name ending in that character does not
             // keep it before the extension.
-            if (!string.IsNullOrEmpty(empty) && empty.EndsWith(StringResources2.StringTable.n9OjsNWTba(63684)))
+            if (!string.IsNullOrEmpty(empty) && empty.EndsWith(StringResources2.StringTable.GetString(63684)))
                 empty = empty.Remove(empty.Length - 1);
             // The suffix is added when conversion is enabled and y is not set, which is the branch
             // where the extension was not taken from the caller. It is added before the length
@@ -428,11 +428,11 @@ internal class DownloadHelpers
             }
             if (e.getBool(FreeAllDownload.Main.PreferenceKeys.ReplaceUmlauts.ToString()))
                 empty = DVDVideoSoft.Utils.FormattingFunctions.ReplaceUmlauts(empty);
-            if (!extension.StartsWith(StringResources2.StringTable.n9OjsNWTba(63690)))
-                extension = StringResources2.StringTable.n9OjsNWTba(63696) + extension;
+            if (!extension.StartsWith(StringResources2.StringTable.GetString(63690)))
+                extension = StringResources2.StringTable.GetString(63696) + extension;
             // The result goes through MakeSafeName only after all parts, the limit and umlaut
             // replacement are applied.
-            return DVDVideoSoft.Utils.FileUtils.MakeSafeName(string.Format(StringResources2.StringTable.n9OjsNWTba(63702), empty, extension));
+            return DVDVideoSoft.Utils.FileUtils.MakeSafeName(string.Format(StringResources2.StringTable.GetString(63702), empty, extension));
         }
 
         internal static void ShowActivationResult(object e, object m)
@@ -558,30 +558,30 @@ internal class DownloadHelpers
             {
                 if (e == 12002)
                 {
-                    return StringResources2.StringTable.n9OjsNWTba(63718);
+                    return StringResources2.StringTable.GetString(63718);
                 }
                 if (e == 103006)
                 {
-                    return StringResources2.StringTable.n9OjsNWTba(63766);
+                    return StringResources2.StringTable.GetString(63766);
                 }
                 if (e == 103007)
                 {
-                    return StringResources2.StringTable.n9OjsNWTba(63834);
+                    return StringResources2.StringTable.GetString(63834);
                 }
                 if (e == 12015)
                 {
-                    return StringResources2.StringTable.n9OjsNWTba(63896);
+                    return StringResources2.StringTable.GetString(63896);
                 }
                 if (e == 12030)
                 {
-                    return StringResources2.StringTable.n9OjsNWTba(63956);
+                    return StringResources2.StringTable.GetString(63956);
                 }
             }
 
             var m = e;
             if (m == 1001)
             {
-                return string.Format(StringResources2.StringTable.n9OjsNWTba(64128), DVDVideoSoft.YouTubeResources.Strings.VideoRequiresVerification, DVDVideoSoft.YouTubeResources.Strings.SignInTouTubeAndPasteLinkAgain);
+                return string.Format(StringResources2.StringTable.GetString(64128), DVDVideoSoft.YouTubeResources.Strings.VideoRequiresVerification, DVDVideoSoft.YouTubeResources.Strings.SignInTouTubeAndPasteLinkAgain);
             }
             if (m == 1005)
             {
@@ -589,7 +589,7 @@ internal class DownloadHelpers
             }
             if (m == 1006)
             {
-                return string.Format(StringResources2.StringTable.n9OjsNWTba(64146), DVDVideoSoft.YouTubeResources.Strings.TryProxyFromOtherCountries, DVDVideoSoft.YouTubeResources.Strings.ConfigureProxyServer);
+                return string.Format(StringResources2.StringTable.GetString(64146), DVDVideoSoft.YouTubeResources.Strings.TryProxyFromOtherCountries, DVDVideoSoft.YouTubeResources.Strings.ConfigureProxyServer);
             }
             if (m == 1008)
             {
@@ -601,11 +601,11 @@ internal class DownloadHelpers
                 case 3001:
                     return DVDVideoSoft.YouTubeResources.Strings.VerificationCodeShallBeEnteredInTheBrowser;
                 case 3000:
-                    return DVDVideoSoft.YouTubeResources.Strings.VerifyAgeAndRedownloadLink.Replace(StringResources2.StringTable.n9OjsNWTba(64164), StringResources2.StringTable.n9OjsNWTba(64172));
+                    return DVDVideoSoft.YouTubeResources.Strings.VerifyAgeAndRedownloadLink.Replace(StringResources2.StringTable.GetString(64164), StringResources2.StringTable.GetString(64172));
                 case 4001:
                     return DVDVideoSoft.YouTubeResources.Strings.RTMPSupportedInPremium;
                 case 4002:
-                    return StringResources2.StringTable.n9OjsNWTba(64084);
+                    return StringResources2.StringTable.GetString(64084);
             }
             // Null means no specific text is known for the code, so callers need their own
             // fallback.
@@ -627,7 +627,7 @@ internal class DownloadHelpers
             {
                 if (m == 404)
                 {
-                    status = StringResources2.StringTable.n9OjsNWTba(64178);
+                    status = StringResources2.StringTable.GetString(64178);
                 }
             }
             else if (m >= FreeAllDownload.VssErrCodes.WinInetErrorCodeBase)
@@ -660,7 +660,7 @@ internal class DownloadHelpers
                         status = DVDVideoSoft.YouTubeResources.Strings.RequesetedVideoNotAvailable;
                         break;
                     case 1003:
-                        status = StringResources2.StringTable.n9OjsNWTba(64298);
+                        status = StringResources2.StringTable.GetString(64298);
                         break;
                     case 1006:
                         status = DVDVideoSoft.YouTubeResources.Strings.VideoNotAvailableInCountry;
@@ -687,7 +687,7 @@ internal class DownloadHelpers
                         status = DVDVideoSoft.YouTubeResources.Strings.RTMPSupportedInPremium;
                         break;
                     case 4002:
-                        status = StringResources2.StringTable.n9OjsNWTba(64254);
+                        status = StringResources2.StringTable.GetString(64254);
                         break;
                     default:
                         e.IsFailedFatally = true;
@@ -732,8 +732,8 @@ internal class DownloadHelpers
             var num2 = num1 / 1024;
             var flag = num2 >= 1.0;
             // The extra prefix is used only when m is set and the size is non-zero.
-            var format = string.Format(StringResources2.StringTable.n9OjsNWTba(64414), m && e > 0 ? StringResources2.StringTable.n9OjsNWTba(64456) : "", num1 - (int)num1 == 0 ? 0 : 1);
-            return string.Format(format, flag ? num2 : num1, flag ? StringResources2.StringTable.n9OjsNWTba(64472) : StringResources2.StringTable.n9OjsNWTba(64464));
+            var format = string.Format(StringResources2.StringTable.GetString(64414), m && e > 0 ? StringResources2.StringTable.GetString(64456) : "", num1 - (int)num1 == 0 ? 0 : 1);
+            return string.Format(format, flag ? num2 : num1, flag ? StringResources2.StringTable.GetString(64472) : StringResources2.StringTable.GetString(64464));
         }
 
         /// <summary>
@@ -757,7 +757,7 @@ internal class DownloadHelpers
 
         internal static void OpenSupportPage(object e_)
         {
-            var current = DVDVideoSoft.Utils.DvsUrls.CompanyRootUrl + DVDVideoSoft.Utils.DvsUrls.ForumsUrlPart + StringResources2.StringTable.n9OjsNWTba(64480);
+            var current = DVDVideoSoft.Utils.DvsUrls.CompanyRootUrl + DVDVideoSoft.Utils.DvsUrls.ForumsUrlPart + StringResources2.StringTable.GetString(64480);
             // Parameters are joined with a separator between them. The position test uses IndexOf,
             // so for a repeated parameter the first occurrence's position decides. Example: a, b,
             // a gets a separator after the final a as well.
@@ -768,7 +768,7 @@ internal class DownloadHelpers
                     var m = enumerator.Current;
                     var str = current + m;
                     if (stringList.IndexOf(m) < stringList.Count - 1)
-                        str = str + StringResources2.StringTable.n9OjsNWTba(64510);
+                        str = str + StringResources2.StringTable.GetString(64510);
                     current = str;
                 }
             DVDVideoSoft.Utils.NetUtils.OpenUrlInBrowser(current);
@@ -779,7 +779,7 @@ internal class DownloadHelpers
         /// </summary>
         private static List<string> SplitParameters(object e)
         {
-            var chArray = StringResources2.StringTable.n9OjsNWTba(64516).ToCharArray();
+            var chArray = StringResources2.StringTable.GetString(64516).ToCharArray();
             var list =
                 new List<string>((IEnumerable<string>)((string)e).Split(chArray, StringSplitOptions.RemoveEmptyEntries));
             return list;
@@ -855,7 +855,7 @@ internal class DownloadHelpers
                 return -2;
             }
             var category = e.Category.ToLower();
-            if (category.Contains(StringResources2.StringTable.n9OjsNWTba(64548)))
+            if (category.Contains(StringResources2.StringTable.GetString(64548)))
             {
                 if (e.VideoHeight == 360)
                 {
@@ -875,7 +875,7 @@ internal class DownloadHelpers
                 }
                 return 43;
             }
-            if (category.Contains(StringResources2.StringTable.n9OjsNWTba(64558)))
+            if (category.Contains(StringResources2.StringTable.GetString(64558)))
             {
                 if (e.VideoHeight == 240)
                 {
@@ -887,7 +887,7 @@ internal class DownloadHelpers
                 }
                 return 43;
             }
-            if (category.Contains(StringResources2.StringTable.n9OjsNWTba(64568)))
+            if (category.Contains(StringResources2.StringTable.GetString(64568)))
             {
                 if (e.VideoHeight == 720)
                 {
