@@ -6,10 +6,6 @@ namespace DVDVideoSoft.Utils
     {
         public static class ApplicationStartup
         {
-            public static void ly8xEKDzXdMHc()
-            {
-            }
-
             public static void Initialize()
             {
             }

@@ -10,7 +10,7 @@ namespace DliItemComparers
 	{
 		internal static void ResetSharedState()
 		{
-			MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+			MemoryCleaner.ApplicationStartup.Initialize();
 		}
 
 		private static void VgACYsO3Ig6EvdYNxWo(object e)

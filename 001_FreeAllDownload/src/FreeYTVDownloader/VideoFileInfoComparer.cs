@@ -1,4 +1,3 @@
-using Mddfoj0yDglmph91s3;
 using static DVDVideoSoft.Utils.YoutubeRelatedTypes;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -155,7 +154,7 @@ namespace FreeYTVDownloader
 			return 0;
 		}
 
-		internal static void InitializeRuntime() => Q17Z4h6CDjrFKLr9eG.tnIjH9cz9Tp22();
+		internal static void InitializeRuntime() => DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.Initialize();
 
 		private static void GZ0h9uKBAjSZWUDTEhn(object e)
 		{

@@ -211,7 +211,7 @@ namespace Launcher
 		[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
 		internal static void InitializeCore()
 		{
-			DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+			DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.Initialize();
 		}
 		[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
 		internal static object GetCommandLineArgs()

@@ -10,7 +10,7 @@ namespace StreamDefComparers
     {
         internal static void ResetSharedState()
         {
-            DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.ly8xEKDzXdMHc();
+            DVDVideoSoft.Utils.MemoryCleaner.ApplicationStartup.Initialize();
         }
 
         private static void BK26BbOtj3BOWjnFp0Y(object e)
