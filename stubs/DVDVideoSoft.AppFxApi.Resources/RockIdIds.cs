@@ -3,7 +3,7 @@ namespace DVDVideoSoft.AppFxApi.Resources
 {
     public static class RockIdIds
     {
-        public static string uVHkGA5BDX(int id)
+        public static string GetString(int id)
         {
             return "Update text " + id;
         }

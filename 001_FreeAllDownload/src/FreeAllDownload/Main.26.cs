@@ -135,7 +135,7 @@ namespace FreeAllDownload
 
 			if (appUpdateAvailable)
 			{
-				BeginInvoke(new MethodInvoker(OpenWebsiteLink));
+				BeginInvoke(new MethodInvoker(ShowUpdateAvailableMessage));
 			}
 			OW2PFoEwif.Set();
 
@@ -174,7 +174,7 @@ namespace FreeAllDownload
 			}
 			BeginInvoke(new MethodInvoker(() =>
 			{
-				DialogLauncher.ShowRockIdDialog(this, SN.uVHkGA5BDX(0), SN.uVHkGA5BDX(1), MessageBoxButtons.YesNo, Icon);
+				DialogLauncher.ShowRockIdDialog(this, RockIdIds.GetString(0), RockIdIds.GetString(1), MessageBoxButtons.YesNo, Icon);
 			}));
 		}
 
