@@ -319,7 +319,7 @@ namespace FreeAllDownload
 
             DownloadHelpers.UpdateEstimatedSize(Item, true);
 
-            // Reporting depends on xaLs6RSbly and is skipped for items that have already finished.
+            // Reporting depends on IsStatReady and is skipped for items that have already finished.
             if (!IsStatReady())
                 return;
 

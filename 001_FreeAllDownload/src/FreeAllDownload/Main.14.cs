@@ -271,15 +271,15 @@ namespace FreeAllDownload
                 }
             }
 
-            // System sleep is turned off only on the first run, with v0OPplyaiG as the guard, so
+            // System sleep is turned off only on the first run, with downloadsActive as the guard, so
             // repeated starts do not call it again.
-            if (!v0OPplyaiG)
+            if (!downloadsActive)
             {
                 var num = DVDVideoSoft.Utils.SysUtils.DeactivateSystemSleep();
                 DVDVideoSoft.AppFx.DvsMain.Log.Debug(string.Format(StringResources2.StringTable.GetString(12166), num));
             }
 
-            v0OPplyaiG = true;
+            downloadsActive = true;
             UpdateButtonStates();
             UpdateMenuItems();
             DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(12234));
@@ -297,7 +297,7 @@ namespace FreeAllDownload
         {
             // Numbering is done under this lock so that the counter read at the start and written
             // at the end cannot interleave with AssignOutputIndex.
-            object obj = pKfPITR7ta;
+            object obj = fileIndexLock;
             global::System.Threading.Monitor.Enter(obj);
             try
             {
@@ -376,7 +376,7 @@ namespace FreeAllDownload
         {
             // Same lock and counter as AssignOutputIndices; this variant numbers one item
             // regardless of its state or existing index, and never reverses sub-item order.
-            var obj = this.pKfPITR7ta;
+            var obj = this.fileIndexLock;
             global::System.Threading.Monitor.Enter(obj);
             try
             {

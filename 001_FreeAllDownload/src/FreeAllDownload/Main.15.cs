@@ -111,11 +111,11 @@ namespace FreeAllDownload
 
             // The visibility of actionButton3 stands for whether work is still running, and it
             // controls both the speed combo and system sleep.
-            v0OPplyaiG = actionButton3.Visible;
+            downloadsActive = actionButton3.Visible;
             SetSpeedComboEnabled(!actionButton3.Visible);
 
             // System sleep is enabled again only when nothing is running any more.
-            if (!v0OPplyaiG)
+            if (!downloadsActive)
             {
                 int TsiSleep = SysUtils.ActivateSystemSleep();
                 Log.Debug("Sleep activate (delete): " + TsiSleep);
@@ -367,8 +367,8 @@ namespace FreeAllDownload
             UpdateEmptyState();
 
             // Enable sleep accroding to activation
-            v0OPplyaiG = actionButton3.Visible;
-            bool enableSleep = !v0OPplyaiG;
+            downloadsActive = actionButton3.Visible;
+            bool enableSleep = !downloadsActive;
             if (enableSleep)
             {
                 int TsiSleep = SysUtils.ActivateSystemSleep();

@@ -95,14 +95,14 @@ namespace FreeAllDownload
       oThread.Start(convItem);
 
       // The dialog below is modal, so the worker thread is started first; it closes the dialog
-      // through xRUPhcesWp once the lookup ends.
+      // through gettingTagsForm once the lookup ends.
       System.IO.FileInfo finfo = new System.IO.FileInfo(convItem.OutFilePath);
 
-      // xRUPhcesWp is assigned here, after the thread has started; if the lookup finishes before
+      // gettingTagsForm is assigned here, after the thread has started; if the lookup finishes before
       // this line, the worker sees the previous value and this dialog can stay open.
-      xRUPhcesWp = new GettingTagsForm(TagsForm_c);
+      gettingTagsForm = new GettingTagsForm(TagsForm_c);
 
-      xRUPhcesWp.ShowModal(finfo.Name);
+      gettingTagsForm.ShowModal(finfo.Name);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -131,8 +131,8 @@ namespace FreeAllDownload
       {
       }
 
-      if (xRUPhcesWp != null)
-        xRUPhcesWp.CloseForm();
+      if (gettingTagsForm != null)
+        gettingTagsForm.CloseForm();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

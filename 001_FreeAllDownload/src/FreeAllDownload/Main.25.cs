@@ -197,7 +197,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int TryCopyFile(string sSource, string sDestination, bool bTriggerUac = true)
 		{
-			MethodInvoker mdh66 = null;
+			MethodInvoker openHelpLinkInvoker = null;
 
 			Log.Debug("CopyFile0-1");
 
@@ -221,12 +221,12 @@ namespace FreeAllDownload
 			{
 				if (bTriggerUac)
 				{
-					if (mdh66 == null)
+					if (openHelpLinkInvoker == null)
 					{
-						mdh66 = new MethodInvoker(OpenHelpLink);
+						openHelpLinkInvoker = new MethodInvoker(OpenHelpLink);
 					}
 					// Invoke runs the help link on the UI thread and blocks until it finishes.
-					this.Invoke(mdh66);
+					this.Invoke(openHelpLinkInvoker);
 				}
 
 				Log.Error(StringResources2.StringTable.GetString(17856) + ex.ToString());

@@ -26,7 +26,7 @@ using DVDVideoSoft.YouTubeResources.Utils;
 using System.Linq;
 
 using StringResources2;
-using SN = DVDVideoSoft.AppFxApi.Resources.RockIdIds;
+using DVDVideoSoft.AppFxApi.Resources;
 using DVDVideoSoft.YouTubeResources.Screenforlicense;
 
 namespace FreeAllDownload

@@ -93,10 +93,10 @@ namespace FreeAllDownload
 		private void FillPopularMenu(IList<MediaFormatHelper.PopularListItem> items)
 		{
 			popularMenu.DropDownItems.Clear();
-			// With a null or empty list the menu holds only T36vipn3TC, with no separator.
+			// With a null or empty list the menu holds only configurePopularListMenuItem, with no separator.
 			if ( items == null || items.Count == 0)
 			{
-				popularMenu.DropDownItems.Add(T36vipn3TC);
+				popularMenu.DropDownItems.Add(configurePopularListMenuItem);
 				return;
 			}
 			// Grouping starts from the first item's group. A separator goes in only when the group
@@ -133,7 +133,7 @@ namespace FreeAllDownload
 			{
 			}
 			popularMenu.DropDownItems.Add(popularSeparator);
-			popularMenu.DropDownItems.Add(T36vipn3TC);
+			popularMenu.DropDownItems.Add(configurePopularListMenuItem);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnPopularItemClick(Object obj, EventArgs ev)

@@ -174,7 +174,7 @@ namespace FreeAllDownload
         {
             if (DVDVideoSoft.AppFx.DvsMain.Log.IsTraceEnabled)
                 DVDVideoSoft.AppFx.DvsMain.Log.Trace("playlistIdsListingThread");
-            OgaxQ8E5fk = true;
+            resourcesReleased = true;
 
             if (downloadHelper != null)
             {

@@ -133,7 +133,7 @@ namespace FreeAllDownload
 
 			// Each clipboard change starts its own thread, so the last text and time are read and
 			// updated under the lock.
-			lock (iEExxpNVpa)
+			lock (clipboardLock)
 			{
 				data = clipboard as string;
 				TimeSpan inetrval = DateTime.Now - lastClipboardCheck;

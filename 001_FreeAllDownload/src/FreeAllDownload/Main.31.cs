@@ -62,7 +62,7 @@ namespace FreeAllDownload
 			// These only narrow the current Enabled state; nothing here turns an item back on.
 			menuShowInfo.Enabled = menuShowInfo.Enabled && downloadView.SelectedItems.Count > 0;
 
-			fCTvMdasSL.Enabled = fCTvMdasSL.Enabled && downloadQueue.Playlists.Count > 0 && downloadQueue.ConvInfoAutoUpdate;
+			clearHistoryMenuItem.Enabled = clearHistoryMenuItem.Enabled && downloadQueue.Playlists.Count > 0 && downloadQueue.ConvInfoAutoUpdate;
 		}
 
 		private void OnQualityMenuClick (object sender, EventArgs e)
@@ -102,8 +102,8 @@ namespace FreeAllDownload
 			if (items.Count <= 0)
 				return;
 
-			xRUPhcesWp = new GettingTagsForm(this);
-			xRUPhcesWp.IsAutoClosing = true;
+			gettingTagsForm = new GettingTagsForm(this);
+			gettingTagsForm.IsAutoClosing = true;
 
 			Thread thread = new Thread(ProcessTagsWorker);
 			// The worker runs on its own thread while ShowModal blocks this one; the worker closes
@@ -111,7 +111,7 @@ namespace FreeAllDownload
 			thread.Start(items);
 
 			// items[0] is valid here because the empty case returned above.
-			xRUPhcesWp.ShowModal(items[0].Title);
+			gettingTagsForm.ShowModal(items[0].Title);
 		}
 
 		private void ProcessTagsWorker (object data)
@@ -142,7 +142,7 @@ namespace FreeAllDownload
 					if (!File.Exists(outputFilePath))
 						continue;
 
-					xRUPhcesWp.SetScannedFileName(Path.GetFileName(outputFilePath));
+					gettingTagsForm.SetScannedFileName(Path.GetFileName(outputFilePath));
 
 					int n = idHelper.Analyze(outputFilePath, db);
 
@@ -153,8 +153,8 @@ namespace FreeAllDownload
 					db.Clear();
 				}
 
-				if (xRUPhcesWp != null && xRUPhcesWp.Visible)
-					xRUPhcesWp.CloseForm();
+				if (gettingTagsForm != null && gettingTagsForm.Visible)
+					gettingTagsForm.CloseForm();
 			}
 
 			ProcessItemsThread(items);

@@ -272,7 +272,7 @@ namespace FreeAllDownload
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		void OpenWebsiteLink()
+		void ShowUpdateAvailableMessage()
 		{
 			ShowMessageBoxWithOwner(this, StringResources2.StringTable.GetString(43536),
 			                    StringResources2.StringTable.GetString(43774));

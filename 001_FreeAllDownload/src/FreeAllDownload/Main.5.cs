@@ -78,7 +78,7 @@ namespace FreeAllDownload
             // The flag is cleared right after this block, so sound, playlist, extender action,
             // sleep and shutdown prompt run once for each run of downloads even if the loop fires
             // again.
-            if (v0OPplyaiG)
+            if (downloadsActive)
             {
                 PlayFinishSound(Functions.FinishSound.Success);
 
@@ -119,7 +119,7 @@ namespace FreeAllDownload
                 ResetProgress();
             }
 
-            v0OPplyaiG = false;
+            downloadsActive = false;
 
             bool anyCompleted = false;
             foreach (DliItem item in downloadView.Items)

@@ -124,17 +124,17 @@ namespace FreeAllDownload
             {
                 output_folder = Path.GetTempPath();
             }
-            string ctpth = FileUtils.GetTempFileName(info_item.Title, output_folder, "Thumbnail_" + info_item.Title) + StringResources2.StringTable.GetString(8544);
+            string thumbnailPath = FileUtils.GetTempFileName(info_item.Title, output_folder, "Thumbnail_" + info_item.Title) + StringResources2.StringTable.GetString(8544);
             try
             {
-                NetUtils.DownLoadData(info_item.ThumbnailUrl, ctpth);
+                NetUtils.DownLoadData(info_item.ThumbnailUrl, thumbnailPath);
             }
             catch
             {
                 DvsMain.Log.Debug("cannt download ytartwork");
                 return null;
             }
-            return ctpth;
+            return thumbnailPath;
         }
 
         private void ApplyArtwork(DliItem info_item)
@@ -189,7 +189,7 @@ namespace FreeAllDownload
             }
             else
             {
-                lock (VB3PZLiad2)
+                lock (tagFetchLock)
                 {
                     FetchTagsForItem(item);
                 }

@@ -20,7 +20,7 @@ namespace FreeAllDownload
         private ToolStripMenuItem copyLinkMenuItem;
         private ToolStripMenuItem popularMenu;
         private ToolStripSeparator popularSeparator;
-        private ToolStripMenuItem T36vipn3TC;
+        private ToolStripMenuItem configurePopularListMenuItem;
         private ToolStripMenuItem youTubeMenuItem;
         private ToolStripMenuItem categoriesMenuItem;
         private ToolStripMenuItem outputMenu;
@@ -70,7 +70,7 @@ namespace FreeAllDownload
         private ToolStripMenuItem menuMoveUp;
         private ToolStripMenuItem menuShowInfo;
         private ToolStripMenuItem menuPresets;
-        private ToolStripMenuItem fCTvMdasSL;
+        private ToolStripMenuItem clearHistoryMenuItem;
         private ContextMenuStrip contextMenu;
         private ToolStripMenuItem convertMenuItem;
         private ToolStripMenuItem helperMenuItem;
@@ -129,7 +129,7 @@ namespace FreeAllDownload
             this.copyLinkMenuItem = new ToolStripMenuItem();
             this.popularMenu = new ToolStripMenuItem();
             this.popularSeparator = new ToolStripSeparator();
-            this.T36vipn3TC = new ToolStripMenuItem();
+            this.configurePopularListMenuItem = new ToolStripMenuItem();
             this.youTubeMenuItem = new ToolStripMenuItem();
             this.categoriesMenuItem = new ToolStripMenuItem();
             this.outputMenu = new ToolStripMenuItem();
@@ -179,7 +179,7 @@ namespace FreeAllDownload
             this.menuMoveUp = new ToolStripMenuItem();
             this.menuShowInfo = new ToolStripMenuItem();
             this.menuPresets = new ToolStripMenuItem();
-            this.fCTvMdasSL = new ToolStripMenuItem();
+            this.clearHistoryMenuItem = new ToolStripMenuItem();
             this.contextMenu = new ContextMenuStrip(this.components);
             this.presetComboBox = new ComboBox();
             this.actionButton = new Button();
@@ -264,10 +264,10 @@ namespace FreeAllDownload
             // popularMenu
             // 
             this.popularMenu.DropDownItems.AddRange(new ToolStripItem[] {
-            this.T36vipn3TC});
+            this.configurePopularListMenuItem});
             this.popularMenu.Text = "Popular";
-            this.T36vipn3TC.Text = "Configure...";
-            this.T36vipn3TC.Click += new EventHandler(this.OnConfigurePopularList);
+            this.configurePopularListMenuItem.Text = "Configure...";
+            this.configurePopularListMenuItem.Click += new EventHandler(this.OnConfigurePopularList);
             // 
             // youTubeMenuItem
             // 
@@ -429,7 +429,7 @@ namespace FreeAllDownload
             new ToolStripSeparator(),
             this.menuRemove,
             this.menuDelete,
-            this.fCTvMdasSL});
+            this.clearHistoryMenuItem});
             this.listContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.OnContextMenuOpening);
             this.listContextMenu.Opened += new EventHandler(this.UpdateMenuStates);
             this.menuOpen.Text = "Open";
@@ -458,8 +458,8 @@ namespace FreeAllDownload
             this.menuRemove.Click += new EventHandler(this.OnSelectionCleared);
             this.menuDelete.Text = "Remove";
             this.menuDelete.Click += new EventHandler(this.OnDeleteClicked);
-            this.fCTvMdasSL.Text = "Clear history";
-            this.fCTvMdasSL.Click += new EventHandler(this.OnDownloadsChanged);
+            this.clearHistoryMenuItem.Text = "Clear history";
+            this.clearHistoryMenuItem.Click += new EventHandler(this.OnClearHistoryClicked);
             // 
             // presetComboBox
             // 

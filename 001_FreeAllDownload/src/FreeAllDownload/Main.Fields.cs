@@ -97,7 +97,7 @@ namespace FreeAllDownload
 		private PlaylistForm playlistForm;
 		private PleaseWaitForm pleaseWaitForm;
 		private ConfigurePopularListForm popularListForm;
-		private GettingTagsForm xRUPhcesWp;
+		private GettingTagsForm gettingTagsForm;
 
 		private Thread backgroundThread;
 		private readonly ManualResetEvent OW2PFoEwif = new ManualResetEvent(false);
@@ -107,9 +107,9 @@ namespace FreeAllDownload
 		private readonly object pendingState = new object();
 		private readonly object playlistLock = new object();
 		private readonly object setSystemProxyLocker = new object();
-		private readonly object pKfPITR7ta = new object();
-		private readonly object iEExxpNVpa = new object();
-		private readonly object VB3PZLiad2 = new object();
+		private readonly object fileIndexLock = new object();
+		private readonly object clipboardLock = new object();
+		private readonly object tagFetchLock = new object();
 
 		private int defaultThreadCount;
 		private int defaultConnections;
@@ -124,7 +124,7 @@ namespace FreeAllDownload
 		private DateTime lastClipboardCheck;
 		private string updateFileName;
 
-		private bool v0OPplyaiG;
+		private bool downloadsActive;
 		private bool isBatchMode;
 		private bool isLoaded;
 		private bool isRefreshing;
@@ -134,6 +134,6 @@ namespace FreeAllDownload
 		private bool minimizeToTray;
 		private bool m_bProxyIsChanged;
 		private bool m_bShowOfferScreen;
-		private bool OgaxQ8E5fk;
+		private bool resourcesReleased;
 	}
 }

@@ -93,7 +93,7 @@ namespace FreeAllDownload
 
 		private void RememberUrl(string url)
 		{
-			lock (iEExxpNVpa)
+			lock (clipboardLock)
 			{
 				lastClipboardText = url;
 				lastClipboardCheck = DateTime.Now;

@@ -189,7 +189,7 @@ namespace FreeAllDownload
             this.menuCopyLink.Visible = this.HasIncompleteItems();
             this.menuStartAll.Visible = num > 0;
             this.menuRemove.Visible = num > 0;
-            this.menuResume.Visible = this.HasFailedItems() && (!this.v0OPplyaiG);
+            this.menuResume.Visible = this.HasFailedItems() && (!this.downloadsActive);
             this.menuDelete.Visible = num > 0;
             this.menuStop.Visible = num > 0;
             this.menuRetry.Visible = num > 0;

@@ -180,7 +180,7 @@ namespace FreeAllDownload
 
 			// The list is re-sorted under this lock so that SubItems, CheckedSubItems and the part
 			// list stay in step with each other.
-			object lockObj = EoEkILER4m;
+			object lockObj = sortLock;
 			Monitor.Enter(lockObj);
 			try
 			{

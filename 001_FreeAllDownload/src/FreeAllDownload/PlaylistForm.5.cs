@@ -75,7 +75,7 @@ namespace FreeAllDownload
 		private ColumnHeader columnHeader4;
 
 		private readonly PropsProvider Properties;
-		private readonly object EoEkILER4m = new object();
+		private readonly object sortLock = new object();
 		private DliItem currentItem;
 		private DliItemInfo itemInfo;
 		private IList<Preset> presetList;

@@ -97,7 +97,7 @@ namespace FreeAllDownload
     }
 
     // Очищаем список завершенных загрузок
-    void OnDownloadsChanged(object sender, EventArgs e)
+    void OnClearHistoryClicked(object sender, EventArgs e)
     {
       ClearHistory();
     }
