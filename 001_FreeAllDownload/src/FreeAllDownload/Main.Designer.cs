@@ -57,7 +57,7 @@ namespace FreeAllDownload
         private ToolStripMenuItem updatesMenuItem;
         private ContextMenuStrip listContextMenu;
         private ToolStripMenuItem menuOpen;
-        private ToolStripMenuItem menuFormat;
+        private ToolStripMenuItem menuPlay;
         private ToolStripMenuItem menuOpenFolder;
         private ToolStripMenuItem menuCopyLink;
         private ToolStripMenuItem menuStartAll;
@@ -166,7 +166,7 @@ namespace FreeAllDownload
             this.updatesMenuItem = new ToolStripMenuItem();
             this.listContextMenu = new ContextMenuStrip(this.components);
             this.menuOpen = new ToolStripMenuItem();
-            this.menuFormat = new ToolStripMenuItem();
+            this.menuPlay = new ToolStripMenuItem();
             this.menuOpenFolder = new ToolStripMenuItem();
             this.menuCopyLink = new ToolStripMenuItem();
             this.menuStartAll = new ToolStripMenuItem();
@@ -410,7 +410,7 @@ namespace FreeAllDownload
             // 
             this.listContextMenu.Items.AddRange(new ToolStripItem[] {
             this.menuOpen,
-            this.menuFormat,
+            this.menuPlay,
             this.menuOpenFolder,
             new ToolStripMenuItem("Open in browser", null, this.OpenSelectedInBrowser),
             new ToolStripSeparator(),
@@ -434,8 +434,8 @@ namespace FreeAllDownload
             this.listContextMenu.Opened += new EventHandler(this.UpdateMenuStates);
             this.menuOpen.Text = "Open";
             this.menuOpen.Click += new EventHandler(this.OpenSelectedUrls);
-            this.menuFormat.Text = "Play";
-            this.menuFormat.Click += new EventHandler(this.OpenOutputFiles);
+            this.menuPlay.Text = "Play";
+            this.menuPlay.Click += new EventHandler(this.OpenOutputFiles);
             this.menuOpenFolder.Text = "Open folder";
             this.menuOpenFolder.Click += new EventHandler(this.OpenItemFolder);
             this.menuCopyLink.Text = "Copy link";

@@ -197,7 +197,7 @@ namespace FreeAllDownload
             this.menuShowInfo.Visible = IsItemVisible(this.menuShowInfo) && (num > 0);
 
             // The format caption changes only when exactly one item with usable info is selected.
-            // Otherwise menuFormat keeps the text it had before.
+            // Otherwise menuPlay keeps the text it had before.
             bool completed = false;
             if (num == 1)
             {
@@ -207,15 +207,15 @@ namespace FreeAllDownload
                     completed = this.downloadView.SelectedItems[0].State == DliItem.ItemState.Completed;
                     if (VideoDefs.IsVideoFormat(info.OutputFileNameAfterDownloading))
                     {
-                        this.menuFormat.Text = (string)GetPlayDownloadedVideoText();
+                        this.menuPlay.Text = (string)GetPlayDownloadedVideoText();
                     }
                     else
                     {
-                        this.menuFormat.Text = (string)GetPlayDownloadedAudioText();
+                        this.menuPlay.Text = (string)GetPlayDownloadedAudioText();
                     }
                 }
             }
-            SetToolStripItemEnabled(this.menuFormat, completed);
+            SetToolStripItemEnabled(this.menuPlay, completed);
 
             this.menuOpen.Visible = this.HasPendingSelection();
             // Visibility is set before the menu is built, because BuildPresetMenu can hide the

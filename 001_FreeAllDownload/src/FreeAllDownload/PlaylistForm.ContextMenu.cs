@@ -27,31 +27,31 @@ namespace FreeAllDownload
 
             ClearMenuItem.Enabled = false;
             RemoveSelectedMenuItem.Enabled = false;
-            DeleteMenuItem.Enabled = selectedCount > 0;
+            RedownloadSelectedMenuItem.Enabled = selectedCount > 0;
             ActionMenuItem.Enabled = !currentItem.IsFinished && HasFailedItems();
             PauseToggleMenuItem.Enabled = currentItem.State == DliItem.ItemState.Processing;
             ExtractMenuItem.Enabled = selectedCount > 0;
             CopyLinkMenuItem.Enabled = selectedCount > 0;
-            RemoveMenuItem.Enabled = selectedCount > 0;
-            SelectAllMenuItem.Enabled = itemInfo.SubItems.Count > 0;
+            OpenInBrowserMenuItem.Enabled = selectedCount > 0;
+            ExportMenuItem.Enabled = itemInfo.SubItems.Count > 0;
             CheckAllMenuItem.Enabled = itemInfo.SubItems.Count > 0 && !string.IsNullOrEmpty(SearchBox.Text);
             OpenFileMenuItem.Enabled = IsSingleCompletedSelection();
 
             // SubItems.Count >= 0 always holds, so this flag depends only on currentItem being
             // Ready.
             bool ready = currentItem.State == DliItem.ItemState.Ready && itemInfo.SubItems.Count >= 0;
-            ReDownloadMenuItem.Enabled = ready;
-            OpenUrlMenuItem.Enabled = ready;
-            RetryMenuItem.Enabled = ready;
+            DeselectAllMenuItem.Enabled = ready;
+            SelectAllMenuItem.Enabled = ready;
+            InvertCheckedMenuItem.Enabled = ready;
 
-            CancelMenuItem.Enabled = !currentItem.IsFinished;
+            SortByMenu.Enabled = !currentItem.IsFinished;
 
-            // Built on OpenUrlMenuItem.Enabled, so these three commands need the same Ready state
+            // Built on SelectAllMenuItem.Enabled, so these three commands need the same Ready state
             // plus a selection with no finished entry.
-            bool active = OpenUrlMenuItem.Enabled && AllSelectedItemsActive();
+            bool active = SelectAllMenuItem.Enabled && AllSelectedItemsActive();
             ShowDetailsMenuItem.Enabled = active;
-            PauseMenuItem.Enabled = active;
-            PlayMenuItem.Enabled = active;
+            UncheckVisibleMenuItem.Enabled = active;
+            CheckVisibleMenuItem.Enabled = active;
 
             SortMenuItem.Enabled = selectedCount > 0;
         }

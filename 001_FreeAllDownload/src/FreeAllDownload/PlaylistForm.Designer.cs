@@ -26,37 +26,37 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             this.PlaylistContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.ExtractMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.CopyLinkMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.RemoveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.OpenInBrowserMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.CancelMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.SortByMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.SortByIdMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.SortByTitleMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.SortByDurationMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.downloadMenu = new System.Windows.Forms.ToolStripMenuItem();
-            this.downloadAllMenu = new System.Windows.Forms.ToolStripMenuItem();
+            this.SortBySizeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.SortByUploadDateMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.PauseToggleMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator3 = new System.Windows.Forms.ToolStripSeparator();
-            this.DeleteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.RedownloadSelectedMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ActionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.RemoveSelectedMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ClearMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.OpenFileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator5 = new System.Windows.Forms.ToolStripSeparator();
-            this.SelectAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ExportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator6 = new System.Windows.Forms.ToolStripSeparator();
             this.SortMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator7 = new System.Windows.Forms.ToolStripSeparator();
-            this.OpenUrlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.SelectAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.CheckAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ShowDetailsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.ReDownloadMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.DeselectAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator8 = new System.Windows.Forms.ToolStripSeparator();
-            this.PlayMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.PauseMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.CheckVisibleMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.UncheckVisibleMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator9 = new System.Windows.Forms.ToolStripSeparator();
-            this.RetryMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.InvertCheckedMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.UpdateTimer = new System.Windows.Forms.Timer(this.components);
             this.itemContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.PlaylistSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
@@ -79,32 +79,32 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             this.PlaylistContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.ExtractMenuItem,
             this.CopyLinkMenuItem,
-            this.RemoveMenuItem,
+            this.OpenInBrowserMenuItem,
             this.menuSeparator1,
-            this.CancelMenuItem,
+            this.SortByMenu,
             this.menuSeparator2,
             this.PauseToggleMenuItem,
             this.menuSeparator3,
-            this.DeleteMenuItem,
+            this.RedownloadSelectedMenuItem,
             this.ActionMenuItem,
             this.RemoveSelectedMenuItem,
             this.ClearMenuItem,
             this.menuSeparator4,
             this.OpenFileMenuItem,
             this.menuSeparator5,
-            this.SelectAllMenuItem,
+            this.ExportMenuItem,
             this.menuSeparator6,
             this.SortMenuItem,
             this.menuSeparator7,
-            this.OpenUrlMenuItem,
+            this.SelectAllMenuItem,
             this.CheckAllMenuItem,
             this.ShowDetailsMenuItem,
-            this.ReDownloadMenuItem,
+            this.DeselectAllMenuItem,
             this.menuSeparator8,
-            this.PlayMenuItem,
-            this.PauseMenuItem,
+            this.CheckVisibleMenuItem,
+            this.UncheckVisibleMenuItem,
             this.menuSeparator9,
-            this.RetryMenuItem});
+            this.InvertCheckedMenuItem});
             this.PlaylistContextMenu.Name = "Lyelvf5fI4";
             resources.ApplyResources(this.PlaylistContextMenu, "Lyelvf5fI4");
             this.PlaylistContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.OnContextMenuOpening);
@@ -121,28 +121,28 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             resources.ApplyResources(this.CopyLinkMenuItem, "NFllkFwHpQ");
             this.CopyLinkMenuItem.Click += new System.EventHandler(this.CopyUrlsToClipboard);
             // 
-            // RemoveMenuItem
+            // OpenInBrowserMenuItem
             // 
-            this.RemoveMenuItem.Name = "w3GllwbCH7";
-            resources.ApplyResources(this.RemoveMenuItem, "w3GllwbCH7");
-            this.RemoveMenuItem.Click += new System.EventHandler(this.OpenSelectedUrlsInBrowser);
+            this.OpenInBrowserMenuItem.Name = "w3GllwbCH7";
+            resources.ApplyResources(this.OpenInBrowserMenuItem, "w3GllwbCH7");
+            this.OpenInBrowserMenuItem.Click += new System.EventHandler(this.OpenSelectedUrlsInBrowser);
             // 
             // menuSeparator1
             // 
             this.menuSeparator1.Name = "cXjluXSLXg";
             resources.ApplyResources(this.menuSeparator1, "cXjluXSLXg");
             // 
-            // CancelMenuItem
+            // SortByMenu
             // 
-            this.CancelMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.SortByMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.SortByIdMenuItem,
             this.SortByTitleMenuItem,
             this.SortByDurationMenuItem,
-            this.downloadMenu,
-            this.downloadAllMenu});
-            this.CancelMenuItem.Name = "i9KlwUCZS6";
-            resources.ApplyResources(this.CancelMenuItem, "i9KlwUCZS6");
-            this.CancelMenuItem.DropDownOpening += new System.EventHandler(this.OnDownloadMenuOpening);
+            this.SortBySizeMenuItem,
+            this.SortByUploadDateMenuItem});
+            this.SortByMenu.Name = "i9KlwUCZS6";
+            resources.ApplyResources(this.SortByMenu, "i9KlwUCZS6");
+            this.SortByMenu.DropDownOpening += new System.EventHandler(this.OnDownloadMenuOpening);
             // 
             // SortByIdMenuItem
             // 
@@ -162,17 +162,17 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             resources.ApplyResources(this.SortByDurationMenuItem, "AJLlrEGRrS");
             this.SortByDurationMenuItem.Click += new System.EventHandler(this.SortByDuration);
             // 
-            // downloadMenu
+            // SortBySizeMenuItem
             // 
-            this.downloadMenu.Name = "AISlpD3xQq";
-            resources.ApplyResources(this.downloadMenu, "AISlpD3xQq");
-            this.downloadMenu.Click += new System.EventHandler(this.SortBySize);
+            this.SortBySizeMenuItem.Name = "AISlpD3xQq";
+            resources.ApplyResources(this.SortBySizeMenuItem, "AISlpD3xQq");
+            this.SortBySizeMenuItem.Click += new System.EventHandler(this.SortBySize);
             // 
-            // downloadAllMenu
+            // SortByUploadDateMenuItem
             // 
-            this.downloadAllMenu.Name = "S9ClGyCxXp";
-            resources.ApplyResources(this.downloadAllMenu, "S9ClGyCxXp");
-            this.downloadAllMenu.Click += new System.EventHandler(this.SortByUploadDate);
+            this.SortByUploadDateMenuItem.Name = "S9ClGyCxXp";
+            resources.ApplyResources(this.SortByUploadDateMenuItem, "S9ClGyCxXp");
+            this.SortByUploadDateMenuItem.Click += new System.EventHandler(this.SortByUploadDate);
             // 
             // menuSeparator2
             // 
@@ -190,11 +190,11 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             this.menuSeparator3.Name = "trWlNUNqW1";
             resources.ApplyResources(this.menuSeparator3, "trWlNUNqW1");
             // 
-            // DeleteMenuItem
+            // RedownloadSelectedMenuItem
             // 
-            this.DeleteMenuItem.Name = "kFeljcRM83";
-            resources.ApplyResources(this.DeleteMenuItem, "kFeljcRM83");
-            this.DeleteMenuItem.Click += new System.EventHandler(this.InvokeUrlCallbackForSelection);
+            this.RedownloadSelectedMenuItem.Name = "kFeljcRM83";
+            resources.ApplyResources(this.RedownloadSelectedMenuItem, "kFeljcRM83");
+            this.RedownloadSelectedMenuItem.Click += new System.EventHandler(this.InvokeUrlCallbackForSelection);
             // 
             // ActionMenuItem
             // 
@@ -230,11 +230,11 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             this.menuSeparator5.Name = "GqrlWoar8S";
             resources.ApplyResources(this.menuSeparator5, "GqrlWoar8S");
             // 
-            // SelectAllMenuItem
+            // ExportMenuItem
             // 
-            this.SelectAllMenuItem.Name = "m3TlLR1Ri2";
-            resources.ApplyResources(this.SelectAllMenuItem, "m3TlLR1Ri2");
-            this.SelectAllMenuItem.Click += new System.EventHandler(this.ExportPlaylist);
+            this.ExportMenuItem.Name = "m3TlLR1Ri2";
+            resources.ApplyResources(this.ExportMenuItem, "m3TlLR1Ri2");
+            this.ExportMenuItem.Click += new System.EventHandler(this.ExportPlaylist);
             // 
             // menuSeparator6
             // 
@@ -252,11 +252,11 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             this.menuSeparator7.Name = "VG7l6NQ6pn";
             resources.ApplyResources(this.menuSeparator7, "VG7l6NQ6pn");
             // 
-            // OpenUrlMenuItem
+            // SelectAllMenuItem
             // 
-            this.OpenUrlMenuItem.Name = "q3ule9rdrN";
-            resources.ApplyResources(this.OpenUrlMenuItem, "q3ule9rdrN");
-            this.OpenUrlMenuItem.Click += new System.EventHandler(this.OnSelectAllMenuClick);
+            this.SelectAllMenuItem.Name = "q3ule9rdrN";
+            resources.ApplyResources(this.SelectAllMenuItem, "q3ule9rdrN");
+            this.SelectAllMenuItem.Click += new System.EventHandler(this.OnSelectAllMenuClick);
             // 
             // CheckAllMenuItem
             // 
@@ -270,39 +270,39 @@ using YouTubeResources = DVDVideoSoft.YouTubeResources.Resources;
             resources.ApplyResources(this.ShowDetailsMenuItem, "hDnlJCFJrV");
             this.ShowDetailsMenuItem.Click += new System.EventHandler(this.OnShowDetailsClick);
             // 
-            // ReDownloadMenuItem
+            // DeselectAllMenuItem
             // 
-            this.ReDownloadMenuItem.Name = "leClqT2i9K";
-            resources.ApplyResources(this.ReDownloadMenuItem, "leClqT2i9K");
-            this.ReDownloadMenuItem.Click += new System.EventHandler(this.OnDeselectAllMenuClick);
+            this.DeselectAllMenuItem.Name = "leClqT2i9K";
+            resources.ApplyResources(this.DeselectAllMenuItem, "leClqT2i9K");
+            this.DeselectAllMenuItem.Click += new System.EventHandler(this.OnDeselectAllMenuClick);
             // 
             // menuSeparator8
             // 
             this.menuSeparator8.Name = "nS1lZihCxK";
             resources.ApplyResources(this.menuSeparator8, "nS1lZihCxK");
             // 
-            // PlayMenuItem
+            // CheckVisibleMenuItem
             // 
-            this.PlayMenuItem.Name = "gRqlfB2eQQ";
-            resources.ApplyResources(this.PlayMenuItem, "gRqlfB2eQQ");
-            this.PlayMenuItem.Click += new System.EventHandler(this.OnCheckAllVisible);
+            this.CheckVisibleMenuItem.Name = "gRqlfB2eQQ";
+            resources.ApplyResources(this.CheckVisibleMenuItem, "gRqlfB2eQQ");
+            this.CheckVisibleMenuItem.Click += new System.EventHandler(this.OnCheckAllVisible);
             // 
-            // PauseMenuItem
+            // UncheckVisibleMenuItem
             // 
-            this.PauseMenuItem.Name = "fsBlFqps0K";
-            resources.ApplyResources(this.PauseMenuItem, "fsBlFqps0K");
-            this.PauseMenuItem.Click += new System.EventHandler(this.OnUncheckAllVisible);
+            this.UncheckVisibleMenuItem.Name = "fsBlFqps0K";
+            resources.ApplyResources(this.UncheckVisibleMenuItem, "fsBlFqps0K");
+            this.UncheckVisibleMenuItem.Click += new System.EventHandler(this.OnUncheckAllVisible);
             // 
             // menuSeparator9
             // 
             this.menuSeparator9.Name = "q61l5kdXVm";
             resources.ApplyResources(this.menuSeparator9, "q61l5kdXVm");
             // 
-            // RetryMenuItem
+            // InvertCheckedMenuItem
             // 
-            this.RetryMenuItem.Name = "c6gl9dF8VD";
-            resources.ApplyResources(this.RetryMenuItem, "c6gl9dF8VD");
-            this.RetryMenuItem.Click += new System.EventHandler(this.InvertCheckedItems);
+            this.InvertCheckedMenuItem.Name = "c6gl9dF8VD";
+            resources.ApplyResources(this.InvertCheckedMenuItem, "c6gl9dF8VD");
+            this.InvertCheckedMenuItem.Click += new System.EventHandler(this.InvertCheckedItems);
             // 
             // UpdateTimer
             // 

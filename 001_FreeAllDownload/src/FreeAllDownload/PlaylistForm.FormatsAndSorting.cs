@@ -172,9 +172,9 @@ namespace FreeAllDownload
 
 		private void ApplySortType(MediaFormatHelper.SortType selectedIndex)
 		{
-			foreach (ToolStripMenuItem item in this.CancelMenuItem.DropDownItems)
+			foreach (ToolStripMenuItem item in this.SortByMenu.DropDownItems)
 			{
-				item.Checked = this.CancelMenuItem.DropDownItems.IndexOf(item) == (int)selectedIndex;
+				item.Checked = this.SortByMenu.DropDownItems.IndexOf(item) == (int)selectedIndex;
 			}
 			(this.currentItem.UserData as DliItemInfo).LastSortType = selectedIndex;
 
@@ -240,15 +240,15 @@ namespace FreeAllDownload
 
 		private void OnDownloadMenuOpening(object sender, EventArgs e)
 		{
-			foreach (ToolStripMenuItem item in this.CancelMenuItem.DropDownItems)
+			foreach (ToolStripMenuItem item in this.SortByMenu.DropDownItems)
 			{
 				// The check mark is restored from the sort type saved on the entry each time the
 				// menu opens.
-				item.Checked = this.CancelMenuItem.DropDownItems.IndexOf(item) == (int)(this.currentItem.UserData as DliItemInfo).LastSortType;
+				item.Checked = this.SortByMenu.DropDownItems.IndexOf(item) == (int)(this.currentItem.UserData as DliItemInfo).LastSortType;
 			}
 			// Both download actions follow the same ready flag.
-			this.downloadMenu.Enabled = itemInfo.ItemsReadyToDownload;
-			this.downloadAllMenu.Enabled = itemInfo.ItemsReadyToDownload;
+			this.SortBySizeMenuItem.Enabled = itemInfo.ItemsReadyToDownload;
+			this.SortByUploadDateMenuItem.Enabled = itemInfo.ItemsReadyToDownload;
 		}
 	}
 }
