@@ -232,7 +232,7 @@ namespace FreeAllDownload {
             // These three types fail with LastError 1000. A message already set on the item is
             // kept, not overwritten.
             if (urlType == -3 || urlType == -2 || urlType == -1) {
-              itemInfo.LastError = 1000u;
+              itemInfo.LastError = VssErrCodes.GetVideoInfoFailed;
               if (string.IsNullOrEmpty(itemInfo.LastErrorMessage)) {
                 string errorMessage = (string)GetSystemErrorMessage(itemInfo.LastError);
                 if (string.IsNullOrEmpty(errorMessage)) {

@@ -64,7 +64,7 @@ namespace FreeAllDownload
                     // The 4003 check reads the playlist's LastError, not the one just stored on
                     // the video, so signature details are reported only when the playlist already
                     // holds that code.
-                    if (playlistInfo.LastError == 4003u && TryGetSignatureErrorDetails(playlistInfo.LastErrorMessage, out signatureDetails))
+                    if (playlistInfo.LastError == VssErrCodes.SignatureNotFound && TryGetSignatureErrorDetails(playlistInfo.LastErrorMessage, out signatureDetails))
                     {
                         ReportSignatureError(signatureDetails);
                     }
@@ -117,7 +117,7 @@ namespace FreeAllDownload
             {
                 playlistInfo.LastError = (uint)err;
 
-                if (playlistInfo.LastError == 4003u && TryGetSignatureErrorDetails(playlistInfo.LastErrorMessage, out signatureDetails))
+                if (playlistInfo.LastError == VssErrCodes.SignatureNotFound && TryGetSignatureErrorDetails(playlistInfo.LastErrorMessage, out signatureDetails))
                 {
                     ReportSignatureError(signatureDetails);
                 }

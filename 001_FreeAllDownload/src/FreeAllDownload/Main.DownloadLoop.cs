@@ -259,7 +259,7 @@ namespace FreeAllDownload
                 // Errors 3000 and 1001 ask the user before refreshing cookies; 3001 refreshes at
                 // once when cookies are off, otherwise it offers the captcha dialog at most once
                 // per item.
-                if (info.LastError == 3000u || info.LastError == 1001u)
+                if (info.LastError == VssErrCodes.AgeRestrictedContent || info.LastError == VssErrCodes.MustBeLoggedInToGetVideo)
                 {
                     if (!useCookies)
                     {
@@ -282,7 +282,7 @@ namespace FreeAllDownload
                         }
                     }
                 }
-                else if (info.LastError == 3001u)
+                else if (info.LastError == VssErrCodes.EnterVerificationCode)
                 {
                     if (!useCookies)
                     {

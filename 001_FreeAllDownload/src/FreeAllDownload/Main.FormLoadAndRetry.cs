@@ -107,7 +107,7 @@ namespace FreeAllDownload
 					{
                         if (subItem.State != DliItem.ItemState.Failed) continue;
 						// A failed sub-item whose last error is 4003 does not cause a retry.
-						if ((subItem.UserData as DliItemInfo).LastError == 4003u) continue;
+						if ((subItem.UserData as DliItemInfo).LastError == VssErrCodes.SignatureNotFound) continue;
 
                         GetDownloadHelper().AddTask(dli, mode, -1);
                         break;
@@ -119,7 +119,7 @@ namespace FreeAllDownload
 					// 4003. This branch expects UserData to be a DliItemInfo, because a null item
 					// would throw here.
 					if (dli.State != DliItem.ItemState.Failed ||
-						item.LastError == 4003u) continue;
+						item.LastError == VssErrCodes.SignatureNotFound) continue;
 
 					GetDownloadHelper().AddTask(dli, mode, -1);
 				}

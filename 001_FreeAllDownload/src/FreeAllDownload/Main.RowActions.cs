@@ -74,10 +74,10 @@ namespace FreeAllDownload
 				errCode = ii.LastError;
 				// Codes 1006 and 3000 get the second help dialog, which is shown without the FAQ
 				// link and is never skipped in favour of opening the FAQ page.
-				needShowHelp2 = (ii.LastError == 1006u) || (ii.LastError == 3000u);
+				needShowHelp2 = (ii.LastError == VssErrCodes.NotAvailableInYourCountry) || (ii.LastError == VssErrCodes.AgeRestrictedContent);
 			}
 
-			if (errCode == 4002u)
+			if (errCode == VssErrCodes.AdobePluginMissed)
 			{
 				string question = CommonData.OpenConnectionSettingsQuestion;
 				if (MessageBox.Show(question, CommonData.HelpDialogCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) != DialogResult.OK)
@@ -102,13 +102,13 @@ namespace FreeAllDownload
 				return;
 			}
 
-			if (errCode == 1001u)
+			if (errCode == VssErrCodes.MustBeLoggedInToGetVideo)
 			{
 				BuildLinkedMsgBox();
 				return;
 			}
 
-			if (errCode == 4001u)
+			if (errCode == VssErrCodes.RtmpNotSupported)
 			{
 				// Tag 1 tells the state timer handler which action to run once it fires.
 				stateTimer.Tag = 1;
@@ -133,14 +133,14 @@ namespace FreeAllDownload
 
 			// ii is read from here on even when TryGetItemInfo failed; the checks below then
 			// depend on whatever the out parameter was set to.
-			if (ii.LastError == 825u)
+			if (ii.LastError == VssErrCodes.ProbablyMustBeLoggedInToGetRtmpVideo)
 			{
 				string notSupported = "Downloading of this item is not supported.";
 				MessageBox.Show(this, notSupported, CommonData.HelpDialogCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 
-			if (ii.LastError == 3000u)
+			if (ii.LastError == VssErrCodes.AgeRestrictedContent)
 			{
 				if (MessageBox.Show(this, errMessage, CommonData.HelpDialogCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) != DialogResult.Yes)
 					return;
@@ -151,7 +151,7 @@ namespace FreeAllDownload
 				return;
 			}
 
-			if (ii.LastError == 3001u)
+			if (ii.LastError == VssErrCodes.EnterVerificationCode)
 			{
 				if (!ConfirmUpdatePrompt())
 					return;
