@@ -28,7 +28,7 @@ namespace DVDVideoSoft.AppFx
 
             public object Get(int index)
             {
-                return index == 1 ? (object)form.Width : null;
+                return index == 1 ? form.Width : null;
             }
         }
 

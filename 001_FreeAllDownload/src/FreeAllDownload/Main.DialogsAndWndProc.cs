@@ -224,7 +224,7 @@ namespace FreeAllDownload
 				s = string.Empty;
 				try
 				{
-					s = (String)TrimString((string)args[i]);
+					s = (String)TrimString(args[i]);
 				}
 				catch (Exception)
 				{

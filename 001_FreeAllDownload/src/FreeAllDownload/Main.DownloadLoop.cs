@@ -316,7 +316,7 @@ namespace FreeAllDownload
                 string report = (string)GetSystemErrorMessage(info.LastError);
                 if (string.IsNullOrEmpty(report))
                 {
-                    report = (string)GetUnknownErrorText();
+                    report = GetUnknownErrorText();
                 }
 
                 // A multi-item link containing "&" whose UrlType is not -5 is set up again with
@@ -345,7 +345,7 @@ namespace FreeAllDownload
             {
                 // Only reached with a non-null info when TryGetItemInfo succeeded; otherwise the
                 // item is marked failed without a stored exception.
-                CurrentlyProccessingItem.SetError(info.LastError, (string)GetUnknownErrorText());
+                CurrentlyProccessingItem.SetError(info.LastError, GetUnknownErrorText());
             }
 
             CurrentlyProccessingItem.State = DliItem.ItemState.Failed;

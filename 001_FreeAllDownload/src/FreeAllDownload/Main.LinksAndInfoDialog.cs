@@ -29,7 +29,7 @@ namespace FreeAllDownload
 
             // The dummy extender stands for no extender being present; only a real one gets the
             // preset-changed notification, otherwise its controls are hidden.
-            if ((object)appExtender is DummyExtender == false)
+            if (appExtender is DummyExtender == false)
             {
                 appExtender.DoAction(ACT.OnPresetChanged, this, actionPresets, null, null);
             }

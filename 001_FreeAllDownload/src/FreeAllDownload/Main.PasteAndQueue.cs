@@ -20,14 +20,14 @@ namespace FreeAllDownload
                 DVDVideoSoft.AppFx.DvsMain.Log.Debug(StringResources2.StringTable.GetString(11804) + e);
             }
 
-            var text = (string)StringResources2.StringTable.GetString(11842);
+            var text = StringResources2.StringTable.GetString(11842);
             var suffix = text + StringResources2.StringTable.GetString(11884);
             var num = e.IndexOf(suffix);
             // A link ending in this suffix, with at most 3 characters after it, is swapped for a
             // fixed key before parsing.
             if (num != -1 && e.Length - suffix.Length - num <= 3)
             {
-                e = (string)global::App.Presets.DownloadHelpers.SecondListKey;
+                e = global::App.Presets.DownloadHelpers.SecondListKey;
             }
 
             string result = "";

@@ -305,7 +305,7 @@ namespace FreeAllDownload
         private void CreatePresetMenuItem(string A_0, out ToolStripMenuItem A_1)
         {
             A_1 = new ToolStripMenuItem();
-            A_1.Name = string.Format(ItemCountFormat, (object)(this.menuPresets.DropDownItems.Count + 1));
+            A_1.Name = string.Format(ItemCountFormat, this.menuPresets.DropDownItems.Count + 1);
             A_1.Size = new Size(0xa4, 0x16);
             A_1.Text = A_0;
         }

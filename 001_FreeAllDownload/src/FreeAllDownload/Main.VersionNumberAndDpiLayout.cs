@@ -528,7 +528,7 @@ namespace FreeAllDownload
                 {
                     // The new font is 90% of the baseline size, so a 10 pt baseline becomes 9 pt,
                     // with the same family and style.
-                    SetFont(((Main)this.owner).contentPanel, new Font((FontFamily)GetFontFamily(this.font), 0.9f * GetFontSize(this.font), GetFontStyle(this.font)));
+                    SetFont(((Main)this.owner).contentPanel, new Font(GetFontFamily(this.font), 0.9f * GetFontSize(this.font), GetFontStyle(this.font)));
                     // The preset combo box moves 1 pixel up from its baseline, not from its
                     // current position.
                     SetLocation(((Main)this.owner).presetComboBox, new Point(this.upperBaseLocation.X, this.upperBaseLocation.Y - 1));

@@ -327,7 +327,7 @@ namespace FreeAllDownload
             }
             else
             {
-                folder = Properties.getString(((object)Defs.PN.OutputFolder).ToString());
+                folder = Properties.getString(Defs.PN.OutputFolder.ToString());
             }
             FileUtils.OpenDirectory(folder);
         }
@@ -359,7 +359,7 @@ namespace FreeAllDownload
         {
             get
             {
-                if (Properties.getBool(((object)Main.PreferenceKeys.SimplifiedPlaylist).ToString()))
+                if (Properties.getBool(Main.PreferenceKeys.SimplifiedPlaylist.ToString()))
                 {
                     return ItemListView;
                 }

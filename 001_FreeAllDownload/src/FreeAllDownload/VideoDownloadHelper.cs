@@ -1579,8 +1579,8 @@ namespace FreeAllDownload
             // Weights for the progress split when video and audio are separate streams; both parts
             // sum to 1. Example: video 80 MB and audio 20 MB give an audio part of 0.2+0.4=0.6 and
             // a video part of 0.8-0.4=0.4, so video fills 0 to 40% and audio fills 40 to 100%.
-            double dAudioPart = (double)nAudioSize / (double)(nAudioSize + nVideoSize) + 0.4;
-            double dVideoPart = (double)nVideoSize / (double)(nAudioSize + nVideoSize) - 0.4;
+            double dAudioPart = nAudioSize / (double)(nAudioSize + nVideoSize) + 0.4;
+            double dVideoPart = nVideoSize / (double)(nAudioSize + nVideoSize) - 0.4;
             // After the video stage has succeeded, this pass tracks the audio job, otherwise the
             // video job. The state must already be set by the caller before entering.
             uint downloadId = state == State.DownloadVideoSuccessful ? dliInfo.DownloadAudioId : dliInfo.DownloadVideoId;
@@ -1631,17 +1631,17 @@ namespace FreeAllDownload
                     if (!bVideoOnly)
                     {
                         // With a single combined stream the whole bar belongs to that stream.
-                        dProgress = (double)nDownloaded / (double)nVideoSize * 100d;
+                        dProgress = nDownloaded / (double)nVideoSize * 100d;
                     }
                     else if (!bVideoDownloaded)
                     {
-                        dProgress = (double)nDownloaded / (double)nVideoSize * 100d * dVideoPart;
+                        dProgress = nDownloaded / (double)nVideoSize * 100d * dVideoPart;
                     }
                     else
                     {
                         // Audio progress starts where the video share ended. Example: video part
                         // 0.4, audio part 0.6, half the audio done gives 50*0.6+40 = 70.
-                        dProgress = (double)nDownloaded / (double)nAudioSize * 100d * dAudioPart + dVideoPart * 100d;
+                        dProgress = nDownloaded / (double)nAudioSize * 100d * dAudioPart + dVideoPart * 100d;
                     }
                     if (!m_bForceStop && progressEventHandler != null)
                     {

@@ -119,7 +119,7 @@ namespace StreamDefComparers
             // side of exactly 0 goes first.
             if ((int)e.VideoFormat <= 0 || (int)m.VideoFormat <= 0)
             {
-                if ((int)e.VideoFormat == 0)
+                if (e.VideoFormat == 0)
                 {
                     return -1;
                 }

@@ -806,7 +806,7 @@ internal class DownloadHelpers
             var e = (DVDVideoSoft.Utils.DliItem)e_;
 
             var result = false;
-            m = (DVDVideoSoft.Utils.DliItemInfo)null;
+            m = null;
             if (e == null)
             {
                 return result;
@@ -1071,7 +1071,7 @@ internal class DownloadHelpers
         internal static bool TryFindItemById(ulong e_, List<DVDVideoSoft.Utils.DliItem> itemsCollection, out DVDVideoSoft.Utils.DliItem m)
         {
             var e = e_;
-            m = (DVDVideoSoft.Utils.DliItem)null;
+            m = null;
             if (itemsCollection == null)
                 return false;
             foreach (var local_2 in itemsCollection)
