@@ -145,6 +145,25 @@ namespace Tests.FreeAllDownload
             Assert.True(main.GetProvider().getBool(global::FreeAllDownload.Main.PreferenceKeys.ConversionNeeded.ToString()));
         }
 
+        // A playlist whose last entry is unchecked ends, stamped and completed for its converted first entry, when its
+        // last checked entry fails conversion.
+        [Fact]
+        public void PlaylistEndsWithTheFailedConversionOfItsLastCheckedEntry()
+        {
+            var main = NewDownloaderMain();
+            var info = new DliItemInfo(100, null);
+            for (int i = 0; i < 3; i++)
+                info.AddSubItem(new DliItem("http://127.0.0.1/s10644/" + i) { Checked = i < 2, State = DliItem.ItemState.Completed, UserData = new DliItemInfo { ConversionId = 10ul + (ulong)i } });
+            var playlist = new DliItem(DliItem.ItemKind.Playlist) { UserData = info, VideoCount = 3, State = DliItem.ItemState.Processing };
+            Private.Field<Dl2View>(main, "downloadView").Items.Add(playlist);
+
+            Private.Call(main, "HandleConversionError", 11ul, 1);
+
+            Assert.Equal(DliItem.ItemState.Failed, info.SubItems[1].State);
+            Assert.NotEqual(default(DateTime), info.DownloadDate);
+            Assert.Equal(DliItem.ItemState.Completed, playlist.State);
+        }
+
         // Megabytes: seconds of the listed rows (not failed, cancelled or opening) times the preset's kbps / 8, plus 2 KB/s.
         [Theory]
         [InlineData("Mp3", "Audio_320kbps", DliItem.ItemState.Ready, 2 * 60 * (320 / 8.0 + 2) / 1024)]

@@ -87,6 +87,32 @@ namespace Tests.FreeAllDownload
             }
         }
 
+        // The help link shows its message and leaves the list as it is.
+        [Fact]
+        public void HelpLinkKeepsTheList()
+        {
+            var main = Ui.StartMain();
+            var view = Private.Field<Dl2View>(main, "downloadView");
+            view.Items.Add(new DliItem("http://127.0.0.1/s10644/clip.mp4") { UserData = new DliItemInfo(1, null), State = DliItem.ItemState.Ready });
+            var answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != main && f.Visible);
+                if (box != null)
+                {
+                    answer.Stop();
+                    box.Close();
+                }
+            };
+            answer.Start();
+
+            Private.Call(main, "OnHelpLinkClicked", null, null);
+            answer.Dispose();
+
+            Assert.Equal(1, view.Items.Count);
+            main.Dispose();
+        }
+
         // At start the preset chosen last is selected again; a saved index past the list or none selects the first.
         [Theory]
         [InlineData(2, 2)]

@@ -93,6 +93,34 @@ namespace Tests.FreeAllDownload
             Assert.Equal(global::FreeAllDownload.VssErrCodes.ComponentErrorToInternalError(1000), ((DliItemInfo)failed.UserData).LastError);
         }
 
+        // Started with -removeurl, a playlist downloaded without conversion leaves the list once its last checked entry
+        // is done, though an unchecked entry follows.
+        [Fact]
+        public void RemoveUrlOptionDropsThePlaylistAfterItsLastCheckedEntry()
+        {
+            var main = StartMain();
+            Private.Field<ComboBox>(main, "presetComboBox").SelectedIndex = 0;
+            var info = new DliItemInfo(100, null);
+            foreach (DliItem entry in new[] { Entry("a", 1, true), Entry("b", 2, true), Entry("c", 3, false) })
+                info.AddSubItem(entry);
+            var playlist = new DliItem(DliItem.ItemKind.Playlist) { State = DliItem.ItemState.Downloading, UserData = info };
+            var view = Private.Field<Dl2View>(main, "downloadView");
+            view.Items.Add(playlist);
+            var cmdArgs = (IDictionary<string, string>)typeof(global::FreeAllDownload.CommandLineHelper)
+                .GetField("cmdArgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cmdArgs[ConversionConstants.strCommandRemoveUrlAfterProcessing] = "";
+            try
+            {
+                Private.Call(main, "OnItemDownloadCompleted", 100ul, 2ul);
+            }
+            finally
+            {
+                cmdArgs.Clear();
+            }
+
+            Assert.DoesNotContain(playlist, view.Items.Cast<DliItem>());
+        }
+
         static DliItem Entry(string title, int index, bool isChecked, DliItem.ItemState state = DliItem.ItemState.Ready) =>
             new DliItem("http://127.0.0.1/s10644/" + index + ".mp4")
             {

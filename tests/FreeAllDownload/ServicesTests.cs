@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -90,6 +91,48 @@ namespace Tests.FreeAllDownload
                 Environment.SetEnvironmentVariable("FREEALLDOWNLOAD_SERVER", root);
                 main.Dispose();
                 server.Dispose();
+            }
+        }
+
+        // A newer updater that the check downloads replaces the installed one only when it bears a valid signature by
+        // the installed updater's signer: a signed file does; the same file with a byte changed, or an unsigned one, does not.
+        [Theory]
+        [InlineData("xunit.assert.dll", false, true)]
+        [InlineData("xunit.assert.dll", true, false)]
+        [InlineData("Tests.dll", false, false)]
+        public void DownloadedUpdaterReplacesTheInstalledOneOnlyWhenSignedAlike(string offered, bool changed, bool replaced)
+        {
+            string bin = Path.GetDirectoryName(typeof(ServicesTests).Assembly.Location);
+            byte[] download = File.ReadAllBytes(Path.Combine(bin, offered));
+            if (changed)
+                download[3000] ^= 0xFF;
+            string shared = Path.Combine(Path.GetTempPath(), "shared-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(shared);
+            File.Copy(Path.Combine(bin, "xunit.core.dll"), shared + "s18286");
+            string root = Environment.GetEnvironmentVariable("FREEALLDOWNLOAD_SERVER");
+            var server = new MediaServer();
+            server.Put("/update/s17938", Encoding.ASCII.GetBytes("1.0s18208.9#m"));
+            server.Put("/update/s18466", download);
+            Environment.SetEnvironmentVariable("FREEALLDOWNLOAD_SERVER", "http://127.0.0.1:" + server.Port + "/");
+            string version = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.Version.ToString(), "");
+            Regedit.WriteValue(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), shared);
+            Regedit.WriteValue(true, Programs.DVS_REG_ROOT, Programs.RVN.Version.ToString(), "1.0");
+            var main = new global::FreeAllDownload.Main();
+            _ = main.Handle;
+            try
+            {
+                Private.Call(main, "CheckForUpdates", true);
+
+                Assert.Equal(replaced, File.ReadAllBytes(shared + "s18286").SequenceEqual(download));
+            }
+            finally
+            {
+                Regedit.WriteValue(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
+                Regedit.WriteValue(true, Programs.DVS_REG_ROOT, Programs.RVN.Version.ToString(), version);
+                Environment.SetEnvironmentVariable("FREEALLDOWNLOAD_SERVER", root);
+                main.Dispose();
+                server.Dispose();
+                Directory.Delete(shared, true);
             }
         }
 

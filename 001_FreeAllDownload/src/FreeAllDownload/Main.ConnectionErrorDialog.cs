@@ -265,8 +265,6 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void OpenHelpLink()
 		{
-			// The item list is cleared before the help page opens.
-			RemoveItems(null);
 			ShowMessageBoxWithOwner(this, StringResources2.StringTable.GetString(43280),
 			                    StringResources2.StringTable.GetString(43502));
 		}

@@ -156,7 +156,10 @@ namespace FreeAllDownload
                 // position in CheckedSubItems rather than by how many entries have completed.
                 int index = parentInfo.CheckedSubItems.IndexOf(subitem);
                 if (index == parentInfo.CheckedSubItems.Count - 1)
+                {
                     StampDownloadDate(item);
+                    ProcessItem(parentInfo.Id);
+                }
             }
 
             m_bShowOfferScreen = true;
@@ -244,9 +247,12 @@ namespace FreeAllDownload
                 subitem.State = DliItem.ItemState.Failed;
                 WriteTestLog(subitem, TestResult.ConversionFailed, true);
 
-                int index = parentInfo.SubItems.IndexOf(subitem);
-                if (index == item.VideoCount - 1)
+                int index = parentInfo.CheckedSubItems.IndexOf(subitem);
+                if (index == parentInfo.CheckedSubItems.Count - 1)
+                {
                     StampDownloadDate(item);
+                    ProcessItem(parentInfo.Id);
+                }
             }
 
             if (!item.IsMultiItem || parentInfo.CheckedSubItems.IndexOf(subitem) == parentInfo.CheckedSubItems.Count - 1)

@@ -298,10 +298,10 @@ namespace FreeAllDownload
 		    }
 
 		    // Test logging and URL removal run only when conversion is off, and for a playlist
-		    // only once its last sub-item has finished; with conversion on, the conversion
+		    // only once its last checked sub-item has finished; with conversion on, the conversion
 		    // completion path is left to report the outcome.
 		    if (!RequiresConversion()
-			  && (!currDli.IsMultiItem || dliInfo.SubItems.IndexOf(currDliItem) == dliInfo.SubItems.Count - 1))
+			  && (!currDli.IsMultiItem || dliInfo.CheckedSubItems.IndexOf(currDliItem) == dliInfo.CheckedSubItems.Count - 1))
 		    {
 				  TestResult result = currDli.IsMultiItem ? TestResult.PlaylistDownloadingSuccess : TestResult.DownloadingSuccess;
 				  if (CommandLineHelper.RemoveUrlAfterProcessing)

@@ -122,7 +122,8 @@ namespace FreeAllDownload
 		private string expectedPageUrl;
 		private string lastClipboardText;
 		private DateTime lastClipboardCheck;
-		private string updateFileName;
+		// The downloaded updater keeps the name it has on the update server.
+		private string updateFileName = System.IO.Path.GetFileName(StringResources2.StringTable.GetString(18466));
 
 		private bool downloadsActive;
 		private bool isBatchMode;

@@ -143,9 +143,9 @@ namespace FreeAllDownload {
             AssignConversionInfos(convs, stateInfoOut);
 
             // Tag processing runs off the UI thread, so the form stays responsive while files are
-            // handled.
+            // handled; it walks a copy of the selection, which the user may change meanwhile.
             Thread thread = new Thread(new ParameterizedThreadStart(ProcessItemsThread));
-            thread.Start(downloadView.SelectedItems);
+            thread.Start(new List<DliItem>(downloadView.SelectedItems));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

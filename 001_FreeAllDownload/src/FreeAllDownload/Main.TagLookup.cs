@@ -217,12 +217,12 @@ namespace FreeAllDownload
 
       if (!FileUtils.IsStringNullOrEmpty(textdate))
       {
-        // DateTime.Parse follows the current culture and throws on text it cannot read; the
-        // exception reaches the empty catch in FetchTagsForItem, so the track number and artwork
-        // after it are skipped.
-        DateTime dateTime = DateTime.Parse(textdate);
+        // A full date follows the current culture, a bare year is read as one; other text leaves
+        // the year as it was, and the track number and artwork after it are still read.
+        DateTime dateTime;
 
-        newTagsInfo.Year = dateTime.Year.ToString();
+        if (DateTime.TryParse(textdate, out dateTime) || DateTime.TryParseExact(textdate, "yyyy", null, System.Globalization.DateTimeStyles.None, out dateTime))
+          newTagsInfo.Year = dateTime.Year.ToString();
       }
 
       string texttrack = dict.FindEntry(DVDVideoSoft.RockId_EXTERN.RockIdEntryIds.TrackNumber.ToString()).GetValue();

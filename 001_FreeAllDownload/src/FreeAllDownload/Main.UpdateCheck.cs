@@ -8,6 +8,9 @@ using System.IO;
 using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Drawing;
 
@@ -167,6 +170,14 @@ namespace FreeAllDownload
 				return;
 			}
 
+			// The download replaces the installed updater only when it bears a valid signature by
+			// the installed updater's signer.
+			if (!IsSignedLike(downloadedUpdaterPath, updaterPath))
+			{
+				Log.Error("Downloaded updater is not signed by the installed updater's signer: " + downloadedUpdaterPath);
+				return;
+			}
+
 			int retCode = TryCopyFile(downloadedUpdaterPath, updaterPath, true);
 			if (retCode == 0)
 			{
@@ -176,6 +187,38 @@ namespace FreeAllDownload
 			{
 				DialogLauncher.ShowRockIdDialog(this, RockIdIds.GetString(0), RockIdIds.GetString(1), MessageBoxButtons.YesNo, Icon);
 			}));
+		}
+
+		/// <summary>
+		/// Checks a program file's Authenticode signature: the signature must hold, the file's
+		/// digest (all but its checksum, its certificate table and that table's entry) must be the
+		/// signed one, and the signer must be the reference file's.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static bool IsSignedLike(string file, string reference)
+		{
+			try
+			{
+				byte[] image = File.ReadAllBytes(file);
+				int header = BitConverter.ToInt32(image, 0x3C) + 24;
+				int checksum = header + 64;
+				int directory = header + (BitConverter.ToUInt16(image, header) == 0x20B ? 144 : 128);
+				int table = BitConverter.ToInt32(image, directory);
+				SignedCms cms = new SignedCms();
+				cms.Decode(image.Skip(table + 8).Take(BitConverter.ToInt32(image, table) - 8).ToArray());
+				cms.CheckSignature(true);
+				HashAlgorithm hash = HashAlgorithm.Create(cms.SignerInfos[0].DigestAlgorithm.FriendlyName);
+				hash.TransformBlock(image, 0, checksum, null, 0);
+				hash.TransformBlock(image, checksum + 4, directory - checksum - 4, null, 0);
+				hash.TransformFinalBlock(image, directory + 8, table - directory - 8);
+				byte[] content = cms.ContentInfo.Content;
+				return content.Skip(content.Length - hash.Hash.Length).SequenceEqual(hash.Hash)
+					&& cms.SignerInfos[0].Certificate.Equals(X509Certificate.CreateFromSignedFile(reference));
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
